@@ -1,0 +1,4 @@
+namespace RenreVo {
+    public partial class AccomplishmentsCursor : WishCursor {
+    }
+}

@@ -1,0 +1,269 @@
+/*
+ * Wraps native action-queue objects for managed callers. ActionQueue either adopts an existing
+ * native queue or allocates and owns a new one, and it forwards undo, redo, commit and
+ * pending-action calls to Module1. Action, ActionFilter and Memento each hold a native pointer.
+ * Action and ActionFilter prefer a proxy pointer when one is set, so Unwrap hands the engine
+ * whichever object is live.
+ */
+namespace RenreVo
+{
+    public partial class ActionFilter
+    {
+        private unsafe global::ActionFilter* mFilter;
+
+        private unsafe ProxyFilter* mProxyFilter;
+
+        private protected unsafe ActionFilter(global::ActionFilter* filter)
+        {
+            mFilter = filter;
+            mProxyFilter = null;
+            return;
+        }
+
+        /// <summary>
+        /// Returns the proxy when one is present, otherwise the filter passed in at construction.
+        /// </summary>
+        internal unsafe global::ActionFilter* Unwrap()
+        {
+            var proxy = mProxyFilter;
+            if (proxy == null)
+            {
+                return mFilter;
+            }
+            return (global::ActionFilter*)proxy;
+        }
+    }
+
+    public class ActionQueue
+    {
+        private unsafe global::ActionQueue* mActionQueue;
+
+        /// <summary>
+        /// True only when this wrapper allocated the native queue itself; the internal constructor
+        /// adopts a queue it does not own.
+        /// </summary>
+        private bool mDelete;
+
+        internal unsafe ActionQueue(global::ActionQueue* queue)
+        {
+            mActionQueue = queue;
+            mDelete = false;
+            return;
+        }
+
+        public unsafe ActionQueue(int maxQueueSize)
+        {
+            // Native memory is allocated first. If the Module1.kac call throws, constructed stays
+            // false and the finally block frees that memory. On success the pointer is kept, and
+            // mDelete marks it as owned.
+            var memory = (global::ActionQueue*)Module1.@new(108u);
+            bool constructed = false;
+            global::ActionQueue* queue;
+            try
+            {
+                if (memory != null)
+                {
+                    queue = Module1.kac(memory, maxQueueSize);
+                }
+                else
+                {
+                    queue = null;
+                }
+                constructed = true;
+            }
+            finally
+            {
+                if (!constructed)
+                {
+                    Module1.delete((void*)memory);
+                }
+            }
+            mActionQueue = queue;
+            mDelete = true;
+            return;
+        }
+
+        public unsafe int MaximumQueueSize
+        {
+            get
+            {
+                // Read straight from the native queue, while the setter goes through Module1.kal.
+                return *(int*)((nint)mActionQueue + 92);
+            }
+            set
+            {
+                Module1.kal(mActionQueue, value);
+            }
+        }
+
+        public unsafe void CommitAllActions()
+        {
+            Module1.kai(mActionQueue);
+            return;
+        }
+
+        public unsafe void CantUndo()
+        {
+            Module1.kaj(mActionQueue);
+            return;
+        }
+
+        public unsafe void Unimplemented()
+        {
+            Module1.kak(mActionQueue);
+            return;
+        }
+
+        public unsafe void Undo()
+        {
+            Module1.kau(mActionQueue);
+            return;
+        }
+
+        public unsafe void Redo()
+        {
+            Module1.kav(mActionQueue);
+            return;
+        }
+
+        public unsafe Action CurrentAction
+        {
+            get
+            {
+                // CurrentAction reads a stored value directly, whereas PendingAction below asks
+                // Module1.kao; both go through Action.Wrap.
+                return Action.Wrap(*(int*)((nint)mActionQueue + 96));
+            }
+        }
+
+        public unsafe Action PendingAction
+        {
+            get
+            {
+                return Action.Wrap(Module1.kao(mActionQueue));
+            }
+        }
+
+        public unsafe int CurrentSerialNumber
+        {
+            get
+            {
+                return (int)Module1.kaw(mActionQueue);
+            }
+        }
+
+        /// <summary>
+        /// The filter is passed through its Unwrap, so a proxy filter is used when one is attached.
+        /// </summary>
+        public unsafe void RemovePendingAction(ActionFilter filter)
+        {
+            Module1.kar(mActionQueue, filter.Unwrap());
+            return;
+        }
+
+        public unsafe void RemovePendingAction()
+        {
+            Module1.kar(mActionQueue);
+            return;
+        }
+
+        public unsafe void FinishPendingAction()
+        {
+            Module1.kat(mActionQueue, 0);
+            return;
+        }
+
+        internal unsafe global::ActionQueue* Unwrap()
+        {
+            return mActionQueue;
+        }
+    }
+
+    public abstract partial class Memento
+    {
+        private unsafe ProxyMemento* mMemento;
+
+        public abstract void Restore();
+
+        /// <summary>
+        /// Hands the engine this object's proxy viewed as a native memento; Restore is left for
+        /// subclasses.
+        /// </summary>
+        internal unsafe global::Action.Memento* Unwrap()
+        {
+            return (global::Action.Memento*)mMemento;
+        }
+    }
+
+    public partial class Action
+    {
+        private unsafe global::Action* mAction;
+
+        private unsafe ProxyAction* mProxyAction;
+
+        private bool mDeleteProxyAction;
+
+        private protected unsafe Action(global::Action* action)
+        {
+            mAction = action;
+            mProxyAction = null;
+            mDeleteProxyAction = false;
+            return;
+        }
+
+        /// <summary>
+        /// Attaches to the same native target that Unwrap would return: the proxy if set, else the
+        /// wrapped action.
+        /// </summary>
+        public unsafe void AttachMemento(Memento memento)
+        {
+            var proxy = mProxyAction;
+            global::Action* target;
+            if (proxy == null)
+            {
+                target = mAction;
+            }
+            else
+            {
+                target = (global::Action*)proxy;
+            }
+            Module1.kba(target, memento.Unwrap());
+            return;
+        }
+
+        internal unsafe global::Action* Unwrap()
+        {
+            var proxy = mProxyAction;
+            global::Action* target;
+            if (proxy == null)
+            {
+                target = mAction;
+            }
+            else
+            {
+                target = (global::Action*)proxy;
+            }
+            return target;
+        }
+
+        /// <summary>
+        /// Clearing the proxy makes Unwrap and AttachMemento fall back to the original action
+        /// pointer.
+        /// </summary>
+        internal unsafe void DetachProxy()
+        {
+            mProxyAction = null;
+            return;
+        }
+
+        /// <summary>
+        /// Keeps the proxy pointer but clears the flag, so this wrapper no longer counts as owner
+        /// of the proxy.
+        /// </summary>
+        internal void DisownProxy()
+        {
+            mDeleteProxyAction = false;
+            return;
+        }
+    }
+}

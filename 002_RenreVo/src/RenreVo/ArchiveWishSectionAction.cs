@@ -1,0 +1,12 @@
+/*
+ * Declares ArchiveWishSectionAction as an Action subtype with no members of its own.
+ */
+using System;
+using std;
+
+namespace RenreVo
+{
+	public class ArchiveWishSectionAction : Action
+	{
+	}
+}

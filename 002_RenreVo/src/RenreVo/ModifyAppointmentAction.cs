@@ -1,0 +1,12 @@
+/*
+ * Base for appointment edits; its constructor upcasts the native pointer for the Action base.
+ */
+using System;
+
+namespace RenreVo 
+{
+    public class ModifyAppointmentAction : Action
+    {
+        public unsafe ModifyAppointmentAction(global::ModifyAppointmentAction *action) : base((global::Action*)action) {}
+    }
+}

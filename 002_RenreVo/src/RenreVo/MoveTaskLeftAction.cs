@@ -1,0 +1,13 @@
+/*
+ * Declares MoveTaskLeftAction as an Action subtype with no members of its own.
+ */
+using System;
+using std;
+using CppBase;
+
+namespace RenreVo
+{
+	public class MoveTaskLeftAction : Action
+	{
+	}
+}

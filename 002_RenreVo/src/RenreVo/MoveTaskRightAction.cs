@@ -1,0 +1,13 @@
+/*
+ * Declares MoveTaskRightAction as an Action subtype with no members of its own.
+ */
+using System;
+using std;
+using CppBase;
+
+namespace RenreVo
+{
+	public class MoveTaskRightAction : Action
+	{
+	}
+}

@@ -1,0 +1,13 @@
+/*
+ * Declares MoveTaskUpAction as an Action subtype with no members of its own.
+ */
+using System;
+using std;
+using CppBase;
+
+namespace RenreVo
+{
+	public class MoveTaskUpAction : Action
+	{
+	}
+}

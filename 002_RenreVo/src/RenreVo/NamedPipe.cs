@@ -1,0 +1,15 @@
+/*
+ * Holds a raw native pipe handle as an untyped pointer in mPipe.
+ */
+using std;
+using CppBase;
+
+using static Raltenex.Diagnostics.DebugViewer.Debug;
+
+namespace RenreVo
+{
+	public class NamedPipe
+	{
+		unsafe private void * mPipe;
+	}
+}

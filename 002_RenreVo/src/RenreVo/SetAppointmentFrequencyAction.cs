@@ -1,0 +1,16 @@
+/*
+ * Sends a new repeat frequency, narrowed from uint to ushort, to the native action together with
+ * the unwrapped context, and returns the native result.
+ */
+namespace RenreVo 
+{
+    public class SetAppointmentFrequencyAction : ModifyAppointmentAction
+    {
+        public unsafe bool Update(Context context, uint frequency)
+        {
+            return NativeMethods.set_appointment_frequency_action_update(
+                (global::SetAppointmentFrequencyAction*)this.Unwrap(),
+                context.Unwrap(), (ushort)frequency);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+/*
+ * Derives straight from Action, not ModifyAppointmentAction, and adds no members of its own.
+ */
+using System;
+
+namespace RenreVo 
+{
+    public class SetAppointmentRepeatLastTimeAction : Action
+    {
+    }
+}

@@ -1,0 +1,9 @@
+/*
+ * An empty subclass of ModifyAppointmentAction, with all behaviour coming from its base.
+ */
+namespace RenreVo 
+{
+    public class SetAppointmentStartDateAction : ModifyAppointmentAction
+    {
+    }
+}

@@ -1,0 +1,9 @@
+/*
+ * An empty subclass of ModifyAppointmentAction that adds no members of its own.
+ */
+namespace RenreVo 
+{
+    public class SetAppointmentStartTimeAction : ModifyAppointmentAction
+    {
+    }
+}

@@ -1,0 +1,11 @@
+/*
+ * An empty subclass of Action, so all its behaviour comes from the base.
+ */
+using System;
+
+namespace RenreVo 
+{
+    public class SetIncludedPlaceAction : Action
+    {
+    }
+}

@@ -1,0 +1,11 @@
+/*
+ * An empty subclass of Action that adds no members of its own.
+ */
+using System;
+
+namespace RenreVo 
+{
+    public class SetPlaceHoursAction : Action
+    {
+    }
+}

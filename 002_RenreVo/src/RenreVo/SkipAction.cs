@@ -1,0 +1,12 @@
+/*
+ * Declares SkipAction as an Action subtype with no members of its own.
+ */
+using System;
+using std;
+
+namespace RenreVo
+{
+	public class SkipAction : Action
+	{
+	}
+}

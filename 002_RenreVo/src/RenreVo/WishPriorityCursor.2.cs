@@ -1,0 +1,8 @@
+using System.Runtime.CompilerServices;
+using RenreVo;
+
+namespace RenreVo {
+	using WishPriorityCursor_t = global::WishPriorityCursor;
+
+	public class WishPriorityCursor : WishCursor {}
+}
