@@ -6,7 +6,7 @@
  */
 namespace LBWindowsPlatform {
     [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 4), Microsoft.VisualC.MiscellaneousBits(64), System.Runtime.CompilerServices.NativeCppClass, Microsoft.VisualC.DebugInfoInPDB]
-    internal struct String {
+    internal partial struct String {
         [System.Runtime.CompilerServices.SpecialName]
         public static unsafe void CloneHandle(String* target, String* source) {
             nint sourceHandle = new System.IntPtr(*(int*)source);

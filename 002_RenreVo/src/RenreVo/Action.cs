@@ -20,6 +20,45 @@ namespace RenreVo
             return;
         }
 
+        public unsafe ActionFilter()
+        {
+            mFilter = null;
+            mProxyFilter = null;
+            ActionFilter.ProxyFilter* proxy;
+            ActionFilter.ProxyFilter* proxyFilter;
+            bool constructed;
+            proxy = ((ActionFilter.ProxyFilter*)(Module.@new(((uint)8))));
+            constructed = false;
+            try
+            {
+                if ((proxy != null))
+                {
+                    proxyFilter = Module.dbe(proxy, this);
+                }
+                else
+                {
+                    proxyFilter = null;
+                }
+                constructed = true;
+            }
+            finally
+            {
+                if (!(constructed))
+                {
+                    Module.delete(((void*)(proxy)));
+                }
+            }
+            mProxyFilter = proxyFilter;
+        }
+
+        /// <summary>
+        /// Asked for each pending action the queue would remove or replace; true takes the action.
+        /// </summary>
+        public virtual bool RemoveAction(Action action)
+        {
+            return false;
+        }
+
         /// <summary>
         /// Returns the proxy when one is present, otherwise the filter passed in at construction.
         /// </summary>
@@ -34,7 +73,7 @@ namespace RenreVo
         }
     }
 
-    public class ActionQueue
+    public partial class ActionQueue
     {
         private unsafe global::ActionQueue* mActionQueue;
 
@@ -132,7 +171,7 @@ namespace RenreVo
             {
                 // CurrentAction reads a stored value directly, whereas PendingAction below asks
                 // Module1.kao; both go through Action.Wrap.
-                return Action.Wrap(*(int*)((nint)mActionQueue + 96));
+                return Action.Wrap(*(global::Action**)((nint)mActionQueue + 96));
             }
         }
 
@@ -173,6 +212,54 @@ namespace RenreVo
             return;
         }
 
+        /// <summary>
+        /// Finishes the pending action, does action and puts it on the queue under name, so that
+        /// Undo reverses it; it then stays pending until the next action or a finish.
+        /// </summary>
+        public unsafe void Perform(string name, Action action)
+        {
+            Module1.ActionQueuePerform(mActionQueue, name, action.Unwrap());
+        }
+
+        /// <summary>
+        /// Takes the pending action off the queue and performs action in its place, so that the
+        /// two undo as one step.
+        /// </summary>
+        public unsafe void ReplacePendingAction(string name, Action action)
+        {
+            Module1.ActionQueueReplacePending(mActionQueue, name, action.Unwrap(), null);
+        }
+
+        /// <summary>
+        /// As above, when filter takes the pending action; otherwise action is simply performed.
+        /// </summary>
+        public unsafe void ReplacePendingAction(string name, Action action, ActionFilter filter)
+        {
+            Module1.ActionQueueReplacePending(mActionQueue, name, action.Unwrap(), filter.Unwrap());
+        }
+
+        /// <summary>
+        /// The name of the action Undo would reverse, or null when there is none.
+        /// </summary>
+        public unsafe string CurrentUndoActionName
+        {
+            get
+            {
+                return Module1.ActionQueueUndoName(mActionQueue);
+            }
+        }
+
+        /// <summary>
+        /// The name of the action Redo would do again, or null when there is none.
+        /// </summary>
+        public unsafe string CurrentRedoActionName
+        {
+            get
+            {
+                return Module1.ActionQueueRedoName(mActionQueue);
+            }
+        }
+
         internal unsafe global::ActionQueue* Unwrap()
         {
             return mActionQueue;
@@ -182,6 +269,36 @@ namespace RenreVo
     public abstract partial class Memento
     {
         private unsafe ProxyMemento* mMemento;
+
+        public unsafe Memento()
+        {
+            mMemento = null;
+            Memento.ProxyMemento* proxy;
+            Memento.ProxyMemento* proxyMemento;
+            bool constructed;
+            proxy = ((Memento.ProxyMemento*)(Module.@new(((uint)12))));
+            constructed = false;
+            try
+            {
+                if ((proxy != null))
+                {
+                    proxyMemento = Module.dbg(proxy, this);
+                }
+                else
+                {
+                    proxyMemento = null;
+                }
+                constructed = true;
+            }
+            finally
+            {
+                if (!(constructed))
+                {
+                    Module.delete(((void*)(proxy)));
+                }
+            }
+            mMemento = proxyMemento;
+        }
 
         public abstract void Restore();
 
@@ -209,6 +326,96 @@ namespace RenreVo
             mProxyAction = null;
             mDeleteProxyAction = false;
             return;
+        }
+
+        public unsafe Action()
+        {
+            mAction = null;
+            mProxyAction = null;
+            mDeleteProxyAction = true;
+            Action.ProxyAction* proxy;
+            Action.ProxyAction* proxyAction;
+            bool constructed;
+            proxy = ((Action.ProxyAction*)(Module.@new(((uint)12))));
+            constructed = false;
+            try
+            {
+                if ((proxy != null))
+                {
+                    proxyAction = Module.dbk(proxy, this);
+                }
+                else
+                {
+                    proxyAction = null;
+                }
+                constructed = true;
+            }
+            finally
+            {
+                if (!(constructed))
+                {
+                    Module.delete(((void*)(proxy)));
+                }
+            }
+            mProxyAction = proxyAction;
+        }
+
+        /// <summary>
+        /// Called once when the queue performs the action.
+        /// </summary>
+        public virtual void Do()
+        {
+        }
+
+        /// <summary>
+        /// Reverses Do.
+        /// </summary>
+        public virtual void Undo()
+        {
+        }
+
+        /// <summary>
+        /// Does the action again after Undo; by default the same as Do.
+        /// </summary>
+        public virtual void Redo()
+        {
+            Do();
+        }
+
+        /// <summary>
+        /// Called when the action leaves the queue done, so it can never be undone any more.
+        /// </summary>
+        public virtual void Commit()
+        {
+        }
+
+        /// <summary>
+        /// Called when the action leaves the queue undone, so it can never be redone any more.
+        /// </summary>
+        public virtual void Rollback()
+        {
+        }
+
+        /// <summary>
+        /// Called when the action stops being the pending one, with the action that is about to be
+        /// performed after it, or null when the queue is only finishing.
+        /// </summary>
+        public virtual void Finish(ActionQueue queue, Action newAction)
+        {
+        }
+
+        /// <summary>
+        /// The managed action behind a native one: the action itself for a proxy, else a new
+        /// wrapper; null stays null.
+        /// </summary>
+        internal static unsafe Action Wrap(global::Action* action)
+        {
+            if (action == null)
+            {
+                return null;
+            }
+            Action managed = Module1.ProxyActionTarget(action);
+            return managed ?? new Action(action);
         }
 
         /// <summary>

@@ -97,6 +97,8 @@ namespace RenreVo
             return mAppointment;
         }
 
+        private unsafe Appointment(AppointmentRecord* appt) { mAppointment = appt; ((RefcountedObject*)mAppointment)->addRef(); }
+
         private unsafe AppointmentRecord *mAppointment;
     }
 }

@@ -144,6 +144,12 @@ namespace Raltenex.Palm
 		
 		public uint PalmID() { return mPalmUserID; }
 		
+		public static short Count {
+			get {
+				return User_GetCount();
+			}
+		}
+		
 		private uint mPalmUserID;
 	}
 }

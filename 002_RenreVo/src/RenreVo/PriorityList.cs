@@ -5,7 +5,7 @@
  */
 namespace RenreVo 
 {
-  public class PriorityList : IStorableObject
+  public partial class PriorityList : IStorableObject
   {
       public unsafe PriorityList(Context context) 
       {

@@ -231,11 +231,11 @@ namespace RenreVo
 
         unsafe internal static Wish Wrap(global::Wish* wish)
         {
-            // Reads a 32-bit value four bytes into the native Wish object; a zero there means
-            // there is no record, and the method returns null.
-            uint wishRecordOffset = *(uint *)((IntPtr)wish + 4);
+            // Reads the record pointer of the native Wish object; a null there means there is no
+            // record, and the method returns null.
+            WishRecord* wishRecordOffset = wish->mRecord;
 
-            return (wishRecordOffset != 0) ? (new Wish(wishRecordOffset)) : null;
+            return (wishRecordOffset != null) ? (new Wish(wishRecordOffset)) : null;
         }
 
         unsafe internal static Wish Wrap(WishRecord* wish)
