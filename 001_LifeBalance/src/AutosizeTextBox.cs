@@ -176,5 +176,32 @@ namespace Life_Balance
 			// cool nifty, chain mouse wheel events to WishLists who are our parents
 			((WishList) Parent).OnMouseWheelPassThru (e);
 		}
+
+		// lets the owner claim keys, such as Ctrl+arrows, that would otherwise be dialog keys
+		public delegate void IsInputKeyDelegate (object sender, IsInputKeyEventArgs args);
+
+		// keyData is the key asked about; isInputKey starts as the box's own answer and is what
+		// the box returns after the handlers have run
+		public class IsInputKeyEventArgs : EventArgs
+		{
+			public Keys keyData;
+			public bool isInputKey;
+
+			public IsInputKeyEventArgs (Keys keyData, bool isInputKey)
+			{
+				this.keyData = keyData;
+				this.isInputKey = isInputKey;
+			}
+		}
+
+		public event IsInputKeyDelegate OnIsInputKey;
+
+		protected override bool IsInputKey ( Keys keyData )
+		{
+			IsInputKeyEventArgs args = new IsInputKeyEventArgs (keyData, base.IsInputKey (keyData));
+			if (OnIsInputKey != null)
+				OnIsInputKey (this, args);
+			return args.isInputKey;
+		}
 	}
 }

@@ -966,27 +966,6 @@ namespace Life_Balance
 		}
 
 		/// <summary>
-		/// Opens a path half a second later through a TimerHelper, so the open runs after the file
-		/// dialog's handler has returned. The helper's Owner points back at the opener.
-		/// </summary>
-		private class LBFormOpener
-		{
-			public LBFormOpener(string pathname) {
-				mPathname = pathname;
-				TimerHelper helper = new TimerHelper();
-				helper.Owner = this;
-				helper.Expired = new ExpiredDelegate(OpenDocument);
-				helper.SetAlarm(0.5);
-			}
-
-			void OpenDocument() {
-				LifeBalanceApplication.Shared.OpenDocument(mPathname);
-			}
-
-			string mPathname;
-		}
-
-		/// <summary>
 		/// A ".lbd" path already open in another window brings that window forward instead. The
 		/// match is exact string equality, so "C:\a.lbd" and "c:\A.lbd" count as different files.
 		/// All other paths, including exchange files, are always opened anew.

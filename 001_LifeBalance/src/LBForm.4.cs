@@ -17,7 +17,6 @@ using System.Text;
 using System.IO;
 
 using RenreVo;
-using LBException = RenreVo.Exception;
 
 namespace Life_Balance {
 public partial class LBForm : System.Windows.Forms.Form, IStorableObject

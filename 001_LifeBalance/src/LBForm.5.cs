@@ -17,7 +17,7 @@ using System.Drawing.Printing;
 using System.Windows.Forms;
 using System.ComponentModel;
 using RenreVo;
-using ConduitMonitor;
+using static ConduitMonitor;
 
 namespace Life_Balance
 {

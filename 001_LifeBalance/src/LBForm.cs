@@ -11,8 +11,7 @@ using System.Drawing;
 using System.Collections;
 using System.ComponentModel;
 using System.Windows.Forms;
-using ConduitMonitor;
-using ConduitMonitor.iPhone;
+using static ConduitMonitor;
 
 namespace Life_Balance
 {
@@ -253,8 +252,6 @@ namespace Life_Balance
 		
 		#endregion Places Submenu
 
-		public delegate void NoteIconClickedHandler(object sender, NoteIconEventArgs e);
-		public delegate void DueDateClickedHandler(object sender, DueDateEventArgs e);
 
 		public event NoteIconClickedHandler NoteIconClicked;
 		public event DueDateClickedHandler DueDateClicked;

@@ -10,7 +10,7 @@ using System.Resources;
 using System.Windows.Forms;
 
 using RenreVo;
-using ConduitMonitor;
+using static ConduitMonitor;
 
 namespace Life_Balance
 {

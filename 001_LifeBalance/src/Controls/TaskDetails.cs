@@ -41,7 +41,7 @@ namespace Life_Balance.Controls
 		private System.Windows.Forms.TrackBar importanceBar;
 		private System.Windows.Forms.Label valueLabel;
 		private System.Windows.Forms.Label placeLabel;
-		private Life_Balance.Controls.PlacePopup placePopup;
+		private Life_Balance.PlacePopup placePopup;
 		private System.Windows.Forms.Label toPlaceIcon;
 		private System.Windows.Forms.Label happensLabel;
 		private System.Windows.Forms.Label dateLabel;
@@ -61,7 +61,7 @@ namespace Life_Balance.Controls
 		private System.Windows.Forms.Label timeLabel;
 		private System.Windows.Forms.DateTimePicker datePicker;
 		private System.Windows.Forms.DateTimePicker timePicker;
-		private Life_Balance.Controls.NextPopup nextPopup;
+		private Life_Balance.NextPopup nextPopup;
 		private System.Windows.Forms.Button calendarAddBtn;
 		private System.Windows.Forms.Button calendarOpenBtn;
 		private System.Windows.Forms.Label appointmentLink;
@@ -531,7 +531,7 @@ namespace Life_Balance.Controls
 			this.isLabel = new System.Windows.Forms.Label();
 			this.valueLabel = new System.Windows.Forms.Label();
 			this.toPlaceIcon = new System.Windows.Forms.Label();
-			this.placePopup = new Life_Balance.Controls.PlacePopup();
+			this.placePopup = new Life_Balance.PlacePopup();
 			this.toParentIcon = new System.Windows.Forms.Label();
 			this.parentLabel = new System.Windows.Forms.Label();
 			this.nameLabel = new System.Windows.Forms.Label();
@@ -544,7 +544,7 @@ namespace Life_Balance.Controls
 			this.datePicker = new System.Windows.Forms.DateTimePicker();
 			this.timePicker = new System.Windows.Forms.DateTimePicker();
 			this.calendarAddBtn = new System.Windows.Forms.Button();
-			this.nextPopup = new Life_Balance.Controls.NextPopup();
+			this.nextPopup = new Life_Balance.NextPopup();
 			this.appointmentLink = new System.Windows.Forms.Label();
 			this.calendarOpenBtn = new System.Windows.Forms.Button();
 			this.everyDuration = new Life_Balance.Controls.DurationPicker();

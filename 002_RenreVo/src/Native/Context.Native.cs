@@ -7,7 +7,7 @@ using System;
 using System.Runtime.InteropServices;
 
 [StructLayout(LayoutKind.Sequential)]
-public unsafe struct Context
+internal unsafe struct Context
 {
     internal LBWindowsPlatform.String mData;
     internal double mRebalanceWeight;
@@ -26,6 +26,7 @@ public unsafe struct Context
         internal static AppointmentMonitorRepeater* CtorRaw(AppointmentMonitorRepeater* raw, RenreVo.Context context)
         {
             LBWindowsPlatform.String.Assign(&raw->mContext, context);
+            ContextData.Of(context.Unwrap()).mAppointmentMonitors.Add((IntPtr)raw);
             return raw;
         }
     }
@@ -39,6 +40,7 @@ public unsafe struct Context
         internal static ContextMonitorRepeater* CtorRaw(ContextMonitorRepeater* raw, RenreVo.Context context)
         {
             LBWindowsPlatform.String.Assign(&raw->mContext, context);
+            ContextData.Of(context.Unwrap()).mContextMonitors.Add((IntPtr)raw);
             return raw;
         }
     }
@@ -52,6 +54,7 @@ public unsafe struct Context
         internal static PlaceMonitorRepeater* CtorRaw(PlaceMonitorRepeater* raw, RenreVo.Context context)
         {
             LBWindowsPlatform.String.Assign(&raw->mContext, context);
+            ContextData.Of(context.Unwrap()).mPlaceMonitors.Add((IntPtr)raw);
             return raw;
         }
     }
@@ -65,6 +68,7 @@ public unsafe struct Context
         internal static WishMonitorRepeater* CtorRaw(WishMonitorRepeater* raw, RenreVo.Context context)
         {
             LBWindowsPlatform.String.Assign(&raw->mContext, context);
+            ContextData.Of(context.Unwrap()).mWishMonitors.Add((IntPtr)raw);
             return raw;
         }
     }
@@ -92,7 +96,7 @@ public unsafe struct Context
 /// <summary>
 /// The context seen as the document's preferences.
 /// </summary>
-public unsafe struct LifeBalancePrefs
+internal unsafe struct LifeBalancePrefs
 {
     public enum FieldType
     {
@@ -101,28 +105,69 @@ public unsafe struct LifeBalancePrefs
         kNotesField = 2
     }
 
+    /// <summary>The length of the trial that starts when a document is created.</summary>
+    internal static readonly TimeSpan kTrialPeriod = TimeSpan.FromDays(30);
+
+    private static readonly Random sRandom = new Random();
+
+    /// <summary>A random 64-bit number, as new context identifiers are made of.</summary>
     internal static ulong getRandomNumber(LifeBalancePrefs* prefs)
     {
-        throw new NotImplementedException("LifeBalancePrefs.getRandomNumber");
+        byte[] bytes = new byte[8];
+        lock (sRandom)
+        {
+            sRandom.NextBytes(bytes);
+        }
+        return BitConverter.ToUInt64(bytes, 0);
     }
 
+    /// <summary>
+    /// The major features (new tasks, exchange files, the to-do order) are on while the document
+    /// is in its trial, counted from its creation time.
+    /// </summary>
     internal static bool majorFeaturesAreEnabled(Context* context)
     {
-        throw new NotImplementedException("LifeBalancePrefs.majorFeaturesAreEnabled");
+        return DateTime.Now < ContextData.Of(context).mCreationTime + kTrialPeriod;
     }
 
+    /// <summary>Clears the selection, telling the wrappers what was deselected.</summary>
     internal static void deselect(Context* context)
     {
-        throw new NotImplementedException("LifeBalancePrefs.deselect");
+        ContextData.Of(context).Deselect();
     }
 
+    /// <summary>True when a sync left other versions of some place to choose from.</summary>
     internal static bool hasPlaceAnnotations(Context* context)
     {
-        throw new NotImplementedException("LifeBalancePrefs.hasPlaceAnnotations");
+        ContextData data = ContextData.Of(context);
+        foreach (IntPtr place in data.mPlaces)
+        {
+            if (data.HasAnnotations(place))
+            {
+                return true;
+            }
+        }
+        return false;
     }
 
+    /// <summary>Gives the context a new random identifier.</summary>
     internal static void generateNewContextID(Context* context)
     {
-        throw new NotImplementedException("LifeBalancePrefs.generateNewContextID");
+        context->mContextID = getRandomNumber((LifeBalancePrefs*)context);
+    }
+}
+
+internal static unsafe partial class NativeMethods
+{
+    /// <summary>A new, empty desktop context with a new identifier and its undo queue.</summary>
+    internal static Context* desktop_context_construct()
+    {
+        Context* context = (Context*)NativeHeap.New((uint)sizeof(Context));
+        LBWindowsPlatform.String.Assign(&context->mData, new ContextData(context));
+        context->mRebalanceWeight = 0.5;
+        context->mSelectedField = LifeBalancePrefs.FieldType.kNoField;
+        Module1.kac(&context->mActionQueue, 100);
+        LifeBalancePrefs.generateNewContextID(context);
+        return context;
     }
 }

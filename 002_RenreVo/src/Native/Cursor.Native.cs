@@ -1,15 +1,65 @@
 /*
  * The native cursors over the wish tree (the outline, the to-do list and the accomplishments),
- * the outline's visibility state and the to-do list's priority list.
+ * the outline's visibility state and the to-do list's priority list. A cursor keeps the list of
+ * wishes it shows and its position in a managed State reached through mState; the context tells
+ * every cursor over it to recompute that list whenever the wishes change, and the cursor then
+ * tells its managed wrapper through the monitor proxy.
  */
 using System;
+using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
 /// <summary>A native cursor: its list of wishes lives in a managed object reached through mState.</summary>
 [StructLayout(LayoutKind.Sequential)]
-public unsafe struct WishCursor
+internal unsafe struct WishCursor
 {
     internal LBWindowsPlatform.String mState;
+
+    internal enum Kind
+    {
+        Visible, Priority, Accomplishments
+    }
+
+    internal sealed class State
+    {
+        internal Kind mKind;
+        internal Context* mContext;
+        internal List<IntPtr> mWishes = new List<IntPtr>();
+        internal int mIndex;
+        internal IntPtr mMonitor;
+        internal int mMaxLevel;
+        internal WishVisibility* mVisibility;
+        internal PriorityList* mPriorityList;
+        internal PlaceRecord* mPlace;
+        internal bool mIncludeClosed;
+        internal WishRecord* mSection;
+    }
+
+    internal static State StateOf(WishCursor* cursor)
+    {
+        return (State)LBWindowsPlatform.String.Target(&cursor->mState);
+    }
+
+    /// <summary>A new cursor of kind over context, registered with the context for changes.</summary>
+    internal static WishCursor* New(Context* context, Kind kind, int size)
+    {
+        WishCursor* cursor = (WishCursor*)NativeHeap.New((uint)size);
+        State state = new State();
+        state.mKind = kind;
+        state.mContext = context;
+        LBWindowsPlatform.String.Assign(&cursor->mState, state);
+        ContextData.Of(context).mCursors.Add((IntPtr)cursor);
+        return cursor;
+    }
+
+    /// <summary>Unregisters the cursor from its context and frees it.</summary>
+    internal static void Delete(WishCursor* cursor)
+    {
+        State state = StateOf(cursor);
+        ContextData.Of(state.mContext).mCursors.Remove((IntPtr)cursor);
+        LBWindowsPlatform.String.ReleaseHandle(&cursor->mState);
+        NativeHeap.Delete(cursor);
+    }
 }
 
 /// <summary>The outline's cursor: the wishes its visibility shows, down to a maximum level.</summary>
@@ -19,20 +69,91 @@ internal unsafe struct VisibleWishCursor
     internal WishCursor mCursor;
     internal WishRecord* current;
 
-    internal void SetMaxLevel(int maxLevel) { throw new NotImplementedException("VisibleWishCursor.SetMaxLevel"); }
-    internal bool DisplayCollapsed(WishRecord* wish) { throw new NotImplementedException("VisibleWishCursor.DisplayCollapsed"); }
-    internal bool HasVisibleChildren(WishRecord* wish) { throw new NotImplementedException("VisibleWishCursor.HasVisibleChildren"); }
+    internal void SetMaxLevel(int maxLevel)
+    {
+        fixed (VisibleWishCursor* self = &this)
+        {
+            WishCursor.StateOf(&self->mCursor).mMaxLevel = maxLevel;
+            NativeMethods.wish_cursor_refresh(&self->mCursor);
+        }
+    }
+
+    /// <summary>True when the wish has children that its visibility hides.</summary>
+    internal bool DisplayCollapsed(WishRecord* wish)
+    {
+        fixed (VisibleWishCursor* self = &this)
+        {
+            WishCursor.State state = WishCursor.StateOf(&self->mCursor);
+            return wish != null && Module.gll(wish) && WishVisibility.IsCollapsed(state.mVisibility, wish);
+        }
+    }
+
+    /// <summary>True when the wish has existing children that are shown.</summary>
+    internal bool HasVisibleChildren(WishRecord* wish)
+    {
+        fixed (VisibleWishCursor* self = &this)
+        {
+            WishCursor.State state = WishCursor.StateOf(&self->mCursor);
+            return Module.gll(wish) && !WishVisibility.IsCollapsed(state.mVisibility, wish) && wish->Wish.mLevel < state.mMaxLevel;
+        }
+    }
 }
 
-/// <summary>Which sections of the outline are collapsed.</summary>
+/// <summary>Which sections of the outline are collapsed, as the set of collapsed wishes' identifiers.</summary>
 [StructLayout(LayoutKind.Sequential)]
 internal unsafe struct WishVisibility
 {
     internal LBWindowsPlatform.String mState;
+    internal Context* mContext;
 
-    internal void CollapseAll() { throw new NotImplementedException("WishVisibility.CollapseAll"); }
-    internal void ExpandAll() { throw new NotImplementedException("WishVisibility.ExpandAll"); }
-    internal void Set(WishVisibility* other) { throw new NotImplementedException("WishVisibility.Set"); }
+    internal static HashSet<ulong> Collapsed(WishVisibility* visibility)
+    {
+        return (HashSet<ulong>)LBWindowsPlatform.String.Target(&visibility->mState);
+    }
+
+    internal static bool IsCollapsed(WishVisibility* visibility, WishRecord* wish)
+    {
+        return visibility != null && Collapsed(visibility).Contains(wish->mID);
+    }
+
+    /// <summary>Collapses every wish that has children.</summary>
+    internal void CollapseAll()
+    {
+        fixed (WishVisibility* self = &this)
+        {
+            HashSet<ulong> collapsed = Collapsed(self);
+            foreach (IntPtr p in ContextData.Of(mContext).mWishes)
+            {
+                if (Module.gll((WishRecord*)p))
+                {
+                    collapsed.Add(((WishRecord*)p)->mID);
+                }
+            }
+            ContextData.Of(mContext).ChangedCursors();
+        }
+    }
+
+    /// <summary>Expands every wish.</summary>
+    internal void ExpandAll()
+    {
+        fixed (WishVisibility* self = &this)
+        {
+            Collapsed(self).Clear();
+            ContextData.Of(mContext).ChangedCursors();
+        }
+    }
+
+    /// <summary>Takes the collapsed set of other.</summary>
+    internal void Set(WishVisibility* other)
+    {
+        fixed (WishVisibility* self = &this)
+        {
+            HashSet<ulong> collapsed = Collapsed(self);
+            collapsed.Clear();
+            collapsed.UnionWith(Collapsed(other));
+            ContextData.Of(mContext).ChangedCursors();
+        }
+    }
 }
 
 /// <summary>The to-do order of a context's wishes.</summary>
@@ -40,6 +161,12 @@ internal unsafe struct WishVisibility
 internal unsafe struct PriorityList
 {
     internal LBWindowsPlatform.String mState;
+    internal Context* mContext;
+
+    internal static List<IntPtr> Order(PriorityList* list)
+    {
+        return (List<IntPtr>)LBWindowsPlatform.String.Target(&list->mState);
+    }
 }
 
 namespace RenreVo
@@ -57,35 +184,158 @@ namespace RenreVo
 
 internal static unsafe partial class Module
 {
-    /// <summary>Builds the monitor proxy of a managed cursor.</summary>
+    /// <summary>Builds the monitor proxy of a managed cursor and attaches it to the native cursor.</summary>
     internal static RenreVo.WishCursor.WishCursorMonitorProxy* dnv(RenreVo.WishCursor.WishCursorMonitorProxy* proxy, RenreVo.WishCursor cursor)
     {
         LBWindowsPlatform.String.Assign(&proxy->mCursor, cursor);
+        if (cursor.Unwrap() != null)
+        {
+            WishCursor.StateOf(cursor.Unwrap()).mMonitor = (IntPtr)proxy;
+        }
         return proxy;
     }
 
-    internal static ushort ggf(WishCursor* cursor) { throw new NotImplementedException("Module.ggf"); }
+    /// <summary>The position of the cursor in its list.</summary>
+    internal static ushort ggf(WishCursor* cursor)
+    {
+        return (ushort)WishCursor.StateOf(cursor).mIndex;
+    }
 }
 
 internal static unsafe partial class Module1
 {
-    internal static WishVisibility* gto(WishVisibility* storage, WishVisibility* other) { throw new NotImplementedException("Module1.gto"); }
-    internal static WishVisibility* gto(WishVisibility* storage, Context* context) { throw new NotImplementedException("Module1.gto"); }
+    /// <summary>Builds a visibility in storage with the collapsed set of other.</summary>
+    internal static WishVisibility* gto(WishVisibility* storage, WishVisibility* other)
+    {
+        storage->mContext = other->mContext;
+        LBWindowsPlatform.String.Assign(&storage->mState, new HashSet<ulong>(WishVisibility.Collapsed(other)));
+        return storage;
+    }
+
+    /// <summary>Builds the visibility of a context in storage, with every section collapsed.</summary>
+    internal static WishVisibility* gto(WishVisibility* storage, Context* context)
+    {
+        storage->mContext = context;
+        LBWindowsPlatform.String.Assign(&storage->mState, new HashSet<ulong>());
+        storage->CollapseAll();
+        return storage;
+    }
 }
 
 internal static unsafe partial class NativeMethods
 {
-    internal static PriorityList* priority_list_construct(PriorityList* memory, Context* context) { throw new NotImplementedException("NativeMethods.priority_list_construct"); }
-}
+    /// <summary>Recomputes the cursor's list, keeps it on the same wish where it can, and tells its wrapper.</summary>
+    internal static void wish_cursor_refresh(WishCursor* cursor)
+    {
+        WishCursor.State state = WishCursor.StateOf(cursor);
+        IntPtr current = state.mIndex < state.mWishes.Count ? state.mWishes[state.mIndex] : IntPtr.Zero;
+        ContextData data = ContextData.Of(state.mContext);
+        List<IntPtr> wishes = new List<IntPtr>();
+        switch (state.mKind)
+        {
+            case WishCursor.Kind.Visible:
+                int hiddenBelow = int.MaxValue;
+                foreach (IntPtr p in data.mWishes)
+                {
+                    WishRecord* w = (WishRecord*)p;
+                    if (!WishRecord.Exists(w))
+                    {
+                        continue;
+                    }
+                    if (w->Wish.mLevel > hiddenBelow)
+                    {
+                        continue;
+                    }
+                    hiddenBelow = int.MaxValue;
+                    if (w->Wish.mLevel <= state.mMaxLevel)
+                    {
+                        wishes.Add(p);
+                    }
+                    if (WishVisibility.IsCollapsed(state.mVisibility, w))
+                    {
+                        hiddenBelow = w->Wish.mLevel;
+                    }
+                }
+                break;
+            case WishCursor.Kind.Priority:
+                wishes = PriorityOrder.Filter(state.mContext, PriorityList.Order(state.mPriorityList), state.mPlace, state.mIncludeClosed);
+                break;
+            case WishCursor.Kind.Accomplishments:
+                wishes = PriorityOrder.Accomplishments(state.mContext, state.mSection);
+                break;
+        }
+        state.mWishes = wishes;
+        int index = wishes.IndexOf(current);
+        state.mIndex = index >= 0 ? index : Math.Max(0, Math.Min(state.mIndex, wishes.Count - 1));
+        if (state.mMonitor != IntPtr.Zero)
+        {
+            RenreVo.WishCursor managed = (RenreVo.WishCursor)LBWindowsPlatform.String.Target(&((RenreVo.WishCursor.WishCursorMonitorProxy*)state.mMonitor)->mCursor);
+            managed.broadcast_OnCursorChanged();
+        }
+    }
 
-internal static unsafe partial class NativeMethods
-{
-    internal static ushort wish_cursor_count(WishCursor* cursor) { throw new NotImplementedException("NativeMethods.wish_cursor_count"); }
-    internal static WishRecord* wish_cursor_current(WishCursor* cursor) { throw new NotImplementedException("NativeMethods.wish_cursor_current"); }
-    internal static WishRecord* wish_cursor_move(WishCursor* cursor, int step) { throw new NotImplementedException("NativeMethods.wish_cursor_move"); }
-    internal static WishRecord* wish_cursor_goto_id(WishCursor* cursor, ulong id) { throw new NotImplementedException("NativeMethods.wish_cursor_goto_id"); }
-    internal static WishRecord* wish_cursor_goto_index(WishCursor* cursor, int index) { throw new NotImplementedException("NativeMethods.wish_cursor_goto_index"); }
-    internal static bool wish_cursor_contains(WishCursor* cursor, WishRecord* wish) { throw new NotImplementedException("NativeMethods.wish_cursor_contains"); }
+    internal static ushort wish_cursor_count(WishCursor* cursor)
+    {
+        return (ushort)WishCursor.StateOf(cursor).mWishes.Count;
+    }
+
+    internal static WishRecord* wish_cursor_current(WishCursor* cursor)
+    {
+        WishCursor.State state = WishCursor.StateOf(cursor);
+        return state.mIndex < state.mWishes.Count ? (WishRecord*)state.mWishes[state.mIndex] : null;
+    }
+
+    /// <summary>Steps the cursor; past either end it stays put and answers null.</summary>
+    internal static WishRecord* wish_cursor_move(WishCursor* cursor, int step)
+    {
+        WishCursor.State state = WishCursor.StateOf(cursor);
+        int index = state.mIndex + step;
+        if (index < 0 || index >= state.mWishes.Count)
+        {
+            return null;
+        }
+        state.mIndex = index;
+        return (WishRecord*)state.mWishes[index];
+    }
+
+    /// <summary>Moves to the wish with identifier id; null when the cursor does not hold it.</summary>
+    internal static WishRecord* wish_cursor_goto_id(WishCursor* cursor, ulong id)
+    {
+        WishCursor.State state = WishCursor.StateOf(cursor);
+        for (int i = 0; i < state.mWishes.Count; i++)
+        {
+            if (((WishRecord*)state.mWishes[i])->mID == id)
+            {
+                state.mIndex = i;
+                return (WishRecord*)state.mWishes[i];
+            }
+        }
+        return null;
+    }
+
+    internal static WishRecord* wish_cursor_goto_index(WishCursor* cursor, int index)
+    {
+        WishCursor.State state = WishCursor.StateOf(cursor);
+        if (index < 0 || index >= state.mWishes.Count)
+        {
+            return null;
+        }
+        state.mIndex = index;
+        return (WishRecord*)state.mWishes[index];
+    }
+
+    internal static bool wish_cursor_contains(WishCursor* cursor, WishRecord* wish)
+    {
+        return WishCursor.StateOf(cursor).mWishes.Contains((IntPtr)wish);
+    }
+
+    internal static PriorityList* priority_list_construct(PriorityList* memory, Context* context)
+    {
+        memory->mContext = context;
+        LBWindowsPlatform.String.Assign(&memory->mState, new List<IntPtr>());
+        return memory;
+    }
+
     internal static bool priority_list_read_slot(PriorityList* list, DataInputStream* stream, uint code, uint length) { throw new NotImplementedException("NativeMethods.priority_list_read_slot"); }
     internal static void priority_list_write_slots(PriorityList* list, DataOutputStream* stream) { throw new NotImplementedException("NativeMethods.priority_list_write_slots"); }
     internal static bool wish_visibility_read_slot(WishVisibility* visibility, DataInputStream* stream, uint code, uint length) { throw new NotImplementedException("NativeMethods.wish_visibility_read_slot"); }

@@ -99,3 +99,8 @@ internal static unsafe partial class NativeMethods
         return locator->mTotalHeight;
     }
 }
+
+internal static unsafe partial class NativeMethods
+{
+    internal static void desktop_context_save(Context* context, RenreVo.DesktopContext document, string filename) { throw new NotImplementedException("NativeMethods.desktop_context_save"); }
+}

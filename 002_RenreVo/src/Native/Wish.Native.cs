@@ -1,8 +1,12 @@
 /*
- * The native wish records: a wish record holds the fields the Wish wrapper reads by name, and a
- * native Wish is a handle to a record. Records are reference counted.
+ * The native wish records. A context keeps its wishes in one list in outline order: each record
+ * holds its level (1 for a top-level task), so a task's section is the task and the records after
+ * it with a deeper level. A record stays in the list when its section is deleted or archived, with
+ * its existence changed, so that undo can bring it back. Strings live in handle slots; times are
+ * kept as ticks. The fields the Wish wrapper reads by name are in WishData.
  */
 using System;
+using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
 /// <summary>A counted reference to a native record.</summary>
@@ -34,6 +38,19 @@ internal unsafe struct WishRecord
 {
     internal RefcountedObject mRefcount;
     internal WishData Wish;
+    internal Context* mContext;
+    internal ulong mID;
+    internal int mExistence;
+    internal uint mModificationStamp;
+    internal LBWindowsPlatform.String mName;
+    internal LBWindowsPlatform.String mNotes;
+    internal LBWindowsPlatform.String mCompletions;
+    internal PlaceRecord* mPlace;
+    internal long mLastDone;
+    internal long mScheduledTime;
+    internal long mPeriod;
+    internal long mLeadTime;
+    internal long mDueDate;
 
     /// <summary>The wish's own fields.</summary>
     [StructLayout(LayoutKind.Sequential)]
@@ -50,6 +67,58 @@ internal unsafe struct WishRecord
         internal int mWasSpawned;
         internal int mDueFlag;
     }
+
+    /// <summary>The times the wish was done, oldest first.</summary>
+    internal static List<DateTime> Completions(WishRecord* record)
+    {
+        return (List<DateTime>)LBWindowsPlatform.String.Target(&record->mCompletions);
+    }
+
+    /// <summary>A new record of context at level, named name, with default fields.</summary>
+    internal static WishRecord* New(Context* context, string name, int level)
+    {
+        WishRecord* record = (WishRecord*)NativeHeap.New((uint)sizeof(WishRecord));
+        record->mRefcount.mRefCount = 1;
+        record->mContext = context;
+        record->mID = ContextData.Of(context).NewID();
+        record->Wish.mLevel = level;
+        record->Wish.mWishImportance = 0.5;
+        record->Wish.mEffort = 0.1;
+        record->Wish.mHue = 0;
+        record->mExistence = (int)RenreVo.RecordExistence.Exists;
+        LBWindowsPlatform.String.Assign(&record->mName, name);
+        LBWindowsPlatform.String.Assign(&record->mNotes, "");
+        LBWindowsPlatform.String.Assign(&record->mCompletions, new List<DateTime>());
+        record->mPlace = null;
+        return record;
+    }
+
+    internal static string Name(WishRecord* record)
+    {
+        return (string)LBWindowsPlatform.String.Target(&record->mName);
+    }
+
+    internal static void SetName(WishRecord* record, string name)
+    {
+        LBWindowsPlatform.String.ReleaseHandle(&record->mName);
+        LBWindowsPlatform.String.Assign(&record->mName, name);
+    }
+
+    internal static string Notes(WishRecord* record)
+    {
+        return (string)LBWindowsPlatform.String.Target(&record->mNotes);
+    }
+
+    internal static void SetNotes(WishRecord* record, string notes)
+    {
+        LBWindowsPlatform.String.ReleaseHandle(&record->mNotes);
+        LBWindowsPlatform.String.Assign(&record->mNotes, notes);
+    }
+
+    internal static bool Exists(WishRecord* record)
+    {
+        return record->mExistence == (int)RenreVo.RecordExistence.Exists;
+    }
 }
 
 internal static unsafe partial class Module
@@ -60,24 +129,118 @@ internal static unsafe partial class Module
         record->addRef();
     }
 
-    internal static Context* fdx(WishRecordBase* record) { throw new NotImplementedException("Module.fdx"); }
-    internal static int gli(WishRecord* record) { throw new NotImplementedException("Module.gli"); }
-    internal static bool glj(WishRecord* record) { throw new NotImplementedException("Module.glj"); }
-    internal static void glo(WishRecord* record, Context* context) { throw new NotImplementedException("Module.glo"); }
-    internal static void fep(WishRecordBase* record) { throw new NotImplementedException("Module.fep"); }
-    internal static void glp(WishRecord* record) { throw new NotImplementedException("Module.glp"); }
-    internal static bool gls(WishRecord* record) { throw new NotImplementedException("Module.gls"); }
-    internal static void fdm(WishRecordBase* record, double importance) { throw new NotImplementedException("Module.fdm"); }
-    internal static void fdo(WishRecordBase* record, double effort) { throw new NotImplementedException("Module.fdo"); }
-    internal static void fek(WishRecordBase* record, bool staged) { throw new NotImplementedException("Module.fek"); }
-    internal static bool gll(WishRecord* record) { throw new NotImplementedException("Module.gll"); }
-    internal static void gmp(WishRecord* record) { throw new NotImplementedException("Module.gmp"); }
-    internal static int gmc(WishRecord* record) { throw new NotImplementedException("Module.gmc"); }
-    internal static bool fer(WishRecordBase* record) { throw new NotImplementedException("Module.fer"); }
-    internal static void fdy(WishRecordBase* record) { throw new NotImplementedException("Module.fdy"); }
-}
+    /// <summary>The context a wish belongs to.</summary>
+    internal static Context* fdx(WishRecordBase* record)
+    {
+        return ((WishRecord*)record)->mContext;
+    }
 
-internal static unsafe partial class NativeMethods
-{
-    internal static string wish_name(WishRecord* record) { throw new NotImplementedException("NativeMethods.wish_name"); }
+    /// <summary>How many levels the wish's section spans below and including the wish.</summary>
+    internal static int gli(WishRecord* record)
+    {
+        ContextData data = ContextData.Of(record->mContext);
+        int deepest = record->Wish.mLevel;
+        foreach (IntPtr p in data.Section(record))
+        {
+            WishRecord* w = (WishRecord*)p;
+            if (WishRecord.Exists(w) && w->Wish.mLevel > deepest)
+            {
+                deepest = w->Wish.mLevel;
+            }
+        }
+        return deepest - record->Wish.mLevel + 1;
+    }
+
+    /// <summary>True for a top-level wish.</summary>
+    internal static bool glj(WishRecord* record)
+    {
+        return record->Wish.mLevel == 1;
+    }
+
+    /// <summary>Marks the wish done, or not done again; being done earns its credit now.</summary>
+    internal static void glo(WishRecord* record, Context* context)
+    {
+        ContextData.Of(context).SetDone(record, !record->Wish.mWishIsDone, DateTime.Now);
+    }
+
+    /// <summary>Brings the scheduled time up to date with the schedule and the last time done.</summary>
+    internal static void fep(WishRecordBase* record)
+    {
+        ContextData.UpdateScheduledTime((WishRecord*)record);
+    }
+
+    /// <summary>Clears the scheduled time.</summary>
+    internal static void glp(WishRecord* record)
+    {
+        record->mScheduledTime = 0;
+    }
+
+    /// <summary>True when the wish and every existing wish in its section are done.</summary>
+    internal static bool gls(WishRecord* record)
+    {
+        foreach (IntPtr p in ContextData.Of(record->mContext).Section(record))
+        {
+            WishRecord* w = (WishRecord*)p;
+            if (WishRecord.Exists(w) && !w->Wish.mWishIsDone)
+            {
+                return false;
+            }
+        }
+        return true;
+    }
+
+    internal static void fdm(WishRecordBase* record, double importance)
+    {
+        ((WishRecord*)record)->Wish.mWishImportance = importance;
+        ContextData.Of(((WishRecord*)record)->mContext).ChangedWish((WishRecord*)record, ContextData.WishChange.Importance);
+    }
+
+    internal static void fdo(WishRecordBase* record, double effort)
+    {
+        ((WishRecord*)record)->Wish.mEffort = effort;
+        ContextData.Of(((WishRecord*)record)->mContext).ChangedWish((WishRecord*)record, ContextData.WishChange.Effort);
+    }
+
+    internal static void fek(WishRecordBase* record, bool staged)
+    {
+        ((WishRecord*)record)->Wish.mWishIsStaged = staged;
+        ContextData.Of(((WishRecord*)record)->mContext).ChangedWish((WishRecord*)record, ContextData.WishChange.IsStaged);
+    }
+
+    /// <summary>True when the wish has a child that exists.</summary>
+    internal static bool gll(WishRecord* record)
+    {
+        foreach (IntPtr p in ContextData.Of(record->mContext).Section(record))
+        {
+            if ((WishRecord*)p != record && WishRecord.Exists((WishRecord*)p))
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    /// <summary>Brings a deleted or archived wish's section back into existence.</summary>
+    internal static void gmp(WishRecord* record)
+    {
+        ContextData.Of(record->mContext).SetSectionExistence(record, RenreVo.RecordExistence.Exists);
+    }
+
+    /// <summary>The wish's existence: 0 while it exists.</summary>
+    internal static int gmc(WishRecord* record)
+    {
+        return record->mExistence;
+    }
+
+    /// <summary>True when a sync left other versions of the wish to choose from.</summary>
+    internal static bool fer(WishRecordBase* record)
+    {
+        return ContextData.Of(((WishRecord*)record)->mContext).HasAnnotations((IntPtr)record);
+    }
+
+    /// <summary>Marks the wish as changed now, for sync.</summary>
+    internal static void fdy(WishRecordBase* record)
+    {
+        ((WishRecord*)record)->mModificationStamp = ContextData.Of(((WishRecord*)record)->mContext).NewModificationStamp();
+    }
 }

@@ -2260,7 +2260,7 @@ namespace RenreVo
         /// Raw native context, assigned once in the constructor and dereferenced by every property.
         /// Derived types can reach it directly.
         /// </summary>
-        protected unsafe global::Context* mContext;
+        private protected unsafe global::Context* mContext;
 
         /// <summary>
         /// Created once in the constructor over the queue inside the native context, and returned

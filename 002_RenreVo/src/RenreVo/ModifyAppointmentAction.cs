@@ -7,7 +7,7 @@ namespace RenreVo
 {
     public class ModifyAppointmentAction : Action
     {
-        public unsafe ModifyAppointmentAction(global::ModifyAppointmentAction *action) : base((global::Action*)action) {}
+        internal unsafe ModifyAppointmentAction(global::ModifyAppointmentAction *action) : base((global::Action*)action) {}
 
         public ModifyAppointmentAction() {}
     }

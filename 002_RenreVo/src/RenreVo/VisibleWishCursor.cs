@@ -7,7 +7,7 @@ using System.Runtime.InteropServices;
 
 namespace RenreVo
 {
-	public class VisibleWishCursor : WishCursor
+	public partial class VisibleWishCursor : WishCursor
 	{
 	  	unsafe private VisibleWishCursor( global::WishCursor * cursor ) : base( cursor ) { }
 		unsafe public void SetMaxLevel( int maxLevel )

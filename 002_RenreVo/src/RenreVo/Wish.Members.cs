@@ -9,7 +9,7 @@ namespace RenreVo
         {
             get
             {
-                return NativeMethods.wish_name(mWishRecord);
+                return WishRecord.Name(mWishRecord);
             }
         }
     }

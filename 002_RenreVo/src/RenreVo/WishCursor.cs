@@ -13,10 +13,10 @@ namespace RenreVo
 	public abstract unsafe partial class WishCursor : RenreVo.IWishCursor, System.Collections.IEnumerator
 	{
 		private CursorChangedHandler mCursorChangedHandlers;
-		protected global::WishCursor* mWishCursor;
+		private protected global::WishCursor* mWishCursor;
 		private bool m_BeforeFirst;
 		private WishCursor.WishCursorMonitorProxy* mWishMonitor;
-		unsafe public WishCursor(global::WishCursor* cursor)
+		unsafe private protected WishCursor(global::WishCursor* cursor)
 		{
 			mWishCursor = cursor;
 			m_BeforeFirst = true;

@@ -4,7 +4,7 @@
  */
 namespace RenreVo
 {
-	public class WishPriorityCursor : WishCursor
+	public partial class WishPriorityCursor : WishCursor
 	{
 	  	unsafe private WishPriorityCursor( global::WishCursor * cursor ) : base( cursor ) { }
 	}

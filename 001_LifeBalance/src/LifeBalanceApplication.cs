@@ -1,0 +1,165 @@
+/*
+ * The program's start and the services its windows share. Main shows the splash screen, reopens
+ * the documents that were open when the program last ended (offering to recover unsaved changes
+ * from their autosave files), or opens sample data when there are none; each document opens in
+ * its own window on its own thread, and Main waits for each window to report whether its document
+ * opened. The user's preferences are saved when the program ends.
+ */
+using System;
+using System.Windows.Forms;
+using System.Threading;
+using System.IO;
+
+using RenreVo;
+
+namespace Life_Balance
+{
+	public class LifeBalanceApplication
+	{
+		private static LifeBalanceApplication sShared = new LifeBalanceApplication();
+		private static LBUserPreferences sUserPrefs;
+		private static Thread mSplashThread;
+		private static Mutex mIsRunningMutex;
+		private static int sAttemptedOpenCount;
+		private static int sSuccessfulOpenCount;
+
+		public static LifeBalanceApplication Shared
+		{
+			get { return sShared; }
+		}
+
+		public static LBUserPreferences UserPreferences
+		{
+			get { return sUserPrefs; }
+		}
+
+#region Entry point
+
+		[STAThread]
+		static void Main (string [] args)
+		{
+			ManagedWrapper.minitialize ();
+			ManagedWrapper.RunUnitTests ();
+			ConduitMonitor.DLLInitialize ();
+			if (sUserPrefs == null)
+				sUserPrefs = new LBUserPreferences ();
+			
+			if (LifeBalanceVersion.IsTestBuild && DateTime.Now > LifeBalanceVersion.BetaExpirationDate) {
+				MessageBox.Show (StrUtils.Localized ("This beta copy of Life Balance for Windows has expired.", ""), "Life Balance");
+				return;
+			}
+
+			bool firstInstance = false;
+			mIsRunningMutex = new Mutex (true,
+						      "com.raltenex.life-balance.app-running-mutex."
+						      + SystemInformation.UserName,
+						      out firstInstance);
+
+			if (!firstInstance) {
+				string argument = "";
+				if (args.Length > 0)
+					argument = args [0];
+				ConduitMonitor.BroadcastOpenRunningInstance (argument, SystemInformation.UserName);
+				return;
+			}
+
+			AppDomain.CurrentDomain.ProcessExit += new EventHandler(SaveUserPreferences);
+
+			mSplashThread = new Thread (new ThreadStart (AboutBox.Start));
+			mSplashThread.Name = "About box";
+			mSplashThread.ApartmentState = ApartmentState.STA;
+			mSplashThread.Start ();
+
+			ConduitMonitor.LifeBalanceStarted ();
+
+			if (args.Length > 0) {
+				new LBForm.LBFormOpener (args[0]);
+				return;
+			}
+
+			lock (typeof(LBForm))
+			{
+				sSuccessfulOpenCount = 0;
+				foreach (OpenDocumentInfo info in sUserPrefs.PreviousOpenDocuments) {
+					sAttemptedOpenCount = 0;
+					string openName = info.DocumentPathName;
+					string autoSaveName = info.AutoSavePathName;
+					if (openName == "" && autoSaveName == "")
+						continue;
+					if (autoSaveName != "") {
+						RecoverAutoSaveFile (info);
+					} else
+						new LBForm.LBFormOpener (openName);
+					while (sAttemptedOpenCount == 0)
+						Monitor.Wait(typeof(LBForm));
+				}
+
+				if (sSuccessfulOpenCount == 0)
+					new LBForm.LBFormOpener ("");
+			}
+		}
+
+		static void RecoverAutoSaveFile (OpenDocumentInfo docInfo)
+		{
+			string openName = docInfo.DocumentPathName;
+			string autoSaveName = docInfo.AutoSavePathName;
+			if (autoSaveName == "")
+				return;
+			AutoSaveDialog d = new AutoSaveDialog ();
+			d.Filename = Path.GetFileName (openName);
+			d.ShowDialog ();
+			switch (d.DialogResult) {
+			case DialogResult.Yes:
+				if (openName == "")
+					openName = null;
+				new LBForm.LBFormOpener (autoSaveName, openName, true);
+				break;
+
+			case DialogResult.No:
+				new LBForm.LBFormOpener (openName, openName, false);
+				break;
+
+			case DialogResult.Cancel:
+				Shared.OpenDocumentFailed ();
+				break;
+			}
+		}
+
+		public void OpenDocumentSucceeded (LBForm form)
+		{
+			lock (typeof(LBForm)) {
+				sAttemptedOpenCount++;
+				sSuccessfulOpenCount++;
+				Monitor.Pulse (typeof (LBForm));
+			}
+		}
+
+		public void OpenDocumentFailed ()
+		{
+			lock (typeof(LBForm)) {
+				sAttemptedOpenCount++;
+				Monitor.Pulse (typeof (LBForm));
+			}
+		}
+
+#endregion
+
+		/// <summary>Closes the splash screen once the first window has loaded.</summary>
+		public void CloseSplashScreen ()
+		{
+			AboutBox.Stop ();
+		}
+
+		/// <summary>Shows the settings of the iPhone sync server.</summary>
+		public void ShowIPhoneSyncSettings ()
+		{
+			throw new NotImplementedException ("LifeBalanceApplication.ShowIPhoneSyncSettings");
+		}
+
+		/// <summary>Keeps the list of open documents for the next start.</summary>
+		private static void SaveUserPreferences (object sender, EventArgs e)
+		{
+			sUserPrefs.Save ();
+		}
+	}
+}
