@@ -203,5 +203,28 @@ namespace Life_Balance
 				OnIsInputKey (this, args);
 			return args.isInputKey;
 		}
+
+		// draws text as the box shows it, wrapped to the width of bounds, in the box's font, so a
+		// name drawn in a list breaks its lines where the box that edits it does
+		public void DrawText (Graphics graphics, string text, Rectangle bounds, Color color, bool isPrinting)
+		{
+			using (Brush brush = new SolidBrush (color))
+				graphics.DrawString (text, Font, brush, bounds);
+		}
+
+		// the size text takes when wrapped to the width of size, in the box's font; an empty text
+		// still takes one line
+		public Size MeasureText (Graphics graphics, string text, Size size, bool isPrinting)
+		{
+			SizeF measured = graphics.MeasureString (text.Length == 0 ? " " : text, Font, size.Width);
+			return new Size ((int) Math.Ceiling (measured.Width), (int) Math.Ceiling (measured.Height));
+		}
+
+		// the index of the character at a point in the box, for placing the caret where the user
+		// clicked
+		public int GetSelectionIndexFromPosition (Point where)
+		{
+			return GetCharIndexFromPosition (where);
+		}
 	}
 }

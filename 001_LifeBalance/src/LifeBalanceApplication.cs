@@ -41,6 +41,7 @@ namespace Life_Balance
 			ManagedWrapper.minitialize ();
 			ManagedWrapper.RunUnitTests ();
 			ConduitMonitor.DLLInitialize ();
+			LBApplicationPrefs.CountLaunch ();
 			if (sUserPrefs == null)
 				sUserPrefs = new LBUserPreferences ();
 			

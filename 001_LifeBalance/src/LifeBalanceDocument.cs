@@ -9,6 +9,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
 using System.Windows.Forms;
 
 using RenreVo;
@@ -17,6 +18,8 @@ namespace Life_Balance
 {
 	public class LifeBalanceDocument : DesktopContext
 	{
+		private const	uint kLBWindowSlotCode = 0x43585549;	// 'CXUI'
+
 		public static List<LifeBalanceDocument> OpenDocuments
 		{
 			get
@@ -361,4 +364,24 @@ namespace Life_Balance
 
 		private static List<LifeBalanceDocument>	sOpenDocuments = new List<LifeBalanceDocument>();
 	}
+
+    public class	ObjectWriter
+    {
+	    private SlotWriter      mSlotWriter;
+	    private DataOutputStream  mStream;
+	
+	    public ObjectWriter(DataOutputStream stream, uint code)
+	    {
+		    mSlotWriter = new RenreVo.SlotWriter(stream, code);
+		    mStream = stream;
+	    }
+	    
+	    public void Close()
+	    {
+            BinaryWriter    writer = new BinaryWriter(mStream);
+            writer.Write((UInt32)0);
+            writer.Close();
+		    mSlotWriter.Close();
+	    }
+    }
 }

@@ -170,7 +170,7 @@ namespace Life_Balance
                         // The caution icon sits just right of the colour bar and is centred
                         // vertically in the first line of the wish, not in the whole wrapped
                         // height.
-                        widgetBounds.X += m_ColorBarWidth + m_WidgetMargin;
+                        widgetBounds.X += kColorBarWidth + m_WidgetMargin;
                         widgetBounds.Y += (m_SingleLineHeight - iconHeight) / 2;
                         widgetBounds.Width = iconWidth;
                         widgetBounds.Height = iconHeight;
@@ -189,7 +189,7 @@ namespace Life_Balance
                     // Level 1 has no indent, and each deeper level moves the bullet right by
                     // mIndentPerLevel; with an indent of 14, a level-3 bullet sits 28 pixels right
                     // of a level-1 bullet.
-                    widgetBounds.X += m_ColorBarWidth + m_WidgetMargin + iconWidth + mIndentPerLevel * (w.Level - 1);
+                    widgetBounds.X += kColorBarWidth + m_WidgetMargin + iconWidth + mIndentPerLevel * (w.Level - 1);
                     widgetBounds.Width = m_BulletSize;
                     widgetBounds.Height = m_BulletSize;
                     return true;
@@ -197,7 +197,7 @@ namespace Life_Balance
                     // The checkbox follows the bullet and one margin, so it moves with the indent
                     // as well.
                     widgetBounds.X +=
-                        m_ColorBarWidth + m_WidgetMargin + iconWidth +
+                        kColorBarWidth + m_WidgetMargin + iconWidth +
                         mIndentPerLevel * (w.Level - 1) +
                         m_BulletSize + m_WidgetMargin;
                     widgetBounds.Width = m_CheckBoxWidth;
@@ -208,7 +208,7 @@ namespace Life_Balance
                     // Right.
                     wishRight = widgetBounds.Right;
                     widgetBounds.X +=
-                        m_ColorBarWidth + m_WidgetMargin + iconWidth +
+                        kColorBarWidth + m_WidgetMargin + iconWidth +
                         mIndentPerLevel * (w.Level - 1) +
                         m_BulletSize + m_WidgetMargin +
                         m_CheckBoxWidth + m_WidgetMargin;

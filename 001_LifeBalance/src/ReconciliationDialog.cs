@@ -91,7 +91,7 @@ namespace Life_Balance {
 			this.autosizeTextBox.Location = new System.Drawing.Point(8, 8);
 			this.autosizeTextBox.Name = "autosizeTextBox";
 			this.autosizeTextBox.ReadOnly = true;
-			this.autosizeTextBox.ScrollBars = System.Windows.Forms.ScrollBars.None;
+			this.autosizeTextBox.ScrollBars = System.Windows.Forms.RichTextBoxScrollBars.None;
 			this.autosizeTextBox.Size = new System.Drawing.Size(272, 13);
 			this.autosizeTextBox.TabIndex = 2;
 			this.autosizeTextBox.Text = "";

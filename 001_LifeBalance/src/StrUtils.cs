@@ -66,6 +66,13 @@ namespace Life_Balance {
 		}
 
 		/// <summary>
+		/// Get a localized (translated) version of the string, with no comment for translators.
+		/// </summary>
+		public static string Localized(string english) {
+			return Localized(english, "");
+		}
+
+		/// <summary>
 		/// Convert a days-of-the-week code to a string. Localized.
 		/// </summary>
 		/// <param name="dayOfWeek">one of Appointment.Sunday, Appointment.Monday, ...</param>

@@ -860,7 +860,7 @@ namespace Life_Balance
                         schedule = last = DateTime.MinValue;
                         // The due-date box exists only when the wish has an effective due date.
                         // Without one, the name keeps the space, but clicks there find no widget.
-                        w.GetEffectiveDueDate(out schedule, out last);
+                        w.GetEffectiveDueDate(ref schedule, ref last);
                         if (last != DateTime.MinValue)
                         {
                             // w has a due date
@@ -1002,7 +1002,7 @@ namespace Life_Balance
                         // Asks the context for the next occurrence after the last time the wish
                         // was done. The appointment it reports decides whether a time or "today"
                         // is shown.
-                        DateTime nextOccurrence = m_Context.NextOccurrence(governor, governor.WishLastDone, out governingAppt);
+                        DateTime nextOccurrence = m_Context.NextOccurrence(governor, governor.WishLastDone, ref governingAppt);
                         if (nextOccurrence.Date == now.Date)
                         {
                             if (governingAppt.IsSpecificTime)

@@ -8,7 +8,7 @@ using System.Windows.Forms;
 
 #pragma warning disable 1591
 
-public class ConduitMonitor
+public partial class ConduitMonitor
 {
     public static bool sFileSaved;
 

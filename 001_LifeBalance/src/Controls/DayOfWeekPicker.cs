@@ -53,6 +53,7 @@ namespace Life_Balance.Controls
 				button.TabIndex = day;
 				button.Tag = (Appointment.DaysOfWeek) (1 << day);
 				button.CheckedChanged += new EventHandler(dayButton_CheckedChanged);
+				button.UseVisualStyleBackColor = false;
 
 				mDayButtons[day] = button;
 				Controls.Add(button);
@@ -117,6 +118,7 @@ namespace Life_Balance.Controls
 				foreach (CheckBox button in mDayButtons)
 				{
 					button.Checked = (value & (Appointment.DaysOfWeek) button.Tag) != 0;
+					ShowState(button);
 				}
 				mSetting = false;
 			}
@@ -126,11 +128,22 @@ namespace Life_Balance.Controls
 		#region Event Handlers
 		private void dayButton_CheckedChanged(object sender, EventArgs e)
 		{
+			ShowState((CheckBox) sender);
 			if (mSetting)
 				return;
 
 			if (DaysOfWeekChanged != null)
 				DaysOfWeekChanged(this, EventArgs.Empty);
+		}
+
+		/// <summary>
+		/// A chosen day is drawn in the selection colours as well as pressed, since some themes
+		/// draw a pressed toggle button much like a raised one.
+		/// </summary>
+		private static void ShowState(CheckBox button)
+		{
+			button.BackColor = button.Checked ? SystemColors.Highlight : SystemColors.Control;
+			button.ForeColor = button.Checked ? SystemColors.HighlightText : SystemColors.ControlText;
 		}
 		#endregion
 

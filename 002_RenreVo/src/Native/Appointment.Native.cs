@@ -7,7 +7,7 @@ using System.Runtime.InteropServices;
 
 /// <summary>A native appointment record with the repeat fields the Appointment wrapper reads.</summary>
 [StructLayout(LayoutKind.Sequential)]
-internal unsafe struct AppointmentRecord
+internal unsafe partial struct AppointmentRecord
 {
     internal RefcountedObject mRefcount;
     internal Context* mContext;
@@ -77,4 +77,11 @@ internal static unsafe partial class NativeMethods
         result.Sort((a, b) => a.Value.CompareTo(b.Value));
         return result;
     }
+}
+
+internal static unsafe partial class NativeMethods
+{
+    internal static DateTime appointment_next_occurrence(AppointmentRecord* appointment, DateTime time) { throw new NotImplementedException("NativeMethods.appointment_next_occurrence"); }
+    internal static DateTime appointment_prev_occurrence(AppointmentRecord* appointment, DateTime time) { throw new NotImplementedException("NativeMethods.appointment_prev_occurrence"); }
+    internal static void appointment_copy_from(AppointmentRecord* appointment, AppointmentRecord* other) { throw new NotImplementedException("NativeMethods.appointment_copy_from"); }
 }

@@ -7,7 +7,7 @@ using System;
 using System.Runtime.InteropServices;
 
 [StructLayout(LayoutKind.Sequential)]
-internal unsafe struct Context
+internal unsafe partial struct Context
 {
     internal LBWindowsPlatform.String mData;
     internal double mRebalanceWeight;

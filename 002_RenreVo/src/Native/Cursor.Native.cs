@@ -341,3 +341,34 @@ internal static unsafe partial class NativeMethods
     internal static bool wish_visibility_read_slot(WishVisibility* visibility, DataInputStream* stream, uint code, uint length) { throw new NotImplementedException("NativeMethods.wish_visibility_read_slot"); }
     internal static void wish_visibility_write_slots(WishVisibility* visibility, DataOutputStream* stream) { throw new NotImplementedException("NativeMethods.wish_visibility_write_slots"); }
 }
+
+internal static unsafe partial class NativeMethods
+{
+    internal static WishCursor* visible_wish_cursor_construct(Context* context, int maxLevel, WishVisibility* visibility)
+    {
+        WishCursor* cursor = WishCursor.New(context, WishCursor.Kind.Visible, sizeof(VisibleWishCursor));
+        WishCursor.State state = WishCursor.StateOf(cursor);
+        state.mMaxLevel = maxLevel;
+        state.mVisibility = visibility;
+        wish_cursor_refresh(cursor);
+        return cursor;
+    }
+
+    internal static WishCursor* priority_cursor_construct(Context* context, PriorityList* list, PlaceRecord* place, bool includeClosed)
+    {
+        WishCursor* cursor = WishCursor.New(context, WishCursor.Kind.Priority, sizeof(WishCursor));
+        WishCursor.State state = WishCursor.StateOf(cursor);
+        state.mPriorityList = list;
+        state.mPlace = place;
+        state.mIncludeClosed = includeClosed;
+        wish_cursor_refresh(cursor);
+        return cursor;
+    }
+
+    internal static WishCursor* accomplishments_cursor_construct(Context* context)
+    {
+        WishCursor* cursor = WishCursor.New(context, WishCursor.Kind.Accomplishments, sizeof(WishCursor));
+        wish_cursor_refresh(cursor);
+        return cursor;
+    }
+}

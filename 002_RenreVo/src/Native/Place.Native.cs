@@ -12,7 +12,7 @@ internal struct Hours { }
 
 /// <summary>A native place record.</summary>
 [StructLayout(LayoutKind.Sequential)]
-internal unsafe struct PlaceRecord
+internal unsafe partial struct PlaceRecord
 {
     internal RefcountedObject mRefcount;
     internal Context* mContext;
@@ -172,4 +172,31 @@ internal static unsafe partial class Module1
             }
         }
     }
+}
+
+internal static unsafe partial class NativeMethods
+{
+    /// <summary>The place of context with identifier id, or null.</summary>
+    internal static PlaceRecord* place_find_existing(Context* context, ulong id)
+    {
+        if (id == 0)
+        {
+            return PlaceRecord.sAnywhere;
+        }
+        if (id == 1)
+        {
+            return PlaceRecord.sAllPlaces;
+        }
+        foreach (IntPtr p in ContextData.Of(context).mPlaces)
+        {
+            PlaceRecord* place = (PlaceRecord*)p;
+            if (place->mID == id && place->mExistence == (int)RenreVo.RecordExistence.Exists)
+            {
+                return place;
+            }
+        }
+        return null;
+    }
+
+    internal static void place_copy_from(PlaceRecord* place, PlaceRecord* other) { throw new NotImplementedException("NativeMethods.place_copy_from"); }
 }

@@ -34,7 +34,7 @@ internal unsafe struct Wish
 
 /// <summary>A native wish record.</summary>
 [StructLayout(LayoutKind.Sequential)]
-internal unsafe struct WishRecord
+internal unsafe partial struct WishRecord
 {
     internal RefcountedObject mRefcount;
     internal WishData Wish;

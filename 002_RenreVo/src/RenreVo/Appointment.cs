@@ -47,6 +47,11 @@ namespace RenreVo
             WeekOfMonth = 3,
             DateOfMonth = 4,
             Yearly      = 5,
+            Never       = Once,
+            NoRepeat    = Once,
+            Daily       = EveryNDays,
+            NthWeek     = WeekOfMonth,
+            Monthly     = DateOfMonth,
         }
 
         public bool IsSpecificTime

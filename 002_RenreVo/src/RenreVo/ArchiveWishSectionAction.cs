@@ -8,5 +8,10 @@ namespace RenreVo
 {
 	public class ArchiveWishSectionAction : Action
 	{
+        public ArchiveWishSectionAction(Context context)
+        {
+            throw new NotImplementedException("ArchiveWishSectionAction");
+        }
+
 	}
 }

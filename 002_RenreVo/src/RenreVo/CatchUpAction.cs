@@ -9,5 +9,15 @@ namespace RenreVo
 {
 	public class CatchUpAction : Action
 	{
+        public CatchUpAction(Wish wish)
+        {
+            throw new NotImplementedException("CatchUpAction");
+        }
+
+        public static bool CanCatchUp(Wish wish)
+        {
+            throw new NotImplementedException("CatchUpAction");
+        }
+
 	}
 }

@@ -7,5 +7,10 @@ namespace RenreVo
 {
 	public class CheckBoxAction : Action
 	{
+        public CheckBoxAction(Context context, Wish wish)
+        {
+            throw new NotImplementedException("CheckBoxAction");
+        }
+
 	}
 }

@@ -86,6 +86,13 @@ namespace RenreVo
                     return mContext->mRebalanceWeight;
                 }
             }
+            set
+            {
+                unsafe
+                {
+                    mContext->mRebalanceWeight = value;
+                }
+            }
         }
 
         /// <summary>
@@ -2287,7 +2294,10 @@ namespace RenreVo
         {
             Notes = 2,
             Description = 1,
-            NotSpecified = 0
+            NotSpecified = 0,
+            NoField = NotSpecified,
+            Name = Description,
+            kTextField = Notes
         }
 
         /// <summary>

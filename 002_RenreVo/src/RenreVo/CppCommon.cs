@@ -66,6 +66,9 @@ namespace RenreVo
 			Archived,
 			DoesNotExist,
 			IsAnnotation,
+			Yes = Exists,
+			Normal = Exists,
+			Buffered = DoesNotExist,
 	}
 	public delegate void CursorChangedHandler();
 	public delegate void PurgedWishesHandler();
@@ -79,6 +82,12 @@ namespace RenreVo
 			ModifyExisting,
 			CreateException,
 			Split,
+			NoModification = NeedToAskUser,
+			None = NeedToAskUser,
+			AllOccurrences = ModifyExisting,
+			ChangeAllAfter = ModifyExisting,
+			SingleException = CreateException,
+			ChangeOne = CreateException,
 	}
 	/// <summary>
 	/// Passes both the place being removed and its replacement; DeletedPlaceHandler has the same
@@ -159,7 +168,7 @@ namespace RenreVo
 	/// Holds sync choices as plain fields, and no setter checks its value, so any int is accepted
 	/// for Encoding and SnapshotsToKeep, including negative ones.
 	/// </summary>
-	public class LBHotSyncSettings
+	public partial class LBHotSyncSettings
 	{
 		/// <summary>
 		/// Document starts as null, so readers of that property must expect null until a document
@@ -183,7 +192,11 @@ namespace RenreVo
 			Synchronize,
 			DesktopOverwritesHandheld,
 			HandheldOverwritesDesktop,
-			DoNothing
+			DoNothing,
+			SyncFiles = Synchronize,
+			DesktopOverwrites = DesktopOverwritesHandheld,
+			HandheldOverwrites = HandheldOverwritesDesktop,
+			PERFORM_NO_SYNC = DoNothing
 		};
 		
 		/// <summary>

@@ -7,5 +7,10 @@ namespace RenreVo
 {
     public class CreateAppointmentAction : Action
     {
+        public CreateAppointmentAction(Context context, Wish wish, DateTime start, bool isSpecificTime)
+        {
+            throw new NotImplementedException("CreateAppointmentAction");
+        }
+
     }
 }

@@ -7,5 +7,10 @@ namespace RenreVo
 {
     public class DeletePlaceAction : Action
     {
+        public DeletePlaceAction(Context context, Place replacement)
+        {
+            throw new NotImplementedException("DeletePlaceAction");
+        }
+
     }
 }

@@ -8,5 +8,10 @@ namespace RenreVo
 {
 	public class DeleteWishSectionAction : Action
 	{
+        public DeleteWishSectionAction(Context context)
+        {
+            throw new NotImplementedException("DeleteWishSectionAction");
+        }
+
 	}
 }

@@ -7,5 +7,10 @@ namespace RenreVo
 {
     public class DeselectAction : Action
     {
+        public DeselectAction(Context context)
+        {
+            throw new NotImplementedException("DeselectAction");
+        }
+
     }
 }

@@ -7,5 +7,10 @@ namespace RenreVo
 {
     public class DuplicatePlaceAction : Action
     {
+        public DuplicatePlaceAction(Context context, Place place)
+        {
+            throw new NotImplementedException("DuplicatePlaceAction");
+        }
+
     }
 }

@@ -8,5 +8,15 @@ namespace RenreVo
 {
 	public class DuplicateWishSectionAction : Action
 	{
+        public DuplicateWishSectionAction(Context context)
+        {
+            throw new NotImplementedException("DuplicateWishSectionAction");
+        }
+
+        public Wish NewWish
+        {
+            get { throw new NotImplementedException("DuplicateWishSectionAction.NewWish"); }
+        }
+
 	}
 }

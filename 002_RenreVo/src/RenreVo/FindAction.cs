@@ -7,5 +7,10 @@ namespace RenreVo
 {
     public class FindAction : Action
     {
+        public FindAction(Context context, string text, bool again)
+        {
+            throw new NotImplementedException("FindAction");
+        }
+
     }
 }

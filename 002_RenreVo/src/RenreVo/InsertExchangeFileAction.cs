@@ -8,6 +8,11 @@ namespace RenreVo
 {
     public class InsertExchangeFileAction : Action
     {
+        public InsertExchangeFileAction(Context context, string filename)
+        {
+            throw new NotImplementedException("InsertExchangeFileAction");
+        }
+
         private static unsafe WinExchangeFileErrorHandler *sErrorHandler = null;
     }
 }

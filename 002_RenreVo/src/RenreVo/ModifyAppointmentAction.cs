@@ -10,5 +10,10 @@ namespace RenreVo
         internal unsafe ModifyAppointmentAction(global::ModifyAppointmentAction *action) : base((global::Action*)action) {}
 
         public ModifyAppointmentAction() {}
+
+        public void SetModificationFlag(AppointmentModification flag)
+        {
+            throw new NotImplementedException("ModifyAppointmentAction");
+        }
     }
 }

@@ -8,5 +8,10 @@ namespace RenreVo
 {
 	public class MoveTaskAction : Action
 	{
+        public MoveTaskAction(Context context, Wish wish, Wish previous, int level)
+        {
+            throw new NotImplementedException("MoveTaskAction");
+        }
+
 	}
 }

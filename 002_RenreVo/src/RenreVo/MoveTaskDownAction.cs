@@ -9,5 +9,15 @@ namespace RenreVo
 {
 	public class MoveTaskDownAction : Action
 	{
+        public MoveTaskDownAction(Wish wish)
+        {
+            throw new NotImplementedException("MoveTaskDownAction");
+        }
+
+        public static bool CanDo(Wish wish)
+        {
+            throw new NotImplementedException("MoveTaskDownAction");
+        }
+
 	}
 }

@@ -9,5 +9,15 @@ namespace RenreVo
 {
 	public class MoveTaskLeftAction : Action
 	{
+        public MoveTaskLeftAction(Wish wish)
+        {
+            throw new NotImplementedException("MoveTaskLeftAction");
+        }
+
+        public static bool CanDo(Wish wish)
+        {
+            throw new NotImplementedException("MoveTaskLeftAction");
+        }
+
 	}
 }

@@ -9,5 +9,15 @@ namespace RenreVo
 {
 	public class MoveTaskRightAction : Action
 	{
+        public MoveTaskRightAction(Wish wish)
+        {
+            throw new NotImplementedException("MoveTaskRightAction");
+        }
+
+        public static bool CanDo(Wish wish)
+        {
+            throw new NotImplementedException("MoveTaskRightAction");
+        }
+
 	}
 }

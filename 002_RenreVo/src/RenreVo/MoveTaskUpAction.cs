@@ -9,5 +9,15 @@ namespace RenreVo
 {
 	public class MoveTaskUpAction : Action
 	{
+        public MoveTaskUpAction(Wish wish)
+        {
+            throw new NotImplementedException("MoveTaskUpAction");
+        }
+
+        public static bool CanDo(Wish wish)
+        {
+            throw new NotImplementedException("MoveTaskUpAction");
+        }
+
 	}
 }

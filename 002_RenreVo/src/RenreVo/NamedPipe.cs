@@ -8,7 +8,7 @@ using static Raltenex.Diagnostics.DebugViewer.Debug;
 
 namespace RenreVo
 {
-	public class NamedPipe
+	public partial class NamedPipe
 	{
 		unsafe private void * mPipe;
 	}

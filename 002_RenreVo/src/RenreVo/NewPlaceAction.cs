@@ -7,5 +7,15 @@ namespace  RenreVo
 {
     public class NewPlaceAction : Action
     {
+        public NewPlaceAction(Context context)
+        {
+            throw new NotImplementedException("NewPlaceAction");
+        }
+
+        public NewPlaceAction(Context context, string name)
+        {
+            throw new NotImplementedException("NewPlaceAction");
+        }
+
     }
 }

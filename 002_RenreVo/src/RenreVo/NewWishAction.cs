@@ -8,5 +8,10 @@ namespace RenreVo
 {
 	public class NewWishAction : Action
 	{
+        public NewWishAction(Context context, string name, int level)
+        {
+            throw new NotImplementedException("NewWishAction");
+        }
+
 	}
 }

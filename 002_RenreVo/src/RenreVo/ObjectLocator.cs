@@ -7,7 +7,7 @@ using System;
 
 namespace RenreVo 
 {
-    public class ObjectLocator 
+    public partial class ObjectLocator 
     {
         public unsafe ObjectLocator(Context context, int gap) 
         {

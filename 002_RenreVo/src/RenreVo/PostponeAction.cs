@@ -9,5 +9,15 @@ namespace RenreVo
 {
 	public class PostponeAction : Action
 	{
+        public PostponeAction(Wish wish, DateTime until)
+        {
+            throw new NotImplementedException("PostponeAction");
+        }
+
+        public static bool CanPostpone(Wish wish)
+        {
+            throw new NotImplementedException("PostponeAction");
+        }
+
 	}
 }

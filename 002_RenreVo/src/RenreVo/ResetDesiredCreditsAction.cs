@@ -8,5 +8,10 @@ namespace RenreVo
 {
 	public class ResetDesiredCreditsAction : Action
 	{
+        public ResetDesiredCreditsAction(Context context)
+        {
+            throw new NotImplementedException("ResetDesiredCreditsAction");
+        }
+
 	}
 }

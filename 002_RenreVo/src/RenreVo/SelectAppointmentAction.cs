@@ -7,5 +7,10 @@ namespace RenreVo
 {
     public class SelectAppointmentAction : Action
     {
+        public SelectAppointmentAction(Context context, Appointment appointment, DateTime time)
+        {
+            throw new NotImplementedException("SelectAppointmentAction");
+        }
+
     }
 }

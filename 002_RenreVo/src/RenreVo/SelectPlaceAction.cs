@@ -7,5 +7,10 @@ namespace RenreVo
 {
     public class SelectPlaceAction : Action
     {
+        public SelectPlaceAction(Context context, Place place)
+        {
+            throw new NotImplementedException("SelectPlaceAction");
+        }
+
     }
 }

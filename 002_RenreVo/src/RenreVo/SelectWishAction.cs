@@ -8,5 +8,10 @@ namespace RenreVo
 {
 	public class SelectWishAction : Action
 	{
+        public SelectWishAction(Context context, Wish wish)
+        {
+            throw new NotImplementedException("SelectWishAction");
+        }
+
 	}
 }

@@ -7,5 +7,10 @@ namespace RenreVo
 {
     public class SetAppointmentNotesAction : Action
     {
+        public SetAppointmentNotesAction(Context context, string notes)
+        {
+            throw new NotImplementedException("SetAppointmentNotesAction");
+        }
+
     }
 }

@@ -7,5 +7,15 @@ namespace RenreVo
 {
     public class SetAppointmentRepeatLastTimeAction : Action
     {
+        public SetAppointmentRepeatLastTimeAction(Context context, DateTime lastTime)
+        {
+            throw new NotImplementedException("SetAppointmentRepeatLastTimeAction");
+        }
+
+        public bool Update(Context context, DateTime lastTime)
+        {
+            throw new NotImplementedException("SetAppointmentRepeatLastTimeAction");
+        }
+
     }
 }

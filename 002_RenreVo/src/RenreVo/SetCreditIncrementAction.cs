@@ -8,5 +8,10 @@ namespace RenreVo
 {
 	public class SetCreditIncrementAction : Action
 	{
+        public SetCreditIncrementAction(Wish wish, double increment)
+        {
+            throw new NotImplementedException("SetCreditIncrementAction");
+        }
+
 	}
 }

@@ -7,5 +7,10 @@ namespace RenreVo
 {
     public class SetIncludedPlaceAction : Action
     {
+        public SetIncludedPlaceAction(Place place, Place included, bool include)
+        {
+            throw new NotImplementedException("SetIncludedPlaceAction");
+        }
+
     }
 }

@@ -7,5 +7,10 @@ namespace RenreVo
 {
     public class SetPlaceHoursAction : Action
     {
+        public SetPlaceHoursAction(Place place, Hours hours)
+        {
+            throw new NotImplementedException("SetPlaceHoursAction");
+        }
+
     }
 }

@@ -7,5 +7,10 @@ namespace RenreVo
 {
     public class SetPlaceNameAction : Action
     {
+        public SetPlaceNameAction(Place place, string name)
+        {
+            throw new NotImplementedException("SetPlaceNameAction");
+        }
+
     }
 }

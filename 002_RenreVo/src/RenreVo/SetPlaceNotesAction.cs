@@ -7,5 +7,10 @@ namespace RenreVo
 {
     public class SetPlaceNotesAction : Action
     {
+        public SetPlaceNotesAction(Place place, string notes)
+        {
+            throw new NotImplementedException("SetPlaceNotesAction");
+        }
+
     }
 }

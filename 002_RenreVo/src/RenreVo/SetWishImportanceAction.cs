@@ -8,5 +8,15 @@ namespace RenreVo
 {
 	public class SetWishImportanceAction : Action
 	{
+        public SetWishImportanceAction(Wish wish, double importance)
+        {
+            throw new NotImplementedException("SetWishImportanceAction");
+        }
+
+        public bool Update(Wish wish, double importance)
+        {
+            throw new NotImplementedException("SetWishImportanceAction");
+        }
+
 	}
 }

@@ -8,5 +8,10 @@ namespace RenreVo
 {
 	public class SetWishLastDoneAction : Action
 	{
+        public SetWishLastDoneAction(Wish wish, DateTime lastDone)
+        {
+            throw new NotImplementedException("SetWishLastDoneAction");
+        }
+
 	}
 }

@@ -8,5 +8,10 @@ namespace RenreVo
 {
 	public class SetWishLeadTimeAction : Action
 	{
+        public SetWishLeadTimeAction(Wish wish, TimeSpan leadTime)
+        {
+            throw new NotImplementedException("SetWishLeadTimeAction");
+        }
+
 	}
 }

@@ -8,5 +8,10 @@ namespace RenreVo
 {
 	public class SetWishNameAction : Action
 	{
+        public SetWishNameAction(Wish wish, string name)
+        {
+            throw new NotImplementedException("SetWishNameAction");
+        }
+
 	}
 }

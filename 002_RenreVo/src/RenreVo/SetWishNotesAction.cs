@@ -8,5 +8,10 @@ namespace RenreVo
 {
 	public class SetWishNotesAction : Action
 	{
+        public SetWishNotesAction(Wish wish, string notes)
+        {
+            throw new NotImplementedException("SetWishNotesAction");
+        }
+
 	}
 }

@@ -8,5 +8,10 @@ namespace RenreVo
 {
 	public class SetWishPeriodAction : Action
 	{
+        public SetWishPeriodAction(Wish wish, TimeSpan period)
+        {
+            throw new NotImplementedException("SetWishPeriodAction");
+        }
+
 	}
 }

@@ -8,5 +8,10 @@ namespace RenreVo
 {
 	public class SetWishPlaceAction : Action
 	{
+        public SetWishPlaceAction(Wish wish, Place place)
+        {
+            throw new NotImplementedException("SetWishPlaceAction");
+        }
+
 	}
 }

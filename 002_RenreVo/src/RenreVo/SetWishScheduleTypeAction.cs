@@ -8,5 +8,10 @@ namespace RenreVo
 {
 	public class SetWishScheduleTypeAction : Action
 	{
+        public SetWishScheduleTypeAction(Wish wish, Wish.ScheduleType scheduleType)
+        {
+            throw new NotImplementedException("SetWishScheduleTypeAction");
+        }
+
 	}
 }

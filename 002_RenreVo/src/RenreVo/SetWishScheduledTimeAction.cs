@@ -8,5 +8,15 @@ namespace RenreVo
 {
 	public class SetWishScheduledTimeAction : Action
 	{
+        public SetWishScheduledTimeAction(Wish wish, DateTime scheduledTime)
+        {
+            throw new NotImplementedException("SetWishScheduledTimeAction");
+        }
+
+        public bool Update(Wish wish, DateTime scheduledTime)
+        {
+            throw new NotImplementedException("SetWishScheduledTimeAction");
+        }
+
 	}
 }

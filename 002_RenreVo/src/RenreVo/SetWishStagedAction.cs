@@ -8,5 +8,10 @@ namespace RenreVo
 {
 	public class SetWishStagedAction : Action
 	{
+        public SetWishStagedAction(Wish wish, bool staged)
+        {
+            throw new NotImplementedException("SetWishStagedAction");
+        }
+
 	}
 }

@@ -8,5 +8,15 @@ namespace RenreVo
 {
 	public class SkipAction : Action
 	{
+        public SkipAction(Wish wish)
+        {
+            throw new NotImplementedException("SkipAction");
+        }
+
+        public static bool CanSkip(Wish wish)
+        {
+            throw new NotImplementedException("SkipAction");
+        }
+
 	}
 }

@@ -5,6 +5,11 @@ namespace RenreVo
 {
     public sealed partial class TextEncoding
     {
+        /// <summary>The Central European encodings, by their Windows code pages.</summary>
+        static public uint CharEncodingISO8859_2 { get { return 28592; } }
+        static public uint CharEncodingCP1250 { get { return 1250; } }
+        static public uint CharEncodingMacXLat2 { get { return 10029; } }
+
         /// <summary>The Windows code page of a handheld encoding number.</summary>
         private static uint GetCodePage(int palmEncoding)
         {

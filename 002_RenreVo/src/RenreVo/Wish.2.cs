@@ -225,7 +225,18 @@ namespace RenreVo
             kOnce = 0,
             kRoutinely = 1,
             kAccordingToDates = 2,
-            kDueDate = 3
+            kDueDate = 3,
+            One = kOnce,
+            Once = kOnce,
+            Routine = kRoutinely,
+            Routinely = kRoutinely,
+            CompletionTime = kRoutinely,
+            Linked = kAccordingToDates,
+            ByCalendar = kAccordingToDates,
+            Appointment = kAccordingToDates,
+            Appointed = kDueDate,
+            ByDueDate = kDueDate,
+            DayCount = kDueDate
         };
         #endregion
 

@@ -36,6 +36,12 @@ namespace RenreVo
             return Wish.Wrap(NativeMethods.wish_cursor_goto_id(mWishCursor, id.ID));
         }
 
+        /// <summary>Moves to wish; null when the cursor does not hold it.</summary>
+        public virtual Wish Goto(Wish wish)
+        {
+            return Goto(new WishID(wish.ID));
+        }
+
         public virtual Wish GotoFirst()
         {
             return Wish.Wrap(NativeMethods.wish_cursor_goto_index(mWishCursor, 0));
