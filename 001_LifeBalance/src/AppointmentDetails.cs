@@ -193,7 +193,7 @@ namespace Life_Balance
 					nameLabel.Text = mAppointment.Wish.Name;
 					SetScheduleFromAppointment();
 					// The rich box is reset through Rtf before the plain Notes string is assigned.
-					notebox.Rtf = null;
+					notebox.Rtf = "";
 					notebox.Text = mAppointment.Notes;
 					Show();
 					if (mContext.SelectedField == Context.FieldType.Notes) {
@@ -278,7 +278,7 @@ namespace Life_Balance
         private void NotesChanged( Appointment appt )
         {
             if (appt == mAppointment) {
-				notebox.Rtf = null;
+				notebox.Rtf = "";
 				notebox.Text = mAppointment.Notes;
 			}
         }

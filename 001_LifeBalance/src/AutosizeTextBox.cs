@@ -213,9 +213,14 @@ namespace Life_Balance
 		}
 
 		// the size text takes when wrapped to the width of size, in the box's font; an empty text
-		// still takes one line
+		// still takes one line. Without a graphics (not printing), the box's own screen is used.
 		public Size MeasureText (Graphics graphics, string text, Size size, bool isPrinting)
 		{
+			if (graphics == null)
+			{
+				using (Graphics screen = CreateGraphics ())
+					return MeasureText (screen, text, size, isPrinting);
+			}
 			SizeF measured = graphics.MeasureString (text.Length == 0 ? " " : text, Font, size.Width);
 			return new Size ((int) Math.Ceiling (measured.Width), (int) Math.Ceiling (measured.Height));
 		}

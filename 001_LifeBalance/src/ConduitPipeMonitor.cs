@@ -2,7 +2,8 @@
  * Runs a background thread that reads messages from a named pipe and tells every open LBForm to
  * begin or end a hot sync. The first character picks the command and the rest is a path. Each
  * form's handler is invoked on that form's own UI thread. The sender is answered "Y" for a known
- * command and "N" otherwise.
+ * command and "N" otherwise. The program's start creates it; the conduit (in stubs/, the stand-in
+ * for HotSync Manager's conduit) is the client.
  */
 using System.Collections;
 using System.Threading;
@@ -31,6 +32,9 @@ namespace Life_Balance
 				this.pipe = new NamedPipe();
 				this.monitorThread = new Thread(new ThreadStart(this.Run));
 				this.monitorThread.Name = "ConduitPipeMonitor";
+				// Nothing calls Stop when the last window closes, so the thread must not keep the
+				// program running after it.
+				this.monitorThread.IsBackground = true;
 				this.monitorThread.Start();
 			}
 		}

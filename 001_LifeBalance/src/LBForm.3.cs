@@ -54,7 +54,7 @@ namespace Life_Balance
 				mDocument = new LifeBalanceDocument(this);
                 try {
                     string pathname = System.Reflection.Assembly.GetExecutingAssembly().Location;
-                    RenreVo.Action ai = new InsertExchangeFileAction(mDocument, System.IO.Path.GetDirectoryName(pathname) + "\\New Sample Data.lbe");
+                    RenreVo.Action ai = new InsertExchangeFileAction(mDocument, System.IO.Path.Combine(System.IO.Path.GetDirectoryName(pathname), "New Sample Data.lbe"));
                     ai.Do();
                 } catch {
 				    mDocument.CreateInitialData();
@@ -474,8 +474,11 @@ namespace Life_Balance
 			for (i = n - 1 ; i >= 0 ; i--) {
 				LifeBalanceDocument doc = LifeBalanceDocument.OpenDocuments[i];
 				if (doc.TopLevel != this) {
+					// Each window closes on its own thread, where its save prompt shows.
+					doc.TopLevel.Invoke((MethodInvoker)delegate {
 					doc.TopLevel.BringToFront();
 					doc.TopLevel.Close();
+					});
 				}
 			}
 
@@ -590,7 +593,7 @@ namespace Life_Balance
 					cutItem.Enabled = true;
 					copyItem.Enabled = true;
 				}
-				if (Clipboard.GetDataObject().GetDataPresent(DataFormats.Text)) {
+				if (Clipboard.GetDataObject()?.GetDataPresent(DataFormats.Text) == true) {
 					pasteItem.Enabled = true;
 				}
 			}

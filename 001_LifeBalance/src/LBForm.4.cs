@@ -168,10 +168,12 @@ public partial class LBForm : System.Windows.Forms.Form, IStorableObject
 		// which relies on the document order being unchanged since the popup.
 		LifeBalanceDocument target = mDocument.GetNthDocument(item.Index - sLastWindowItemIndex);
 
+		target.TopLevel.Invoke((MethodInvoker)delegate {
 		if (target.TopLevel.WindowState == FormWindowState.Minimized) {
 			target.TopLevel.WindowState = FormWindowState.Normal;
 		}
 		target.TopLevel.BringToFront();
+		});
 	}
 
 	/// <summary>
@@ -287,16 +289,20 @@ public partial class LBForm : System.Windows.Forms.Form, IStorableObject
 			if (foreachDoc.TopLevel.Width + desiredLocation.X > willFit.Width) {
 				desiredLocation.X = borderWidth / 2;
 			}
-			foreachDoc.TopLevel.DesktopLocation = desiredLocation;
+			// Each window is moved on its own thread, where its controls live.
+			Point location = desiredLocation;
+			foreachDoc.TopLevel.Invoke((MethodInvoker)delegate {
+			foreachDoc.TopLevel.DesktopLocation = location;
 			// Switching TopMost on and then off raises each window in turn, so the stacking order
 			// follows the loop order.
 			foreachDoc.TopLevel.TopMost = true;
 			foreachDoc.TopLevel.TopMost = false;
+			});
 			desiredLocation.X += borderWidth;
 			desiredLocation.Y += borderWidth;
 		}
 		// The last document in the loop, skipped or not, is activated.
-		topDoc.TopLevel.Activate();
+		topDoc.TopLevel.Invoke((MethodInvoker)delegate { topDoc.TopLevel.Activate(); });
 	}
 
 	private void CreatedPlace(Place place)
@@ -508,14 +514,19 @@ public partial class LBForm : System.Windows.Forms.Form, IStorableObject
 		if (!isReplica)
 			mAppointmentModificationFlag = AppointmentModification.NoModification;
 
-		calendarTabs.Refresh();
+		// Each view passes this on to its day lists, which draw the selection.
+		monthView.Invalidate();
+		weekView.Invalidate();
+		dayAppointmentList.Invalidate();
 	}
 
 	private void DeselectedAppointment(Appointment appt, DateTime apptTime)
 	{
 		appointmentDetails.Appointment = null;
 
-		calendarTabs.Refresh();
+		monthView.Invalidate();
+		weekView.Invalidate();
+		dayAppointmentList.Invalidate();
 	}
 
 	public bool BeginHotSync(string path)
@@ -597,10 +608,10 @@ public partial class LBForm : System.Windows.Forms.Form, IStorableObject
 			}
 		} else if (m.Msg == mEndHotSyncMessage) {
 			EndHotSync(ConduitMonitor.GetHotSyncDocumentPath());
-		} else if ((m.Msg == mOpenRunningInstanceMessage) && (this.TopLevelControl.Handle == Process.GetCurrentProcess().MainWindowHandle)
+		} else if ((m.Msg == mOpenRunningInstanceMessage) && (this.TopLevelControl == sAllLBForms[0])
 										&& ConduitMonitor.CheckUsername(SystemInformation.UserName))
 		{
-			mIsRunningMutex.WaitOne(0, true);
+			mIsRunningMutex?.WaitOne(0, true);
 			string openThis = ConduitMonitor.GetDocumentPath();
 			// An empty path brings this window forward. Otherwise an already open window with that
 			// filename is revealed, and only if none matches does a new window open the file.

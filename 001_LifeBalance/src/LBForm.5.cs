@@ -942,7 +942,7 @@ namespace Life_Balance
             weekView.StartOfWeek = date;
             UpdateWeekLabel();
             
-            mStartDate = date;
+            mStartDate = date.Date;
             UpdateDay();
         }
         
@@ -1178,6 +1178,8 @@ namespace Life_Balance
         /// </summary>
         void DoSetup(PageSettings pageSettings) // For Accomplishments and WishList.
         {
+            if (!PrinterIsInstalled())
+                return;
             CommonPrinterSetup();
             printDocument.DefaultPageSettings = pageSettings;
             pageSetupDialog.Document = printDocument;
@@ -1200,10 +1202,15 @@ namespace Life_Balance
         /// </summary>
         void DoWishListPrint(WishList list)
         {
+            if (!PrinterIsInstalled())
+                return;
             SetupForPrinting(list);
             printDialog.Document = printDocument;
+            // As in DoPrint, the controller Mono's print dialog wraps is put back afterwards.
+            PrintController controller = printDocument.PrintController;
             if (printDialog.ShowDialog(TopLevelControl) == DialogResult.OK)
                 list.Print(printDocument);
+            printDocument.PrintController = controller;
         }
         #endregion
     }

@@ -4,8 +4,10 @@
  * to-do, accomplishments) get a page range from their own page count, while calendar views always
  * print as one page. Both paths create the view's PageSettings on first use, then call FixFPU
  * before handing the shared printDocument to the view. PrinterFixer wraps Win32 spooler and C
- * runtime calls used around printing. LBFormOpener starts each extra window on its own STA thread
- * with its own message loop, which is why the shared form list is synchronized.
+ * runtime calls used around printing (on Linux, Mono prints through CUPS and glibc masks the FPU
+ * exception; FixPrintDocument mends Mono's landscape pages and printed text). LBFormOpener starts
+ * each extra window on its own STA thread with its own message loop, which is why the shared form
+ * list is synchronized.
  */
 using System;
 using System.Drawing;
@@ -52,8 +54,8 @@ namespace Life_Balance
 		/// Prepares the shared printDocument for a list view: the list gets its own copy of the
 		/// default page settings on first use, then the printable range is set to every page the
 		/// list reports. Example: if CountPages returns 4, FromPage and ToPage become 1 and 4, and
-		/// PrintFooter later shows "Page n/4". Unlike CalPrinterSetup, the list's settings are not
-		/// copied into printDocument here.
+		/// PrintFooter later shows "Page n/4". As in CalPrinterSetup, the list's settings become
+		/// the document defaults, so each list prints with its own page setup.
 		/// </summary>
 		private void SetupForPrinting(WishList list)
 		{
@@ -62,6 +64,8 @@ namespace Life_Balance
 			{
 				list.Settings = (PageSettings)printDocument.DefaultPageSettings.Clone(); 
 			}						
+			printDocument.DefaultPageSettings = list.Settings;
+			PrinterFixer.FixPrintDocument(printDocument);
 			printDocument.PrinterSettings.MinimumPage = 1;
 			// CountPages measures against printDocument, so it has to run after
 			// CommonPrinterSetup.
@@ -72,6 +76,10 @@ namespace Life_Balance
 
 		private void DoWishListPreview(WishList list)
 		{		
+			if (!PrinterIsInstalled())
+			{
+				return;
+			}
 			SetupForPrinting(list);
 			printPreviewDialog.Document = printDocument;
 			printPreviewDialog.WindowState = FormWindowState.Normal;
@@ -88,11 +96,19 @@ namespace Life_Balance
 			// _controlfp is called right before the view starts drawing pages, so the mask set by
 			// FixFPU is in place while drawing.
 			PrinterFixer.FixFPU ();
+			// Mono's preview leaves its own print controller on the document; the one the
+			// document had is put back, so that a later Print goes to the printer again.
+			PrintController controller = printDocument.PrintController;
 			list.PrintPreview(printPreviewDialog);
+			printDocument.PrintController = controller;
 		}
 
 		private void DoPrintPreview(IPrintable printable)
 		{			
+			if (!PrinterIsInstalled())
+			{
+				return;
+			}
 			CalPrinterSetup(printable);
 			printPreviewDialog.Document = printDocument;
 			printPreviewDialog.WindowState = FormWindowState.Normal;
@@ -103,7 +119,9 @@ namespace Life_Balance
 				mPrintPreviewInitialized = true;
 			}
 			PrinterFixer.FixFPU ();
+			PrintController controller = printDocument.PrintController;
 			printable.PrintPreview(printPreviewDialog);
+			printDocument.PrintController = controller;
 		}
 	
 		/// <summary>
@@ -112,13 +130,21 @@ namespace Life_Balance
 		/// </summary>
 		private void DoPrint(IPrintable printable)
 		{
+			if (!PrinterIsInstalled())
+			{
+				return;
+			}
 			CalPrinterSetup(printable);
 			printDialog.Document = printDocument;
+			// Mono's print dialog wraps the document's print controller in a status dialog on
+			// each OK; the one the document had is put back, so the wrappers don't pile up.
+			PrintController controller = printDocument.PrintController;
 			if (printDialog.ShowDialog(TopLevelControl) == DialogResult.OK)
 			{
 				PrinterFixer.FixFPU ();
 				printable.Print(printDocument);
 			}
+			printDocument.PrintController = controller;
 		}
 
 
@@ -135,6 +161,7 @@ namespace Life_Balance
 				printable.Settings = (PageSettings)printDocument.DefaultPageSettings.Clone(); 
 			}
 			printDocument.DefaultPageSettings = printable.Settings;			
+			PrinterFixer.FixPrintDocument(printDocument);
 			
 			printDocument.PrinterSettings.MinimumPage = 1;
 			printDocument.PrinterSettings.MaximumPage = 1;		
@@ -275,6 +302,23 @@ namespace Life_Balance
 
 		#region Printing utilities
 		/// <summary>
+		/// True when the print document has a printer; otherwise shows the warning to install
+		/// one. Windows' print dialogs throw InvalidPrinterException without a printer, which the
+		/// setup and preview code catch; Mono's report it in a box of their own and go on (the
+		/// preview stays open and blank, the print dialog offers no printer), so each page setup,
+		/// preview and print asks first.
+		/// </summary>
+		private bool PrinterIsInstalled()
+		{
+			if (printDocument.PrinterSettings.IsValid)
+			{
+				return true;
+			}
+			MessageBox.Show(StrUtils.Localized(kNoPrinterMessage, "Message for no installed printers"), StrUtils.Localized("Life Balance warning", ""), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+			return false;
+		}
+
+		/// <summary>
 		/// Stamps the time shown in every footer. All pages drawn until the next call show this
 		/// same time.
 		/// </summary>
@@ -291,7 +335,9 @@ namespace Life_Balance
 		/// </summary>
 		public static void PrintFooter(PrintPageEventArgs e, String filename, Int32 currentPage, Font font)
 		{
-			StringFormat format = StringFormat.GenericDefault;					
+			// A copy: under Mono, GenericDefault is the one format every DrawString without a
+			// format uses, so setting its alignment would move all later text.
+			StringFormat format = (StringFormat)StringFormat.GenericDefault.Clone();
 			Font currentFont = new Font(font.FontFamily, font.SizeInPoints - 2);
 			RectangleF footer = new RectangleF(e.MarginBounds.X, e.MarginBounds.Bottom - currentFont.Height, 
 				e.MarginBounds.Width, currentFont.Height);							
@@ -323,7 +369,7 @@ namespace Life_Balance
 		public int PrintHeader(WishList list, PrintPageEventArgs e)
 		{
 			Font headerFont = new Font(Font, FontStyle.Bold);
-			StringFormat format = StringFormat.GenericDefault;					
+			StringFormat format = (StringFormat)StringFormat.GenericDefault.Clone();
 			format.Alignment = StringAlignment.Center;						
 			if (list == ToDoList)
 			{
@@ -437,14 +483,74 @@ namespace Life_Balance
 			private static extern int _controlfp(int IN_New, int IN_Mask);
 
 			/// <summary>
+			/// glibc's counterpart of _controlfp for one exception: masks the given floating-point
+			/// exceptions (traps them no more) and leaves the others as they are.
+			/// </summary>
+			[DllImport("libm.so.6", EntryPoint = "fedisableexcept")]
+			private static extern int fedisableexcept(int excepts);
+
+			/// <summary>
+			/// glibc's FE_INVALID bit (the same value on x86-64 and ARM).
+			/// </summary>
+			private const int FE_INVALID = 0x01;
+
+			/// <summary>
 			/// _controlfp changes only the bits named in its mask. With mask _EM_INVALID, the
 			/// invalid-operation bit is taken from _MCW_EW, which has it set, so invalid
 			/// floating-point operations are masked instead of raising exceptions. Rounding and
-			/// precision bits are left as they are.
+			/// precision bits are left as they are. On Linux there is no msvcrt: the C library's
+			/// fedisableexcept masks the same invalid-operation exception.
 			/// </summary>
 			public static void FixFPU()
 			{
+				if (Environment.OSVersion.Platform == PlatformID.Unix)
+				{
+					fedisableexcept(FE_INVALID);
+					return;
+				}
 				_controlfp(_MCW_EW, _EM_INVALID);
+			}
+
+			/// <summary>
+			/// Two mends for printing under Mono, which prints through CUPS. Mono turns a
+			/// landscape page wrongly: the preview draws it on an upright sheet (its page image is
+			/// sized from PaperSize alone), and the area inside the margins is worked out before
+			/// the page is turned, so each margin lands on the wrong side. Each landscape page is
+			/// therefore handed to the views as an upright page of the turned paper, which is the
+			/// same sheet with the margins Page Setup chose; the printed job keeps its landscape
+			/// paper, set up from the document's settings. And its printer graphics misplace text,
+			/// so pages go to the printer as pictures (PagePrintController).
+			/// </summary>
+			public static void FixPrintDocument(PrintDocument document)
+			{
+				if (Type.GetType("Mono.Runtime") == null)
+				{
+					return;
+				}
+				// Removed first so that a document prepared many times turns each page once.
+				document.QueryPageSettings -= sTurnLandscapePage;
+				document.QueryPageSettings += sTurnLandscapePage;
+				if (!(document.PrintController is PagePrintController))
+				{
+					document.PrintController = new PagePrintController();
+				}
+			}
+
+			private static readonly QueryPageSettingsEventHandler sTurnLandscapePage = new QueryPageSettingsEventHandler(TurnLandscapePage);
+
+			/// <summary>
+			/// e.PageSettings is the document's settings copied for this one page, so the view's
+			/// own settings are left as Page Setup made them.
+			/// </summary>
+			private static void TurnLandscapePage(object sender, QueryPageSettingsEventArgs e)
+			{
+				PageSettings page = e.PageSettings;
+				if (page.Landscape)
+				{
+					PaperSize paper = page.PaperSize;
+					page.PaperSize = new PaperSize(paper.PaperName, paper.Height, paper.Width);
+					page.Landscape = false;
+				}
 			}
 
 			/// <summary>
@@ -481,10 +587,14 @@ namespace Life_Balance
 			/// device-names block, which starts with four 16-bit words followed by strings; the
 			/// third word is the offset of the port string. When that string is empty, a new block
 			/// is built with the port name inserted there, using "LPT1:" if no port can be found.
+			/// On Linux the system character size is one byte too, but there is no device-names
+			/// block: Mono's PrinterSettings keeps only the CUPS queue name (GetHdevnames is not
+			/// implemented there) and CUPS finds the queue's device itself when the job is
+			/// handed over, so there is no empty port to mend.
 			/// </summary>
 			public static void FixPrinterSettings(PrinterSettings ps)
 			{
-				if (Marshal.SystemDefaultCharSize == 1)
+				if (Marshal.SystemDefaultCharSize == 1 && Environment.OSVersion.Platform != PlatformID.Unix)
 				{
 					IntPtr hDevNames = ps.GetHdevnames();
 					UIntPtr size = GlobalSize(hDevNames);

@@ -22,6 +22,7 @@ namespace Life_Balance
 		private static Mutex mIsRunningMutex;
 		private static int sAttemptedOpenCount;
 		private static int sSuccessfulOpenCount;
+		private static ConduitPipeMonitor sConduitPipeMonitor;
 
 		public static LifeBalanceApplication Shared
 		{
@@ -55,6 +56,10 @@ namespace Life_Balance
 						      "com.raltenex.life-balance.app-running-mutex."
 						      + SystemInformation.UserName,
 						      out firstInstance);
+			// A named mutex is not shared between processes under Mono: the first program of the
+			// user listens for later starts instead, and a later start finds it listening.
+			if (firstInstance)
+				firstInstance = ConduitMonitor.ClaimRunningInstance (SystemInformation.UserName);
 
 			if (!firstInstance) {
 				string argument = "";
@@ -66,12 +71,20 @@ namespace Life_Balance
 
 			AppDomain.CurrentDomain.ProcessExit += new EventHandler(SaveUserPreferences);
 
+			// Text is laid out once on this thread, which lives as long as the program, before the
+			// splash's thread does: under Mono the text engine keeps what the first thread to lay
+			// out text made, and it must not go when the splash's thread ends.
+			using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap (1, 1))
+			using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage (bitmap))
+				graphics.MeasureString ("Life Balance", Control.DefaultFont);
+
 			mSplashThread = new Thread (new ThreadStart (AboutBox.Start));
 			mSplashThread.Name = "About box";
 			mSplashThread.ApartmentState = ApartmentState.STA;
 			mSplashThread.Start ();
 
 			ConduitMonitor.LifeBalanceStarted ();
+			sConduitPipeMonitor = new ConduitPipeMonitor ();
 
 			if (args.Length > 0) {
 				new LBForm.LBFormOpener (args[0]);

@@ -108,7 +108,7 @@ namespace Life_Balance {
 				}
 			}
 			if (oldItem != null) {
-				Items.Remove(oldItem);
+				UpdateItems();	// Mono reports the removed item as chosen while removing it
 			}
 		}
 	}

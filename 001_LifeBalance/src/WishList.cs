@@ -1250,8 +1250,8 @@ namespace Life_Balance
                     this.Invalidate(editBox.Bounds);
                 }
             }
-            editBox.Visible = false;
             mTextWish = null;
+            editBox.Visible = false;
             if (focus)
             {
                 this.Focus();
@@ -1892,10 +1892,23 @@ namespace Life_Balance
         /// </summary>
         private int ComputePageHeight(PageSettings settings)
         {
-            return settings.Bounds.Height
-                - settings.Margins.Top
-                - settings.Margins.Bottom
+            return PageBody(settings).Height
                 - (kFooterMargin + Font.Height);
+        }
+
+        /// <summary>
+        /// The page inside the margins, which PrintPage gets as e.MarginBounds: the paper,
+        /// turned for landscape, less the margins. On Windows that is Bounds less the margins;
+        /// Mono's Bounds already leaves the margins out (and turns them with the page), so the
+        /// paper size is read instead.
+        /// </summary>
+        private static Rectangle PageBody(PageSettings settings)
+        {
+            PaperSize paper = settings.PaperSize;
+            Size page = settings.Landscape ? new Size(paper.Height, paper.Width) : new Size(paper.Width, paper.Height);
+            return new Rectangle(settings.Margins.Left, settings.Margins.Top,
+                page.Width - settings.Margins.Left - settings.Margins.Right,
+                page.Height - settings.Margins.Top - settings.Margins.Bottom);
         }
 
         /// <summary>
@@ -1915,9 +1928,7 @@ namespace Life_Balance
                 PaperSize pSize = defaultSettings.PaperSize;
                 Rectangle bSize = defaultSettings.Bounds;
                 height = ComputePageHeight(defaultSettings);
-                width = defaultSettings.Bounds.Width
-                    - defaultSettings.Margins.Left
-                    - defaultSettings.Margins.Right;
+                width = PageBody(defaultSettings).Width;
             }
             catch (System.Drawing.Printing.InvalidPrinterException)
             {

@@ -165,7 +165,7 @@ internal partial class Module1
         uint first = (uint)(*(int*)((nint)buffer + 4));
         if (first != 0)
         {
-            delete(first);
+            delete((void*)first);
         }
         *(int*)((nint)buffer + 4) = 0;
         *(int*)((nint)buffer + 8) = 0;
@@ -194,7 +194,7 @@ internal partial class Module1
         uint first = (uint)(*(int*)((nint)buffer + 4));
         if (first != 0)
         {
-            delete(first);
+            delete((void*)first);
         }
         *(int*)((nint)buffer + 4) = 0;
         *(int*)((nint)buffer + 8) = 0;
@@ -241,7 +241,7 @@ internal partial class Module1
                 }
                 while ((nint)current != (nint)end);
             }
-            delete(*(int*)((nint)places + 4));
+            delete(*(void**)((nint)places + 4));
         }
         *(int*)((nint)places + 4) = 0;
         *(int*)((nint)places + 8) = 0;
@@ -284,7 +284,7 @@ internal partial class Module1
                 }
                 while (current != end);
             }
-            delete(*(int*)((nint)purgeInfos + 4));
+            delete(*(void**)((nint)purgeInfos + 4));
         }
         *(int*)((nint)purgeInfos + 4) = 0;
         *(int*)((nint)purgeInfos + 8) = 0;
@@ -329,7 +329,7 @@ internal partial class Module1
                 }
                 while ((nint)current != (nint)end);
             }
-            delete(*(int*)((nint)wishes + 4));
+            delete(*(void**)((nint)wishes + 4));
         }
         *(int*)((nint)wishes + 4) = 0;
         *(int*)((nint)wishes + 8) = 0;
@@ -359,7 +359,7 @@ internal partial class Module1
         uint first = (uint)(*(int*)((nint)buffer + 4));
         if (first != 0)
         {
-            delete(first);
+            delete((void*)first);
         }
         *(int*)((nint)buffer + 4) = 0;
         *(int*)((nint)buffer + 8) = 0;

@@ -155,7 +155,7 @@ namespace Life_Balance.Controls
 				{
 					this.SuspendLayout();
 					
-					placeBox.Rtf = null;	// kill bold formatting that we get from the RTF file
+					placeBox.Rtf = "";	// kill bold formatting that we get from the RTF file
 					placeBox.Text = mPlace.Name;
 					
 					hoursPicker.Hours = mPlace.Hours;
@@ -171,7 +171,7 @@ namespace Life_Balance.Controls
 					// row by comparing each row against mPlace.
 					UpdateIncludedPlaces();
 					
-					notebox.Rtf = null;		// kill bold formatting that we get from the RTF file
+					notebox.Rtf = "";		// kill bold formatting that we get from the RTF file
 					notebox.Text = mPlace.Notes;
 					
 					ResumeLayout();
@@ -949,7 +949,7 @@ namespace Life_Balance.Controls
 		{
 			if (place == mContext.SelectedPlace)
 			{
-				notebox.Rtf = null;	// kill bold formatting that we get from the RTF file
+				notebox.Rtf = "";	// kill bold formatting that we get from the RTF file
 				notebox.Text = place.Notes;
 			}
 		}
@@ -1091,7 +1091,7 @@ namespace Life_Balance.Controls
 		/// </summary>
 		private void RenamedPlace(Place place)
 		{
-			placeBox.Rtf = null;		// kill bold formatting that we get from the RTF file
+			placeBox.Rtf = "";		// kill bold formatting that we get from the RTF file
 			placeBox.Text = place.Name;
 			
 			mCurrentItem.SubItems[1].Text = place.Name;

@@ -411,7 +411,7 @@ namespace Life_Balance.Controls
 		private void SetNameFromWish()
 		{
 			// Any earlier rich content is cleared before the plain name is set.
-			nameBox.Rtf = null;
+			nameBox.Rtf = "";
 			nameBox.Text = mWish.Name;
 			// The one-line label strips CR and LF, so a name typed as "Buy\r\nmilk" shows as
 			// "Buymilk".
@@ -451,7 +451,7 @@ namespace Life_Balance.Controls
 
 		private void SetNotesFromWish()
 		{
-			notebox.Rtf = null;
+			notebox.Rtf = "";
 			notebox.Text = Wish.Notes;
 		}
 
@@ -1126,7 +1126,7 @@ namespace Life_Balance.Controls
 					// the new value instead of a new action being added. Any other pending action
 					// type fails the cast and falls through to performing a new action.
 					SetWishImportanceAction action = (SetWishImportanceAction) mContext.ActionQueue.PendingAction;
-					if (action.Update(mWish, value))
+					if (action != null && action.Update(mWish, value))
 						return;
 				}
 				catch (InvalidCastException) {}
@@ -1472,7 +1472,7 @@ namespace Life_Balance.Controls
 				// action is performed.
 				RenreVo.Action action = mContext.ActionQueue.PendingAction;
 				SetWishScheduledTimeAction spwspa = (SetWishScheduledTimeAction) action;
-				if (spwspa.Update(mWish, time))
+				if (spwspa != null && spwspa.Update(mWish, time))
 					return;
 			}
 			catch (InvalidCastException) {}

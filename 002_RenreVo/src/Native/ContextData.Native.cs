@@ -350,15 +350,4 @@ internal sealed unsafe partial class ContextData
 
 internal static unsafe partial class NativeMethods
 {
-    internal static DateTime wish_next_occurrence(Context* context, WishRecord* wish, DateTime time, AppointmentRecord** appointment) { throw new NotImplementedException("NativeMethods.wish_next_occurrence"); }
-    internal static DateTime wish_prev_occurrence(Context* context, WishRecord* wish, DateTime time, AppointmentRecord** appointment) { throw new NotImplementedException("NativeMethods.wish_prev_occurrence"); }
-    internal static void context_purge_completed_tasks(Context* context) { throw new NotImplementedException("NativeMethods.context_purge_completed_tasks"); }
-    internal static System.Collections.ArrayList context_find_annotations(Context* context, IntPtr record) { throw new NotImplementedException("NativeMethods.context_find_annotations"); }
-    internal static IntPtr context_find_annotation(Context* context, IntPtr record, ulong contextID) { throw new NotImplementedException("NativeMethods.context_find_annotation"); }
-    internal static void context_remove_annotations(Context* context, IntPtr record) { throw new NotImplementedException("NativeMethods.context_remove_annotations"); }
-}
-
-internal static unsafe partial class Module
-{
-    internal static void fqs(Context* context, SanityChecker* checker) { throw new NotImplementedException("Module.fqs"); }
 }

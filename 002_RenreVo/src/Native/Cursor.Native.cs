@@ -129,7 +129,7 @@ internal unsafe struct WishVisibility
                     collapsed.Add(((WishRecord*)p)->mID);
                 }
             }
-            ContextData.Of(mContext).ChangedCursors();
+            Changed(self);
         }
     }
 
@@ -139,7 +139,7 @@ internal unsafe struct WishVisibility
         fixed (WishVisibility* self = &this)
         {
             Collapsed(self).Clear();
-            ContextData.Of(mContext).ChangedCursors();
+            Changed(self);
         }
     }
 
@@ -151,7 +151,22 @@ internal unsafe struct WishVisibility
             HashSet<ulong> collapsed = Collapsed(self);
             collapsed.Clear();
             collapsed.UnionWith(Collapsed(other));
-            ContextData.Of(mContext).ChangedCursors();
+            Changed(self);
+        }
+    }
+
+    /// <summary>
+    /// Tells the cursors that show this visibility to recompute their lists; a copy kept for
+    /// undo is shown by none, so taking one changes nothing on screen.
+    /// </summary>
+    internal static void Changed(WishVisibility* visibility)
+    {
+        foreach (IntPtr cursor in ContextData.Of(visibility->mContext).mCursors.ToArray())
+        {
+            if (WishCursor.StateOf((WishCursor*)cursor).mVisibility == visibility)
+            {
+                NativeMethods.wish_cursor_refresh((WishCursor*)cursor);
+            }
         }
     }
 }
@@ -335,11 +350,6 @@ internal static unsafe partial class NativeMethods
         LBWindowsPlatform.String.Assign(&memory->mState, new List<IntPtr>());
         return memory;
     }
-
-    internal static bool priority_list_read_slot(PriorityList* list, DataInputStream* stream, uint code, uint length) { throw new NotImplementedException("NativeMethods.priority_list_read_slot"); }
-    internal static void priority_list_write_slots(PriorityList* list, DataOutputStream* stream) { throw new NotImplementedException("NativeMethods.priority_list_write_slots"); }
-    internal static bool wish_visibility_read_slot(WishVisibility* visibility, DataInputStream* stream, uint code, uint length) { throw new NotImplementedException("NativeMethods.wish_visibility_read_slot"); }
-    internal static void wish_visibility_write_slots(WishVisibility* visibility, DataOutputStream* stream) { throw new NotImplementedException("NativeMethods.wish_visibility_write_slots"); }
 }
 
 internal static unsafe partial class NativeMethods

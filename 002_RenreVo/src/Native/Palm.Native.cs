@@ -1,5 +1,6 @@
 /*
- * The Palm desktop users and the iPhone sync server's native parts.
+ * The Palm desktop users (read from the HotSync stand-in folder, see HotSync.Native.cs) and the
+ * iPhone sync server's native parts.
  */
 using System;
 
@@ -20,12 +21,6 @@ namespace Raltenex.Palm
             return NativeMethods.user_count();
         }
     }
-}
-
-internal static unsafe partial class NativeMethods
-{
-    internal static string user_name(uint palmUserID) { throw new NotImplementedException("NativeMethods.user_name"); }
-    internal static short user_count() { throw new NotImplementedException("NativeMethods.user_count"); }
 }
 
 internal static unsafe partial class Module1

@@ -139,41 +139,6 @@ internal static unsafe partial class NativeMethods
     internal static void hours_set_slot_range(Hours* hours, int startDay, int endDay, int startSlot, int endSlot, bool open) { Module1.SetSlotRange(hours, startDay, endDay, startSlot, endSlot, open); }
 }
 
-internal static unsafe partial class Module1
-{
-    // TEMPORARY until Module1.cs joins the build: the same routines.
-    internal static bool IsSlotOpen(Hours* hours, int day, int timeSlot)
-    {
-        int bit = day * 48 + timeSlot;
-        return ((((byte*)hours)[bit / 8] >> (bit % 8)) & 1) != 0;
-    }
-
-    internal static bool IsFullyOpen(Hours* hours)
-    {
-        for (int i = 0; i < 336; i++) { if (!IsSlotOpen(hours, 0, i)) return false; }
-        return true;
-    }
-
-    internal static bool IsFullyClosed(Hours* hours)
-    {
-        for (int i = 0; i < 336; i++) { if (IsSlotOpen(hours, 0, i)) return false; }
-        return true;
-    }
-
-    internal static void SetSlotRange(Hours* hours, int startDay, int endDay, int startSlot, int endSlot, bool isOpen)
-    {
-        for (int day = Math.Min(startDay, endDay); day <= Math.Max(startDay, endDay); day++)
-        {
-            for (int slot = Math.Min(startSlot, endSlot); slot <= Math.Max(startSlot, endSlot); slot++)
-            {
-                int bit = day * 48 + slot;
-                if (isOpen) ((byte*)hours)[bit / 8] |= (byte)(1 << (bit % 8));
-                else ((byte*)hours)[bit / 8] &= (byte)~(1 << (bit % 8));
-            }
-        }
-    }
-}
-
 internal static unsafe partial class NativeMethods
 {
     /// <summary>The place of context with identifier id, or null.</summary>
@@ -198,5 +163,4 @@ internal static unsafe partial class NativeMethods
         return null;
     }
 
-    internal static void place_copy_from(PlaceRecord* place, PlaceRecord* other) { throw new NotImplementedException("NativeMethods.place_copy_from"); }
 }

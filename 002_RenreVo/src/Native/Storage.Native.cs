@@ -1,7 +1,10 @@
 /*
  * Native proxies through which the engine reaches managed objects: storable objects that read and
  * write their own slots, sanity checkers that are told of each problem, and the object locators
- * that map list positions to wishes and places.
+ * that map list positions to wishes and places. Also the native data streams and the slot rules
+ * every stored object follows: an object is a series of slots (a four-character code, the length
+ * of the data and the data) ended by a zero code; a reader skips the slots it does not know and
+ * refuses a slot or an object that runs past the end of what holds it.
  */
 using System;
 using System.Runtime.InteropServices;
@@ -12,18 +15,105 @@ internal struct StorableObject { }
 /// <summary>A native sanity checker.</summary>
 internal struct SanityChecker { }
 
-/// <summary>A native input stream; the stream it reads lives in a managed object reached through mStream.</summary>
+/// <summary>
+/// A native input stream; the stream it reads lives in a managed object reached through mStream.
+/// mLimit is the end of the slot being read, past which no read of that slot may go.
+/// </summary>
 [StructLayout(LayoutKind.Sequential)]
-internal struct DataInputStream
+internal unsafe struct DataInputStream
 {
     internal LBWindowsPlatform.String mStream;
+    internal long mLimit;
+
+    /// <summary>A new native stream reading stream, limited to its end.</summary>
+    internal static DataInputStream* New(System.IO.Stream stream)
+    {
+        DataInputStream* input = (DataInputStream*)NativeHeap.New((uint)sizeof(DataInputStream));
+        LBWindowsPlatform.String.Assign(&input->mStream, stream);
+        input->mLimit = stream.Length;
+        return input;
+    }
+
+    internal static void Delete(DataInputStream* input)
+    {
+        LBWindowsPlatform.String.ReleaseHandle(&input->mStream);
+        NativeHeap.Delete(input);
+    }
+
+    internal static System.IO.Stream StreamOf(DataInputStream* input)
+    {
+        return (System.IO.Stream)LBWindowsPlatform.String.Target(&input->mStream);
+    }
+
+    /// <summary>
+    /// Reads the slots of one object up to its zero end code, handing each to read with its code
+    /// and length; the stream is then put at the slot's end, whatever read took of it, so a slot
+    /// read returns false for (or a reader that does not know) is skipped. A slot that runs past
+    /// the limit, or an object with no end code before it, means the data was cut short.
+    /// </summary>
+    internal static void ReadSlots(DataInputStream* input, Func<uint, uint, bool> read)
+    {
+        System.IO.Stream stream = StreamOf(input);
+        RenreVo.DataInputStream reader = new RenreVo.DataInputStream(input);
+        long limit = input->mLimit;
+        while (true)
+        {
+            if (stream.Position + 4 > limit)
+            {
+                throw new System.IO.InvalidDataException("The file is incomplete: it ends in the middle of its data.");
+            }
+            uint code = reader.ReadUInt32();
+            if (code == 0)
+            {
+                return;
+            }
+            if (stream.Position + 4 > limit)
+            {
+                throw new System.IO.InvalidDataException("The file is incomplete: it ends in the middle of its data.");
+            }
+            uint length = reader.ReadUInt32();
+            long end = stream.Position + length;
+            if (end > limit)
+            {
+                throw new System.IO.InvalidDataException("The file is incomplete: it ends in the middle of its data.");
+            }
+            input->mLimit = end;
+            try
+            {
+                read(code, length);
+            }
+            finally
+            {
+                input->mLimit = limit;
+            }
+            if (stream.Position > end)
+            {
+                throw new System.IO.InvalidDataException("The file is damaged: a part of it is longer than it says.");
+            }
+            stream.Position = end;
+        }
+    }
 }
 
 /// <summary>A native output stream; the stream it writes lives in a managed object reached through mStream.</summary>
 [StructLayout(LayoutKind.Sequential)]
-internal struct DataOutputStream
+internal unsafe struct DataOutputStream
 {
     internal LBWindowsPlatform.String mStream;
+
+    /// <summary>A new native stream writing stream.</summary>
+    internal static DataOutputStream* New(System.IO.Stream stream)
+    {
+        DataOutputStream* output = (DataOutputStream*)NativeHeap.New((uint)sizeof(DataOutputStream));
+        LBWindowsPlatform.String.Assign(&output->mStream, stream);
+        return output;
+    }
+
+    internal static void Delete(DataOutputStream* output)
+    {
+        LBWindowsPlatform.String.ReleaseHandle(&output->mStream);
+        NativeHeap.Delete(output);
+    }
 }
 
 namespace RenreVo
@@ -83,9 +173,35 @@ internal static unsafe partial class NativeMethods
         return proxy;
     }
 
-    internal static void storable_object_read(StorableObject* storable, DataInputStream* stream) { throw new NotImplementedException("NativeMethods.storable_object_read"); }
-    internal static void storable_object_write(StorableObject* storable, DataOutputStream* stream) { throw new NotImplementedException("NativeMethods.storable_object_write"); }
-    internal static void storable_object_write_object(StorableObject* storable, DataOutputStream* stream, uint code) { throw new NotImplementedException("NativeMethods.storable_object_write_object"); }
+    /// <summary>The managed object a storable object's proxy stands for.</summary>
+    private static RenreVo.IStorableObject StorableOf(StorableObject* storable)
+    {
+        return (RenreVo.IStorableObject)LBWindowsPlatform.String.Target(&((RenreVo.StorableObjectProxy*)storable)->mStorable);
+    }
+
+    /// <summary>Reads an object's slots up to its end code, handing each to the object's ReadSlot.</summary>
+    internal static void storable_object_read(StorableObject* storable, DataInputStream* stream)
+    {
+        RenreVo.IStorableObject managed = StorableOf(storable);
+        RenreVo.DataInputStream reader = new RenreVo.DataInputStream(stream);
+        DataInputStream.ReadSlots(stream, (code, length) => managed.ReadSlot(reader, code, length));
+    }
+
+    /// <summary>Writes an object's slots and the end code.</summary>
+    internal static void storable_object_write(StorableObject* storable, DataOutputStream* stream)
+    {
+        RenreVo.DataOutputStream writer = new RenreVo.DataOutputStream(stream);
+        StorableOf(storable).WriteSlots(writer);
+        writer.WriteData((uint)0);
+    }
+
+    /// <summary>Writes an object as one slot of code: its slots and the end code.</summary>
+    internal static void storable_object_write_object(StorableObject* storable, DataOutputStream* stream, uint code)
+    {
+        RenreVo.SlotWriter slot = new RenreVo.SlotWriter(new RenreVo.DataOutputStream(stream), code);
+        storable_object_write(storable, stream);
+        slot.Close();
+    }
 
     /// <summary>Sets up an empty locator with gap pixels between objects.</summary>
     internal static void object_locator_base_construct(RenreVo.ObjectLocatorBase* locator, int gap)
@@ -149,18 +265,4 @@ internal static unsafe partial class NativeMethods
     {
         return locator->mTotalHeight;
     }
-}
-
-internal static unsafe partial class NativeMethods
-{
-    internal static void desktop_context_save(Context* context, RenreVo.DesktopContext document, string filename) { throw new NotImplementedException("NativeMethods.desktop_context_save"); }
-}
-
-internal static unsafe partial class NativeMethods
-{
-    internal static void desktop_context_read(Context* context, RenreVo.DesktopContext document, string filename) { throw new NotImplementedException("NativeMethods.desktop_context_read"); }
-    internal static void desktop_context_save_safely(Context* context, RenreVo.DesktopContext document, string filename) { throw new NotImplementedException("NativeMethods.desktop_context_save_safely"); }
-    internal static string desktop_context_autosave_filename(string documentPath) { throw new NotImplementedException("NativeMethods.desktop_context_autosave_filename"); }
-    internal static void desktop_context_write_exchange(Context* context, string filename, bool whole) { throw new NotImplementedException("NativeMethods.desktop_context_write_exchange"); }
-    internal static string desktop_context_remote_description(Context* context, ulong contextID) { throw new NotImplementedException("NativeMethods.desktop_context_remote_description"); }
 }

@@ -51,6 +51,8 @@ internal unsafe partial struct WishRecord
     internal long mPeriod;
     internal long mLeadTime;
     internal long mDueDate;
+    /// <summary>The day a postponed wish is offered again (ticks); 0 when it is not postponed.</summary>
+    internal long mPostponedUntil;
 
     /// <summary>The wish's own fields.</summary>
     [StructLayout(LayoutKind.Sequential)]

@@ -34,7 +34,7 @@ namespace RenreVo
             }
         }
 
-        /// <summary>The last time a repeating event may occur; DateTime.MaxValue when it repeats for ever.</summary>
+        /// <summary>The last day a repeating event may occur on; DateTime.MinValue when it repeats for ever.</summary>
         public DateTime RepeatLastTime
         {
             get
@@ -57,13 +57,13 @@ namespace RenreVo
             return AppointmentRecord.Occurrences(mAppointment, start, end).Count > 0;
         }
 
-        /// <summary>The first occurrence after time, or DateTime.MaxValue.</summary>
+        /// <summary>The first occurrence after time, or DateTime.MinValue when there is none.</summary>
         public DateTime NextOccurrence(DateTime time)
         {
             return NativeMethods.appointment_next_occurrence(mAppointment, time);
         }
 
-        /// <summary>The last occurrence before time, or DateTime.MinValue.</summary>
+        /// <summary>The last occurrence before time, or DateTime.MinValue when there is none.</summary>
         public DateTime PrevOccurrence(DateTime time)
         {
             return NativeMethods.appointment_prev_occurrence(mAppointment, time);

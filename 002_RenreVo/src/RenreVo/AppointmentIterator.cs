@@ -1,7 +1,8 @@
 /*
  * Walks the occurrences of a document's appointments that fall in a time range, in order of
  * start time. Current is the appointment of the occurrence at hand and AppointmentStartTime its
- * start.
+ * start. Reset (and so each foreach) looks the occurrences up again, so an iterator made before
+ * a change walks the appointments as they are after it.
  */
 using System;
 using System.Collections;
@@ -13,8 +14,10 @@ namespace RenreVo
     {
         public AppointmentIterator(Context context, DateTime start, DateTime end)
         {
-            mOccurrences = NativeMethods.appointment_occurrences(context.Unwrap(), start, end);
-            mIndex = -1;
+            mContext = context;
+            mStart = start;
+            mEnd = end;
+            Reset();
         }
 
         public IEnumerator GetEnumerator()
@@ -23,8 +26,9 @@ namespace RenreVo
             return this;
         }
 
-        public void Reset()
+        public unsafe void Reset()
         {
+            mOccurrences = NativeMethods.appointment_occurrences(mContext.Unwrap(), mStart, mEnd);
             mIndex = -1;
         }
 
@@ -62,7 +66,10 @@ namespace RenreVo
             }
         }
 
-        private readonly List<KeyValuePair<IntPtr, DateTime>> mOccurrences;
+        private readonly Context mContext;
+        private readonly DateTime mStart;
+        private readonly DateTime mEnd;
+        private List<KeyValuePair<IntPtr, DateTime>> mOccurrences;
         private int mIndex;
     }
 }

@@ -1,8 +1,9 @@
 /*
- * Declares ArchiveWishSectionAction as an Action subtype with no members of its own.
+ * Archives the selected task with its subtasks (Delete in a task list): the section leaves the
+ * lists but stays in the document. The task after it at its level, else the one before, else its
+ * parent is selected instead. Undo brings the section back and selects it again.
  */
 using System;
-using std;
 
 namespace RenreVo
 {
@@ -10,8 +11,19 @@ namespace RenreVo
 	{
         public ArchiveWishSectionAction(Context context)
         {
-            throw new NotImplementedException("ArchiveWishSectionAction");
+            mRemoval = new WishEdits.SectionRemoval(context, RecordExistence.Archived);
         }
 
+        public override void Do()
+        {
+            mRemoval.Do();
+        }
+
+        public override void Undo()
+        {
+            mRemoval.Undo();
+        }
+
+        private readonly WishEdits.SectionRemoval mRemoval;
 	}
 }

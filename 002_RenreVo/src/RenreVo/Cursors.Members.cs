@@ -8,9 +8,12 @@ using System;
 
 namespace RenreVo
 {
-    public abstract unsafe partial class WishCursor : IDisposable
+    public abstract unsafe partial class WishCursor
     {
-        /// <summary>Detaches the cursor from its document; it is not used afterwards.</summary>
+        /// <summary>
+        /// Detaches the cursor from its document; it is not used afterwards. The cursor is its own
+        /// enumerator, so it is no IDisposable: a foreach over it would dispose it.
+        /// </summary>
         public void Dispose()
         {
             if (mWishCursor != null)
@@ -79,7 +82,7 @@ namespace RenreVo
             {
                 collapsed.Add(wish.ID);
             }
-            ContextData.Of(mVisibility->mContext).ChangedCursors();
+            global::WishVisibility.Changed(mVisibility);
             return true;
         }
     }

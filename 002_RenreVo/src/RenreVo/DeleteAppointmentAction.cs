@@ -1,5 +1,7 @@
 /*
- * An empty subclass of ModifyAppointmentAction that adds no members of its own.
+ * Deletes the selected appointment, as far as its modification flag reaches: the whole appointment,
+ * just the selected occurrence, or it and all later ones. The deleted appointment is deselected;
+ * undo brings it back and selects it again.
  */
 using System;
 
@@ -7,10 +9,14 @@ namespace RenreVo
 {
     public class DeleteAppointmentAction : ModifyAppointmentAction
     {
-        public DeleteAppointmentAction(Context context)
+        public DeleteAppointmentAction(Context context) : base(context)
         {
-            throw new NotImplementedException("DeleteAppointmentAction");
         }
 
+        internal override DateTime Change(AppointmentState state, DateTime time)
+        {
+            state.mExistence = (int)RecordExistence.Deleted;
+            return time;
+        }
     }
 }

@@ -1,8 +1,9 @@
 /*
- * Declares DeleteWishSectionAction as an Action subtype with no members of its own.
+ * Deletes the selected task with its subtasks (Edit > Delete Task). The task after it at its
+ * level, else the one before, else its parent is selected instead. Undo brings the section back
+ * and selects it again.
  */
 using System;
-using std;
 
 namespace RenreVo
 {
@@ -10,8 +11,19 @@ namespace RenreVo
 	{
         public DeleteWishSectionAction(Context context)
         {
-            throw new NotImplementedException("DeleteWishSectionAction");
+            mRemoval = new WishEdits.SectionRemoval(context, RecordExistence.Deleted);
         }
 
+        public override void Do()
+        {
+            mRemoval.Do();
+        }
+
+        public override void Undo()
+        {
+            mRemoval.Undo();
+        }
+
+        private readonly WishEdits.SectionRemoval mRemoval;
 	}
 }

@@ -1,5 +1,6 @@
 /*
- * An empty subclass of Action, so all its behaviour comes from the base.
+ * Clears the selection, whatever is selected (a click on an empty part of a calendar). Undo
+ * selects again what was selected.
  */
 using System;
 
@@ -9,8 +10,22 @@ namespace RenreVo
     {
         public DeselectAction(Context context)
         {
-            throw new NotImplementedException("DeselectAction");
+            mContext = context;
         }
 
+        public override void Do()
+        {
+            ContextData data = WishEdits.Data(mContext);
+            mSelection = new PlaceEdits.Selection(data);
+            data.Deselect();
+        }
+
+        public override void Undo()
+        {
+            mSelection.Restore(WishEdits.Data(mContext));
+        }
+
+        private readonly Context mContext;
+        private PlaceEdits.Selection mSelection;
     }
 }

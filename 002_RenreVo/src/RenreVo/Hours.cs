@@ -1,15 +1,18 @@
 /*
  * A place's opening hours: a 336-bit mask of 42 bytes, seven days (0 is Sunday) of 48 half-hour
- * slots, held in a native Hours block.
+ * slots, held in a native Hours block that the object frees when it is collected. A new Hours is
+ * open at all times, as a new place is; the bits are set, cleared and tested by the routines of
+ * Module1.
  */
 namespace RenreVo
 {
     public unsafe partial class Hours
     {
-        /// <summary>Hours closed at all times.</summary>
+        /// <summary>Hours open at all times.</summary>
         public Hours()
         {
             mHours = (global::Hours*)NativeHeap.New(42u);
+            NativeMethods.hours_set_slot_range(mHours, 0, 6, 0, 47, true);
         }
 
         internal Hours(global::Hours* hours)
@@ -74,6 +77,11 @@ namespace RenreVo
         public void SetSlots(int startDay, int endDay, int startSlot, int endSlot, bool open)
         {
             NativeMethods.hours_set_slot_range(mHours, startDay, endDay, startSlot, endSlot, open);
+        }
+
+        ~Hours()
+        {
+            NativeHeap.Delete(mHours);
         }
 
         internal global::Hours* Unwrap()

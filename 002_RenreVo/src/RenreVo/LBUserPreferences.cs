@@ -54,7 +54,7 @@ namespace RenreVo
         {
             get
             {
-                return Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Life Balance"), "open-documents");
+                return Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "LifeBalance"), "open-documents");
             }
         }
 

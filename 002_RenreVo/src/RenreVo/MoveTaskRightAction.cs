@@ -1,23 +1,48 @@
 /*
- * Declares MoveTaskRightAction as an Action subtype with no members of its own.
+ * Moves the task with its subtasks one level in, to become the last subtask of the task before
+ * it at its level (Task > Move Right, Ctrl+Alt+Right in the outline). Undo puts it back.
  */
 using System;
-using std;
-using CppBase;
 
 namespace RenreVo
 {
-	public class MoveTaskRightAction : Action
+	public unsafe class MoveTaskRightAction : Action
 	{
         public MoveTaskRightAction(Wish wish)
         {
-            throw new NotImplementedException("MoveTaskRightAction");
+            mMove = new WishEdits.SectionMove(wish);
         }
 
+        /// <summary>True when the task has a task before it at its level and its section is not yet at the deepest level.</summary>
         public static bool CanDo(Wish wish)
         {
-            throw new NotImplementedException("MoveTaskRightAction");
+            if ((object)wish == null || !wish.Exists)
+            {
+                return false;
+            }
+            ContextData data = WishEdits.Data(wish.Unwrap());
+            WishRecord* record = wish.Unwrap();
+            return data.PreviousSibling(record) != null && data.DeepestLevel(record) < Context.kMaximumWishLevel;
         }
 
+        public override void Do()
+        {
+            WishRecord* record = mMove.Record;
+            ContextData data = WishEdits.Data(record);
+            WishRecord* previous = data.PreviousSibling(record);
+            mMove.Do(data.SectionEnd(data.IndexOf(previous)), record->Wish.mLevel + 1);
+        }
+
+        public override void Undo()
+        {
+            mMove.Undo();
+        }
+
+        public override void Redo()
+        {
+            mMove.Redo();
+        }
+
+        private readonly WishEdits.SectionMove mMove;
 	}
 }

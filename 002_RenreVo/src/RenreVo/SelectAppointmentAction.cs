@@ -1,5 +1,6 @@
 /*
- * An empty subclass of Action, so all its behaviour comes from the base.
+ * Selects one occurrence of an appointment, the one that starts at time, in place of whatever was
+ * selected; undo selects that again.
  */
 using System;
 
@@ -9,8 +10,26 @@ namespace RenreVo
     {
         public SelectAppointmentAction(Context context, Appointment appointment, DateTime time)
         {
-            throw new NotImplementedException("SelectAppointmentAction");
+            mContext = context;
+            mAppointment = appointment;
+            mTime = time;
         }
 
+        public override unsafe void Do()
+        {
+            ContextData data = ContextData.Of(mContext.Unwrap());
+            mSelection = new SelectionMemo(data);
+            data.SelectAppointment(mAppointment.Unwrap(), mTime, false);
+        }
+
+        public override unsafe void Undo()
+        {
+            mSelection.Restore(ContextData.Of(mContext.Unwrap()));
+        }
+
+        private readonly Context mContext;
+        private readonly Appointment mAppointment;
+        private readonly DateTime mTime;
+        private SelectionMemo mSelection;
     }
 }

@@ -1,16 +1,32 @@
 /*
- * An empty subclass of Action, so all its behaviour comes from the base.
+ * Selects a place in place of whatever was selected; Undo selects that again.
  */
 using System;
 
 namespace RenreVo 
 {
-    public class SelectPlaceAction : Action
+    public unsafe class SelectPlaceAction : Action
     {
         public SelectPlaceAction(Context context, Place place)
         {
-            throw new NotImplementedException("SelectPlaceAction");
+            mContext = context;
+            mPlace = place.Unwrap();
         }
 
+        public override void Do()
+        {
+            ContextData data = PlaceEdits.Data(mContext);
+            mSelection = new PlaceEdits.Selection(data);
+            data.SelectPlace(mPlace);
+        }
+
+        public override void Undo()
+        {
+            mSelection.Restore(PlaceEdits.Data(mContext));
+        }
+
+        private readonly Context mContext;
+        private readonly PlaceRecord* mPlace;
+        private PlaceEdits.Selection mSelection;
     }
 }

@@ -1,5 +1,6 @@
 /*
- * An empty subclass of ModifyAppointmentAction that adds no members of its own.
+ * Sets the days of the week a weekly appointment repeats on, as far as the modification flag
+ * reaches.
  */
 using System;
 
@@ -7,10 +8,17 @@ namespace RenreVo
 {
     public class SetAppointmentDaysOfWeekAction : ModifyAppointmentAction
     {
-        public SetAppointmentDaysOfWeekAction(Context context, Appointment.DaysOfWeek daysOfWeek)
+        public SetAppointmentDaysOfWeekAction(Context context, Appointment.DaysOfWeek daysOfWeek) : base(context)
         {
-            throw new NotImplementedException("SetAppointmentDaysOfWeekAction");
+            mDaysOfWeek = daysOfWeek;
         }
 
+        internal override DateTime Change(AppointmentState state, DateTime time)
+        {
+            state.mDaysOfWeek = (byte)mDaysOfWeek;
+            return time;
+        }
+
+        private readonly Appointment.DaysOfWeek mDaysOfWeek;
     }
 }

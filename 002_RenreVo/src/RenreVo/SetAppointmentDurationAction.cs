@@ -1,5 +1,6 @@
 /*
- * An empty subclass of ModifyAppointmentAction, with all behaviour coming from its base.
+ * Sets how long the selected appointment lasts, as far as the modification flag reaches. Update
+ * sets it again while the edit is pending.
  */
 using System;
 
@@ -7,15 +8,23 @@ namespace RenreVo
 {
     public class SetAppointmentDurationAction : ModifyAppointmentAction
     {
-        public SetAppointmentDurationAction(Context context, TimeSpan duration)
+        public SetAppointmentDurationAction(Context context, TimeSpan duration) : base(context)
         {
-            throw new NotImplementedException("SetAppointmentDurationAction");
+            mDuration = duration;
         }
 
-        public bool Update(Context context, TimeSpan duration)
+        public unsafe bool Update(Context context, TimeSpan duration)
         {
-            throw new NotImplementedException("SetAppointmentDurationAction");
+            mDuration = duration;
+            return Reapply(context.Unwrap());
         }
 
+        internal override DateTime Change(AppointmentState state, DateTime time)
+        {
+            state.mDuration = mDuration;
+            return time;
+        }
+
+        private TimeSpan mDuration;
     }
 }

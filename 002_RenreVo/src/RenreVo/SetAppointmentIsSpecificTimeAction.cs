@@ -1,5 +1,6 @@
 /*
- * An empty subclass of ModifyAppointmentAction that adds no members of its own.
+ * Gives the selected appointment a specific time of day, or takes it away (the event then lasts
+ * the day), as far as the modification flag reaches.
  */
 using System;
 
@@ -7,10 +8,17 @@ namespace RenreVo
 {
     public class SetAppointmentIsSpecificTimeAction : ModifyAppointmentAction
     {
-        public SetAppointmentIsSpecificTimeAction(Context context, bool isSpecificTime)
+        public SetAppointmentIsSpecificTimeAction(Context context, bool isSpecificTime) : base(context)
         {
-            throw new NotImplementedException("SetAppointmentIsSpecificTimeAction");
+            mIsSpecificTime = isSpecificTime;
         }
 
+        internal override DateTime Change(AppointmentState state, DateTime time)
+        {
+            state.mIsSpecificTime = mIsSpecificTime;
+            return time;
+        }
+
+        private readonly bool mIsSpecificTime;
     }
 }

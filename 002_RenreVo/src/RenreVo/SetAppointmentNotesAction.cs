@@ -1,5 +1,6 @@
 /*
- * Derives straight from Action, not ModifyAppointmentAction, and adds no members of its own.
+ * Derives straight from Action, not ModifyAppointmentAction: sets the notes of the selected
+ * appointment, all its occurrences at once.
  */
 using System;
 
@@ -9,8 +10,35 @@ namespace RenreVo
     {
         public SetAppointmentNotesAction(Context context, string notes)
         {
-            throw new NotImplementedException("SetAppointmentNotesAction");
+            mContext = context;
+            mNotes = notes;
         }
 
+        public override unsafe void Do()
+        {
+            if (mEdit == null)
+            {
+                ContextData data = ContextData.Of(mContext.Unwrap());
+                if (data.mSelectedAppointment == IntPtr.Zero)
+                {
+                    return;
+                }
+                mEdit = new AppointmentEdit(data);
+                mEdit.mAfter.mNotes = mNotes;
+            }
+            mEdit.Redo();
+        }
+
+        public override void Undo()
+        {
+            if (mEdit != null)
+            {
+                mEdit.Undo();
+            }
+        }
+
+        private readonly Context mContext;
+        private readonly string mNotes;
+        private AppointmentEdit mEdit;
     }
 }

@@ -1,5 +1,6 @@
 /*
- * An empty subclass of ModifyAppointmentAction, with all behaviour coming from its base.
+ * Moves the selected occurrence to the day (and time) of startDate; as far as the modification
+ * flag reaches, the appointment moves with it. Update moves it again while the edit is pending.
  */
 using System;
 
@@ -7,15 +8,22 @@ namespace RenreVo
 {
     public class SetAppointmentStartDateAction : ModifyAppointmentAction
     {
-        public SetAppointmentStartDateAction(Context context, DateTime startDate)
+        public SetAppointmentStartDateAction(Context context, DateTime startDate) : base(context)
         {
-            throw new NotImplementedException("SetAppointmentStartDateAction");
+            mStartDate = startDate;
         }
 
-        public bool Update(Context context, DateTime startDate)
+        public unsafe bool Update(Context context, DateTime startDate)
         {
-            throw new NotImplementedException("SetAppointmentStartDateAction");
+            mStartDate = startDate;
+            return Reapply(context.Unwrap());
         }
 
+        internal override DateTime Change(AppointmentState state, DateTime time)
+        {
+            return Move(state, time, mStartDate);
+        }
+
+        private DateTime mStartDate;
     }
 }

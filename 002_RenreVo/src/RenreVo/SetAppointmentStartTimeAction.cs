@@ -1,5 +1,7 @@
 /*
- * An empty subclass of ModifyAppointmentAction that adds no members of its own.
+ * Moves the selected occurrence to startTime, the same day at another time of day; as far as the
+ * modification flag reaches, the appointment moves with it. Update moves it again while the edit is
+ * pending.
  */
 using System;
 
@@ -7,15 +9,22 @@ namespace RenreVo
 {
     public class SetAppointmentStartTimeAction : ModifyAppointmentAction
     {
-        public SetAppointmentStartTimeAction(Context context, DateTime startTime)
+        public SetAppointmentStartTimeAction(Context context, DateTime startTime) : base(context)
         {
-            throw new NotImplementedException("SetAppointmentStartTimeAction");
+            mStartTime = startTime;
         }
 
-        public bool Update(Context context, DateTime startTime)
+        public unsafe bool Update(Context context, DateTime startTime)
         {
-            throw new NotImplementedException("SetAppointmentStartTimeAction");
+            mStartTime = startTime;
+            return Reapply(context.Unwrap());
         }
 
+        internal override DateTime Change(AppointmentState state, DateTime time)
+        {
+            return Move(state, time, mStartTime);
+        }
+
+        private DateTime mStartTime;
     }
 }

@@ -1,5 +1,6 @@
 /*
- * An empty subclass of ModifyAppointmentAction, with all behaviour coming from its base.
+ * Sets the week of the month (first to fourth, or last) a monthly-by-week appointment repeats in,
+ * as far as the modification flag reaches.
  */
 using System;
 
@@ -7,10 +8,17 @@ namespace RenreVo
 {
     public class SetAppointmentWeekOfMonthAction : ModifyAppointmentAction
     {
-        public SetAppointmentWeekOfMonthAction(Context context, Appointment.WeekOfMonth week)
+        public SetAppointmentWeekOfMonthAction(Context context, Appointment.WeekOfMonth week) : base(context)
         {
-            throw new NotImplementedException("SetAppointmentWeekOfMonthAction");
+            mWeek = week;
         }
 
+        internal override DateTime Change(AppointmentState state, DateTime time)
+        {
+            state.mWeek = (int)mWeek;
+            return time;
+        }
+
+        private readonly Appointment.WeekOfMonth mWeek;
     }
 }

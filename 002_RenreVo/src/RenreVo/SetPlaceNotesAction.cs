@@ -1,16 +1,31 @@
 /*
- * An empty subclass of Action that adds no members of its own.
+ * Changes the notes of a place; Undo gives it its former notes.
  */
 using System;
 
 namespace RenreVo 
 {
-    public class SetPlaceNotesAction : Action
+    public unsafe class SetPlaceNotesAction : Action
     {
         public SetPlaceNotesAction(Place place, string notes)
         {
-            throw new NotImplementedException("SetPlaceNotesAction");
+            mPlace = place.Unwrap();
+            mNotes = notes;
         }
 
+        public override void Do()
+        {
+            mOldNotes = (string)LBWindowsPlatform.String.Target(&mPlace->mNotes);
+            PlaceEdits.Data(mPlace).SetPlaceNotes(mPlace, mNotes);
+        }
+
+        public override void Undo()
+        {
+            PlaceEdits.Data(mPlace).SetPlaceNotes(mPlace, mOldNotes);
+        }
+
+        private readonly PlaceRecord* mPlace;
+        private readonly string mNotes;
+        private string mOldNotes;
     }
 }

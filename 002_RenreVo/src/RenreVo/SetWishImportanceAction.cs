@@ -1,22 +1,48 @@
 /*
- * Declares SetWishImportanceAction as an Action subtype with no members of its own.
+ * Sets how important a task is (0 none to 1 essential), from the importance slider; Undo gives it
+ * its former importance. While the slider moves, Update takes each new value into the same action,
+ * so one undo step covers the whole drag.
  */
 using System;
-using std;
 
 namespace RenreVo
 {
-	public class SetWishImportanceAction : Action
+	public unsafe class SetWishImportanceAction : Action
 	{
         public SetWishImportanceAction(Wish wish, double importance)
         {
-            throw new NotImplementedException("SetWishImportanceAction");
+            mWish = wish.Unwrap();
+            mImportance = importance;
         }
 
+        /// <summary>Takes importance as the new value when the action is for wish; false for another wish.</summary>
         public bool Update(Wish wish, double importance)
         {
-            throw new NotImplementedException("SetWishImportanceAction");
+            if ((object)wish == null || wish.Unwrap() != mWish)
+            {
+                return false;
+            }
+            mImportance = importance;
+            Module.fdm((WishRecordBase*)mWish, mImportance);
+            Module.fdy((WishRecordBase*)mWish);
+            return true;
         }
 
+        public override void Do()
+        {
+            mOldImportance = mWish->Wish.mWishImportance;
+            Module.fdm((WishRecordBase*)mWish, mImportance);
+            Module.fdy((WishRecordBase*)mWish);
+        }
+
+        public override void Undo()
+        {
+            Module.fdm((WishRecordBase*)mWish, mOldImportance);
+            Module.fdy((WishRecordBase*)mWish);
+        }
+
+        private readonly WishRecord* mWish;
+        private double mImportance;
+        private double mOldImportance;
 	}
 }

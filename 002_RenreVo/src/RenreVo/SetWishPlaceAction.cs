@@ -1,17 +1,31 @@
 /*
- * Declares SetWishPlaceAction as an Action subtype with no members of its own.
+ * Sets the place a task is done at (Anywhere: no place needed); Undo gives it its former place.
  */
 using System;
-using std;
 
 namespace RenreVo
 {
-	public class SetWishPlaceAction : Action
+	public unsafe class SetWishPlaceAction : Action
 	{
         public SetWishPlaceAction(Wish wish, Place place)
         {
-            throw new NotImplementedException("SetWishPlaceAction");
+            mWish = wish.Unwrap();
+            mPlace = PlaceEdits.Record(place);
         }
 
+        public override void Do()
+        {
+            mOldPlace = mWish->mPlace;
+            ContextData.Of(mWish->mContext).SetWishPlace(mWish, mPlace);
+        }
+
+        public override void Undo()
+        {
+            ContextData.Of(mWish->mContext).SetWishPlace(mWish, mOldPlace);
+        }
+
+        private readonly WishRecord* mWish;
+        private readonly PlaceRecord* mPlace;
+        private PlaceRecord* mOldPlace;
 	}
 }

@@ -107,7 +107,8 @@ namespace RenreVo
         {
             get
             {
-                return new DateTime(mWishRecord->mLastDone);
+                System.Collections.Generic.List<DateTime> completions = WishRecord.Completions(mWishRecord);
+                return completions.Count > 0 ? completions[completions.Count - 1] : DateTime.MinValue;
             }
         }
 
@@ -138,26 +139,39 @@ namespace RenreVo
             return (object)section != null && ContextData.Of(mWishRecord->mContext).Section(section.mWishRecord).Contains((IntPtr)mWishRecord);
         }
 
-        /// <summary>The record after this one in the outline.</summary>
+        /// <summary>The existing wish after this one in the outline, or null.</summary>
         public Wish Next
         {
             get
             {
                 ContextData data = ContextData.Of(mWishRecord->mContext);
-                int index = data.IndexOf(mWishRecord) + 1;
-                return index < data.mWishes.Count ? Wrap((WishRecord*)data.mWishes[index]) : null;
+                return FirstExistingFrom(data, data.IndexOf(mWishRecord) + 1);
             }
         }
 
-        /// <summary>The record after this wish's section.</summary>
+        /// <summary>
+        /// The existing wish after this wish's section, or null; going by Next from this wish
+        /// reaches it after the section's existing wishes.
+        /// </summary>
         public Wish NextSection
         {
             get
             {
                 ContextData data = ContextData.Of(mWishRecord->mContext);
-                int end = data.SectionEnd(data.IndexOf(mWishRecord));
-                return end < data.mWishes.Count ? Wrap((WishRecord*)data.mWishes[end]) : null;
+                return FirstExistingFrom(data, data.SectionEnd(data.IndexOf(mWishRecord)));
             }
+        }
+
+        private static Wish FirstExistingFrom(ContextData data, int index)
+        {
+            for (int i = index; i < data.mWishes.Count; i++)
+            {
+                if (WishRecord.Exists((WishRecord*)data.mWishes[i]))
+                {
+                    return Wrap((WishRecord*)data.mWishes[i]);
+                }
+            }
+            return null;
         }
 
         /// <summary>The next existing wish after this section at this wish's level or above.</summary>
@@ -178,32 +192,34 @@ namespace RenreVo
             }
         }
 
-        /// <summary>The last record of this wish's section; the wish itself when it has none below.</summary>
+        /// <summary>The last existing wish of this wish's section; the wish itself when it has none below.</summary>
         public Wish LastWishInSection
         {
             get
             {
                 ContextData data = ContextData.Of(mWishRecord->mContext);
-                return Wrap((WishRecord*)data.mWishes[data.SectionEnd(data.IndexOf(mWishRecord)) - 1]);
+                int index = data.IndexOf(mWishRecord);
+                for (int i = data.SectionEnd(index) - 1; i > index; i--)
+                {
+                    if (WishRecord.Exists((WishRecord*)data.mWishes[i]))
+                    {
+                        return Wrap((WishRecord*)data.mWishes[i]);
+                    }
+                }
+                return this;
             }
         }
 
         /// <summary>The wish whose schedule this one keeps: itself or its nearest ancestor with one.</summary>
         public Wish GetWishGoverningSchedule()
         {
-            for (Wish w = this; (object)w != null; w = w.Parent)
-            {
-                if (w.WishScheduleType != ScheduleType.kOnce)
-                {
-                    return w;
-                }
-            }
-            return null;
+            return Wrap(Schedule.Governor(mWishRecord));
         }
 
         /// <summary>
         /// The time the governing schedule makes the wish due (its lead time before the end) and the
-        /// end itself; both stay as given when nothing governs the wish or it is done.
+        /// end itself, the governor's scheduled time (for a wish by calendar, its next event); both
+        /// stay as given when nothing governs the wish, no time is set or the wish is done.
         /// </summary>
         public void GetEffectiveDueDate(ref DateTime dueTime, ref DateTime endTime)
         {
@@ -213,11 +229,6 @@ namespace RenreVo
                 return;
             }
             DateTime end = governor.WishScheduledTime;
-            if (governor.WishScheduleType == ScheduleType.kAccordingToDates)
-            {
-                Appointment appointment = null;
-                end = WishContext.NextOccurrence(governor, governor.WishLastDone, ref appointment);
-            }
             if (end == DateTime.MinValue)
             {
                 return;
@@ -252,18 +263,26 @@ namespace RenreVo
         }
 
         /// <summary>
-        /// Where a wish dropped after prev at level lands: prev stays the wish to follow unless the
-        /// level is deeper than prev allows, in which case the level is one below prev's.
+        /// The wish to put a dragged section after when it is dropped below this wish at level,
+        /// so that the outline's sections stay whole: this wish when the section becomes its first
+        /// subtask (level deeper than this wish's); otherwise the last record of the section of
+        /// this wish's ancestor at level, passing over the dragged section's own records, so that
+        /// the dropped section follows that ancestor with all its subtasks.
         /// </summary>
-        public Wish CorrectDropPosition(Wish prev, int level)
+        public Wish CorrectDropPosition(Wish dragged, int level)
         {
-            throw new NotImplementedException("Wish.CorrectDropPosition");
-        }
-
-        /// <summary>Takes the data of another version of this wish (a sync annotation).</summary>
-        public void CopyDataFrom(Wish other)
-        {
-            throw new NotImplementedException("Wish.CopyDataFrom");
+            if (level > Level)
+            {
+                return this;
+            }
+            ContextData data = ContextData.Of(mWishRecord->mContext);
+            System.Collections.Generic.List<IntPtr> draggedSection = data.Section(dragged.mWishRecord);
+            int i = data.SectionEnd(data.IndexOf(Ancestor(level).mWishRecord)) - 1;
+            while (draggedSection.Contains(data.mWishes[i]))
+            {
+                i--;
+            }
+            return Wrap((WishRecord*)data.mWishes[i]);
         }
     }
 }

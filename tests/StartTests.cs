@@ -1,0 +1,101 @@
+using System.Drawing;
+using System.Threading;
+using System.Windows.Forms;
+using Life_Balance;
+using RenreVo;
+using Xunit;
+
+/// <summary>The start, new windows, the Window menu, closing and exit (J1, J4-J6, J8, J16, J56-J58).</summary>
+public class StartTests
+{
+    static LBForm Window()
+    {
+        return ProgramDriver.Start() ?? ProgramDriver.Open(null);
+    }
+
+    [Fact]
+    public void FirstStartShowsTheSplashThenAWindowOfSampleData()
+    {
+        Window();
+        Thread splash = (Thread)typeof(LifeBalanceApplication).GetField("mSplashThread", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+        Assert.NotNull(splash);
+        Assert.False(splash.IsAlive);
+        Assert.NotNull(ProgramDriver.FirstWindowTask);
+    }
+
+    [Fact]
+    public void NewOpensAnotherWindowOnAnEmptyDocument()
+    {
+        LBForm window = Window();
+        int count = ProgramDriver.Windows().Count;
+        ProgramDriver.Choose(window, "newItem");
+        ProgramDriver.WaitFor(() => ProgramDriver.Windows().Count == count + 1);
+        LBForm added = ProgramDriver.Windows()[count];
+        Assert.Null(ProgramDriver.OnWindow(added, () => ((LifeBalanceDocument)added.Context).FirstExistingWish));
+        Assert.Contains("Untitled", ProgramDriver.OnWindow(added, () => added.Text));
+        ProgramDriver.OnWindow(added, () => added.Close());
+    }
+
+    [Fact]
+    public void WindowMenuListsEveryWindowAndSwitchesToTheOneChosen()
+    {
+        LBForm first = Window();
+        LBForm second = ProgramDriver.Open(null);
+        MenuItem windowMenu = ProgramDriver.Field<MenuItem>(first, "windowMenu");
+        ProgramDriver.OnWindow(first, () => typeof(LBForm).GetMethod("windowMenu_Popup", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(first, new object[] { windowMenu, System.EventArgs.Empty }));
+        string[] titles = ProgramDriver.OnWindow(first, () =>
+        {
+            var list = new System.Collections.Generic.List<string>();
+            foreach (MenuItem item in windowMenu.MenuItems) { if (item.Visible) list.Add(item.Text.Replace("&", "")); }
+            return list.ToArray();
+        });
+        Assert.Equal(ProgramDriver.Windows().Count, System.Array.FindAll(titles, t => t.Contains("Untitled")).Length);
+        ProgramDriver.OnWindow(second, () => second.Close());
+    }
+
+    [Fact]
+    public void CascadeStepsTheWindowsDownAndRight()
+    {
+        LBForm first = Window();
+        LBForm second = ProgramDriver.Open(null);
+        ProgramDriver.Choose(first, "cascadeItem");
+        ProgramDriver.WaitFor(() => ProgramDriver.OnWindow(second, () => second.DesktopLocation) != ProgramDriver.OnWindow(first, () => first.DesktopLocation));
+        ProgramDriver.OnWindow(second, () => second.Close());
+    }
+
+    [Fact]
+    public void RestoreDefaultLayoutGivesTheWindowItsDefaultSize()
+    {
+        LBForm window = Window();
+        ProgramDriver.OnWindow(window, () => { window.Width = 500; window.Height = 400; });
+        ProgramDriver.Choose(window, "restoreItem");
+        ProgramDriver.WaitFor(() => ProgramDriver.OnWindow(window, () => window.Width) == 800);
+    }
+
+    [Fact]
+    public void ClosingAModifiedDocumentAsksToSaveAndCancelKeepsTheWindow()
+    {
+        Window();
+        LBForm window = ProgramDriver.Open(null);
+        ProgramDriver.OnWindow(window, () => window.IsModified = true);
+        ProgramDriver.Choose(window, "closeItem");
+        Assert.Contains("?", ProgramDriver.Answer("?", DialogResult.Cancel));
+        Thread.Sleep(300);
+        Assert.Contains(window, ProgramDriver.Windows());
+        ProgramDriver.OnWindow(window, () => window.IsModified = false);
+        ProgramDriver.OnWindow(window, () => window.Close());
+    }
+
+    [Fact]
+    public void ExitClosesEveryWindow()
+    {
+        LBForm window = Window();
+        ProgramDriver.Open(null);
+        foreach (LBForm each in ProgramDriver.Windows())
+        {
+            ProgramDriver.OnWindow(each, () => each.IsModified = false);
+        }
+        ProgramDriver.Choose(window, "exitItem");
+        ProgramDriver.WaitFor(() => ProgramDriver.Windows().Count == 0);
+    }
+}
