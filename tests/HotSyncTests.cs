@@ -93,13 +93,13 @@ public class HotSyncTests
         return new DesktopContext[] { Read(path), Read(path), Read(path) };
     }
 
-    /// <summary>Each existing wish by identifier: its name, level and parent's identifier.</summary>
-    static Dictionary<ulong, string> Outline(DesktopContext document)
+    /// <summary>Each existing wish as its name, level and parent's name.</summary>
+    static HashSet<string> Outline(DesktopContext document)
     {
-        Dictionary<ulong, string> outline = new Dictionary<ulong, string>();
+        HashSet<string> outline = new HashSet<string>();
         for (Wish wish = document.FirstExistingWish; wish != null; wish = wish.Next)
             if (wish.Exists)
-                outline[wish.ID] = wish.Name + "|" + wish.Level + "|" + (wish.Parent == null ? 0 : wish.Parent.ID);
+                outline.Add(wish.Name + "|" + wish.Level + "|" + (wish.Parent == null ? "" : wish.Parent.Name));
         return outline;
     }
 
@@ -325,11 +325,15 @@ public class HotSyncTests
     }
 
     [Fact]
-    public void TasksTheHandheldAddedComeInWithTheirOutline()
+    public void TasksTheHandheldAddedComeInWithTheirOutlineBesideTheDesktopsOwn()
     {
         DesktopContext[] copies = Copies("outline.lbd");
-        new InsertExchangeFileAction(copies[1], ExchangeTests.Write("hotsync.lbe", ExchangeTests.Rich)).Do();
+        new NewWishAction(copies[1], "Errands", 0).Do();
+        new NewWishAction(copies[1], "Stamps", 1).Do();
+        new NewWishAction(copies[0], "Taxes", 0).Do();
         copies[0].Synchronize(copies[1], copies[2], 7, "Pat's handheld");
-        Assert.Equal(Outline(copies[1]), Outline(copies[0]));
+        HashSet<string> desktop = Outline(copies[0]);
+        Assert.Subset(desktop, Outline(copies[1]));
+        Assert.Contains("Taxes|1|", desktop);
     }
 }

@@ -18,6 +18,7 @@ using Xunit;
 public static class ProgramDriver
 {
     static bool sStarted;
+    static readonly HashSet<LBForm> sBackground = new HashSet<LBForm>();
 
     /// <summary>The first task of the first window the start opened.</summary>
     public static string FirstWindowTask;
@@ -73,9 +74,15 @@ public static class ProgramDriver
         List<LBForm> windows = new List<LBForm>();
         foreach (LifeBalanceDocument document in LifeBalanceDocument.OpenDocuments.ToArray())
         {
-            if (document.TopLevel != null && document.TopLevel.IsHandleCreated && document.TopLevel.Visible)
+            LBForm window = document.TopLevel;
+            if (window != null && window.IsHandleCreated && window.Visible)
             {
-                windows.Add(document.TopLevel);
+                windows.Add(window);
+                // A window left open by a test must not keep the test run from ending.
+                if (sBackground.Add(window))
+                {
+                    window.BeginInvoke((MethodInvoker)delegate { Thread.CurrentThread.IsBackground = true; });
+                }
             }
         }
         return windows;

@@ -221,9 +221,6 @@ public class ToDoWindow : IDisposable
     public ToDoWindow()
     {
         ProgramDriver.Start();
-        // Another window opens only once the splash screen has gone, as a user would open it.
-        System.Threading.Thread splash = (System.Threading.Thread)typeof(LifeBalanceApplication).GetField("mSplashThread", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-        ProgramDriver.WaitFor(() => splash == null || !splash.IsAlive);
         Window = ProgramDriver.Open(null);
         ProgramDriver.OnWindow(Window, () =>
         {
@@ -251,10 +248,13 @@ public class ToDoWindow : IDisposable
         });
     }
 
+    /// <summary>Closes the window, answering No when it asks to save the plan (a purge cannot be undone).</summary>
     public void Dispose()
     {
         Fresh();
-        ProgramDriver.OnWindow(Window, () => { Window.IsModified = false; Window.Close(); });
+        bool asks = ProgramDriver.OnWindow(Window, () => { Window.IsModified = false; return Window.IsModified; });
+        Window.BeginInvoke((MethodInvoker)delegate { Window.Close(); });
+        if (asks) ProgramDriver.Answer("?", DialogResult.No);
     }
 }
 

@@ -23,9 +23,16 @@ namespace Life_Balance
 				((System.Reflection.AssemblyCopyrightAttribute)(attributes[0])).Copyright;
 		}
 
+		/// <summary>
+		/// Set once the splash has been drawn. Under Mono two threads must not lay out text at the
+		/// same time, so the start waits for it before the first window is built.
+		/// </summary>
+		internal static System.Threading.ManualResetEvent sShown = new System.Threading.ManualResetEvent(false);
+
 		public static void Start()
 		{
 			mStartupBox = new AboutBox();
+			mStartupBox.Shown += delegate { mStartupBox.Refresh(); sShown.Set(); };
 			try
 			{
 				mStartupBox.StartPosition = FormStartPosition.CenterScreen;

@@ -82,6 +82,7 @@ namespace Life_Balance
 			mSplashThread.Name = "About box";
 			mSplashThread.ApartmentState = ApartmentState.STA;
 			mSplashThread.Start ();
+			AboutBox.sShown.WaitOne (10000);
 
 			ConduitMonitor.LifeBalanceStarted ();
 			sConduitPipeMonitor = new ConduitPipeMonitor ();
@@ -170,10 +171,11 @@ namespace Life_Balance
 			throw new NotImplementedException ("LifeBalanceApplication.ShowIPhoneSyncSettings");
 		}
 
-		/// <summary>Keeps the list of open documents for the next start.</summary>
+		/// <summary>Keeps the list of open documents for the next start, and tells the conduit the program ended.</summary>
 		private static void SaveUserPreferences (object sender, EventArgs e)
 		{
 			sUserPrefs.Save ();
+			ConduitMonitor.LifeBalanceExited ();
 		}
 	}
 }
