@@ -257,24 +257,26 @@ public class HotSyncTests
             Wish mine = document.FirstExistingWish;
             document.Perform("Importance", new SetWishImportanceAction(mine, 0.2));
             document.Synchronize(handheld, Read(path), 7, "Pat's handheld");
-            outline.Refresh();
             return mine;
         });
         Assert.True(wish.HasAnnotations());
         Assert.Equal(new ArrayList { document.ContextID, 7UL }, document.FindAnnotations(wish));
         // A click on the wish's caution icon opens the reconciliation dialog.
         MethodInfo findWidget = typeof(WishList).GetMethod("FindWidget", BindingFlags.NonPublic | BindingFlags.Instance);
-        Point icon = ProgramDriver.OnWindow(window, () =>
+        Point icon = new Point(-1, -1);
+        ProgramDriver.WaitFor(() => (icon = ProgramDriver.OnWindow(window, () =>
         {
-            for (int y = 0; y < outline.Height; y++)
+            // The rows are placed when the outline paints.
+            outline.Refresh();
+            for (int y = 0; y < 100; y++)
                 for (int x = 0; x < 40; x++)
                 {
                     object[] args = { new Point(x, y), null, Rectangle.Empty };
                     if (findWidget.Invoke(outline, args).ToString() == "Caution" && (Wish)args[1] == wish)
                         return new Point(x, y);
                 }
-            return Point.Empty;
-        });
+            return new Point(-1, -1);
+        })).X >= 0);
         outline.BeginInvoke((MethodInvoker)delegate
         {
             typeof(WishList).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(outline, new object[] { new MouseEventArgs(MouseButtons.Left, 1, icon.X, icon.Y, 0) });
