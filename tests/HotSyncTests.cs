@@ -281,8 +281,8 @@ public class HotSyncTests
         {
             typeof(WishList).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(outline, new object[] { new MouseEventArgs(MouseButtons.Left, 1, icon.X, icon.Y, 0) });
         });
-        ReconciliationDialog dialog = OpenForm<ReconciliationDialog>();
-        // The dialog answers once its Load has put up a button for each version.
+        // The window's dialog answers once its Load has put up a button for each version.
+        ReconciliationDialog dialog = ProgramDriver.Field<ReconciliationDialog>(window, "mReconciliationDialog");
         ProgramDriver.WaitFor(() => ProgramDriver.Field<ArrayList>(dialog, "mRadioButtons").Count == 2);
         ProgramDriver.OnWindow(dialog, () =>
         {

@@ -1,3 +1,8 @@
+/*
+ * Tests of the to-do list, schedules, credits and balance: first the engine's rules on a sample
+ * plan (the to-do order, due and repeat dates, credit decay, the purge horizon), then one test per
+ * job through a window of the program (J24, J28-J33, J37, J38, J40, J41, J49, J50).
+ */
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -6,7 +11,7 @@ using Life_Balance;
 using RenreVo;
 using Xunit;
 
-/// <summary>The to-do order, due and repeat dates, credits, balance and purge (J24, J28-J33, J37, J38, J40, J41, J49, J50).</summary>
+/// <summary>The engine's rules: the to-do order, due and repeat dates, credit decay and the purge horizon.</summary>
 public class ToDoTests
 {
     static DesktopContext Plan()
@@ -179,22 +184,6 @@ public class ToDoTests
     }
 
     [Fact]
-    public void DesiredCreditsAreSetAndResetToEqualShares()
-    {
-        DesktopContext plan = Plan();
-        int told = 0;
-        plan.OnChangedDesiredCredits += () => told++;
-        plan.Perform("Set", new SetDesiredCreditsAction(plan, new[] { 3.0, 1, 0, 0 }));
-        Assert.Equal(3.0, Find(plan, "Health").DesiredCredits);
-        plan.Perform("Reset", new ResetDesiredCreditsAction(plan));
-        Assert.Equal(1.0, Find(plan, "Health").DesiredCredits);
-        Assert.Equal(1.0, Find(plan, "Home").DesiredCredits);
-        plan.ActionQueue.Undo();
-        Assert.Equal(0.0, Find(plan, "Home").DesiredCredits);
-        Assert.Equal(3, told);
-    }
-
-    [Fact]
     public void PurgeRemovesOnlyDoneNonRepeatingTasksOlderThanTheHorizon()
     {
         DesktopContext plan = Plan();
@@ -248,13 +237,23 @@ public class ToDoWindow : IDisposable
         });
     }
 
-    /// <summary>Closes the window, answering No when it asks to save the plan (a purge cannot be undone).</summary>
+    /// <summary>
+    /// Closes the window, answering No when it asks to save the plan (a purge cannot be undone).
+    /// Once the program's exit has been cancelled (StartTests), windows no longer close: then the
+    /// window is left open after a while.
+    /// </summary>
     public void Dispose()
     {
         Fresh();
-        bool asks = ProgramDriver.OnWindow(Window, () => { Window.IsModified = false; return Window.IsModified; });
+        ProgramDriver.OnWindow(Window, () => { Window.IsModified = false; });
         Window.BeginInvoke((MethodInvoker)delegate { Window.Close(); });
-        if (asks) ProgramDriver.Answer("?", DialogResult.No);
+        DateTime end = DateTime.Now.AddSeconds(10);
+        while (ProgramDriver.Windows().Contains(Window) && DateTime.Now < end)
+        {
+            Form box = ToDoWindowTests.Shown<Form>(form => form.GetType().Name.Contains("MessageBox"));
+            if (box != null) box.BeginInvoke((MethodInvoker)delegate { box.DialogResult = DialogResult.No; box.Close(); });
+            System.Threading.Thread.Sleep(100);
+        }
     }
 }
 
@@ -308,19 +307,22 @@ public class ToDoWindowTests : IClassFixture<ToDoWindow>
         ProgramDriver.Choose(window, item);
     }
 
+    /// <summary>A form of type T on the screen that which takes, or null.</summary>
+    internal static T Shown<T>(Func<Form, bool> which) where T : Form
+    {
+        try
+        {
+            foreach (Form form in Application.OpenForms) { if (form is T && form.IsHandleCreated && form.Visible && which(form)) return (T)form; }
+        }
+        catch (InvalidOperationException) { }
+        return null;
+    }
+
     /// <summary>Waits for the modal dialog of type T the window shows.</summary>
     static T Dialog<T>() where T : Form
     {
         T found = null;
-        ProgramDriver.WaitFor(() =>
-        {
-            try
-            {
-                foreach (Form form in Application.OpenForms) { if (form is T && form.IsHandleCreated && form.Visible) found = (T)form; }
-            }
-            catch (InvalidOperationException) { }
-            return found != null;
-        });
+        ProgramDriver.WaitFor(() => (found = Shown<T>(form => true)) != null);
         return found;
     }
 
