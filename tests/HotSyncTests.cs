@@ -11,6 +11,7 @@ using System.Drawing;
 using System.IO;
 using System.IO.Pipes;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Life_Balance;
 using Raltenex.Installer;
@@ -59,6 +60,9 @@ public class HotSyncTests
     static string SavedByProgram(string name)
     {
         ProgramDriver.Start();
+        // Dialogs are shown only once the splash screen has gone, as a user would see them.
+        Thread splash = (Thread)typeof(LifeBalanceApplication).GetField("mSplashThread", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        ProgramDriver.WaitFor(() => !splash.IsAlive);
         LBForm window = ProgramDriver.Open(null);
         string path = Path.Combine(ProgramDriver.Home, name);
         ProgramDriver.OnWindow(window, () =>

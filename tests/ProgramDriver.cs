@@ -31,7 +31,13 @@ public static class ProgramDriver
     {
         typeof(StrUtils).GetField("sResources", BindingFlags.NonPublic | BindingFlags.Static)
             .SetValue(null, new System.Resources.ResourceManager("Life_Balance.strings", typeof(LBForm).Assembly));
+        // Fonts the windows' threads made are freed twice by libgdiplus when the finalizers run
+        // at the end of the test run; the run ends before them, once its results are sent.
+        AppDomain.CurrentDomain.ProcessExit += delegate { _exit(0); };
     }
+
+    [System.Runtime.InteropServices.DllImport("libc")]
+    static extern void _exit(int status);
 
     /// <summary>A folder of its own for the user's preferences and files of this test run.</summary>
     public static readonly string Home = Path.Combine(Path.GetTempPath(), "lb-tests-" + Guid.NewGuid().ToString("N"));

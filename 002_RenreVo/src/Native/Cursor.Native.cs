@@ -3,7 +3,8 @@
  * the outline's visibility state and the to-do list's priority list. A cursor keeps the list of
  * wishes it shows and its position in a managed State reached through mState; the context tells
  * every cursor over it to recompute that list whenever the wishes change, and the cursor then
- * tells its managed wrapper through the monitor proxy.
+ * tells its managed wrapper through the monitor proxy. A change of the outline's visibility
+ * (collapse, expand) makes only the cursors that show it recompute.
  */
 using System;
 using System.Collections.Generic;

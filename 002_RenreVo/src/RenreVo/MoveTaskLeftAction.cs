@@ -21,9 +21,7 @@ namespace RenreVo
             {
                 return false;
             }
-            ContextData data = WishEdits.Data(wish.Unwrap());
-            WishRecord* record = wish.Unwrap();
-            return record->Wish.mLevel > 1;
+            return wish.Level > 1;
         }
 
         public override void Do()

@@ -1,7 +1,9 @@
 /*
  * What the program reads of a wish, from its native record: its name, notes, place, schedule and
- * the times it was done, and its neighbours in the outline. The outline is one list in order, so
- * a wish's section is the wish and the records after it at a deeper level.
+ * the times it was done, its neighbours in the outline, and where a section dragged below it
+ * lands. The outline is one list in order, so a wish's section is the wish and the records after
+ * it at a deeper level; deleted and archived records stay in the list, and the neighbours the
+ * program walks by (Next, NextSection, LastWishInSection) are the existing ones.
  */
 using System;
 
