@@ -893,12 +893,15 @@ namespace Life_Balance
 
 		public void SyncWithSQLite(String sqlPath)
 		{
-			//no-op
+			// The merge changes the data directly, not as an action: the undo queue finishes what
+			// is pending first and can't undo past this point, and the document counts as changed.
+			mDocument.ActionQueue.CantUndo();
+			mDocument.SyncWithSQLite(sqlPath);
 		}
 
 		public void SaveAsSQLite(String sqlPath)
 		{
-			//no-op
+			mDocument.SaveAsSQLite(sqlPath);
 		}
 
 		/// <summary>

@@ -23,6 +23,7 @@ namespace Life_Balance
 		private static int sAttemptedOpenCount;
 		private static int sSuccessfulOpenCount;
 		private static ConduitPipeMonitor sConduitPipeMonitor;
+		private static LBIPhoneSyncServer sIPhoneSyncServer = new LBIPhoneSyncServer ();
 
 		public static LifeBalanceApplication Shared
 		{
@@ -70,6 +71,7 @@ namespace Life_Balance
 			}
 
 			AppDomain.CurrentDomain.ProcessExit += new EventHandler(SaveUserPreferences);
+			StartIPhoneSyncServer ();
 
 			// Text is laid out once on this thread, which lives as long as the program, before the
 			// splash's thread does: under Mono the text engine keeps what the first thread to lay
@@ -168,13 +170,29 @@ namespace Life_Balance
 		/// <summary>Shows the settings of the iPhone sync server.</summary>
 		public void ShowIPhoneSyncSettings ()
 		{
-			throw new NotImplementedException ("LifeBalanceApplication.ShowIPhoneSyncSettings");
+			if (new IPhoneSyncSettingsDialog ().ShowDialog () == DialogResult.OK)
+				StartIPhoneSyncServer ();
 		}
 
-		/// <summary>Keeps the list of open documents for the next start, and tells the conduit the program ended.</summary>
+		/// <summary>(Re)starts the iPhone sync server as the settings say: stopped, or listening at their port.</summary>
+		private static void StartIPhoneSyncServer ()
+		{
+			sIPhoneSyncServer.Stop ();
+			IPhoneSyncSettings settings = IPhoneSyncSettings.Read ();
+			if (!settings.Enabled)
+				return;
+			try {
+				sIPhoneSyncServer.Start (settings.Port);
+			} catch (Exception e) {
+				MessageBox.Show (String.Format (StrUtils.Localized ("The iPhone sync server could not listen on port {0}: {1}", ""), settings.Port, e.Message), "Life Balance");
+			}
+		}
+
+		/// <summary>Keeps the list of open documents for the next start, stops the iPhone sync server, and tells the conduit the program ended.</summary>
 		private static void SaveUserPreferences (object sender, EventArgs e)
 		{
 			sUserPrefs.Save ();
+			sIPhoneSyncServer.Stop ();
 			ConduitMonitor.LifeBalanceExited ();
 		}
 	}

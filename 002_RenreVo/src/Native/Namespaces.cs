@@ -24,5 +24,5 @@ namespace Raltenex.Debugging
 namespace http.server
 {
     /// <summary>The iPhone sync server's native HTTP server, held by iPhoneSyncServer.</summary>
-    internal struct server { }
+    internal partial struct server { }
 }

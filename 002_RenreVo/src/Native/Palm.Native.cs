@@ -1,6 +1,5 @@
 /*
- * The Palm desktop users (read from the HotSync stand-in folder, see HotSync.Native.cs) and the
- * iPhone sync server's native parts.
+ * The Palm desktop users (read from the HotSync stand-in folder, see HotSync.Native.cs).
  */
 using System;
 
@@ -21,9 +20,4 @@ namespace Raltenex.Palm
             return NativeMethods.user_count();
         }
     }
-}
-
-internal static unsafe partial class Module1
-{
-    internal static void mrn(http.server.server* server) { throw new NotImplementedException("Module1.mrn"); }
 }

@@ -24,6 +24,25 @@ namespace RenreVo.IPhone
             return;
         }
 
+        /// <summary>
+        /// Serves the documents on 127.0.0.1 at portNumber until Stop, on a thread of its own that
+        /// does not keep the program running.
+        /// </summary>
+        public unsafe void Start(string portNumber)
+        {
+            mServer = NativeMethods.iphone_server_start(portNumber, this);
+            mRunningPortNumber = portNumber;
+            mThread = new System.Threading.Thread(Run);
+            mThread.Name = "iPhone sync";
+            mThread.IsBackground = true;
+            mThread.Start();
+        }
+
+        private unsafe void Run()
+        {
+            NativeMethods.iphone_server_run(mServer);
+        }
+
         public unsafe void Stop()
         {
             // Stop acts only while a thread is set, and it clears the thread afterwards, so a

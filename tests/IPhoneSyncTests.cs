@@ -1,0 +1,165 @@
+/*
+ * iPhone sync (J64, J65): the settings turn the sync server on at their port; the server hands out
+ * a window's document as an SQLite file and merges the file sent back into the window; and the
+ * merge of a task the iPhone changed, added or deleted.
+ */
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Windows.Forms;
+using Life_Balance;
+using Microsoft.Data.Sqlite;
+using RenreVo;
+using Xunit;
+
+public class IPhoneSyncTests
+{
+    public IPhoneSyncTests()
+    {
+        // The documents as last sent are kept beside the user's preferences: in the test folder.
+        Directory.CreateDirectory(ProgramDriver.Home);
+        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", ProgramDriver.Home);
+    }
+
+    /// <summary>Turns sync on at a free port through Edit > iPhone Sync Settings; returns the server's address.</summary>
+    static string TurnSyncOn(LBForm window)
+    {
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        ProgramDriver.Choose(window, "iPhoneSyncSettingsItem");
+        IPhoneSyncSettingsDialog dialog = null;
+        ProgramDriver.WaitFor(() => (dialog = FindDialog()) != null);
+        ProgramDriver.OnWindow(dialog, () =>
+        {
+            ProgramDriver.Field<CheckBox>(dialog, "enabledCheck").Checked = true;
+            ProgramDriver.Field<TextBox>(dialog, "portBox").Text = port.ToString();
+            ProgramDriver.Field<Button>(dialog, "okBtn").PerformClick();
+        });
+        string server = "http://127.0.0.1:" + port + "/";
+        ProgramDriver.WaitFor(() => { try { new WebClient().DownloadString(server); return true; } catch (WebException) { return false; } });
+        return server;
+    }
+
+    static IPhoneSyncSettingsDialog FindDialog()
+    {
+        try
+        {
+            foreach (Form form in Application.OpenForms)
+                if (form is IPhoneSyncSettingsDialog && form.IsHandleCreated)
+                    return (IPhoneSyncSettingsDialog)form;
+        }
+        catch (InvalidOperationException)
+        {
+            // The list changed while it was read; the caller asks again.
+        }
+        return null;
+    }
+
+    /// <summary>The program's first window (a new one once the program's windows are closed).</summary>
+    static LBForm Window()
+    {
+        return ProgramDriver.Start() ?? ProgramDriver.Open(null);
+    }
+
+    /// <summary>Runs sql on the SQLite file, with the values as parameters $0, $1, ...</summary>
+    static void Execute(string file, string sql, params object[] values)
+    {
+        using (SqliteConnection connection = new SqliteConnection("Data Source=" + file + ";Pooling=False"))
+        using (SqliteCommand command = connection.CreateCommand())
+        {
+            connection.Open();
+            command.CommandText = sql;
+            for (int i = 0; i < values.Length; i++)
+                command.Parameters.AddWithValue("$" + i, values[i]);
+            command.ExecuteNonQuery();
+        }
+    }
+
+    [Fact]
+    public void SettingsTurnSyncOnAtTheirPortAndAreKept()
+    {
+        LBForm window = Window();
+        string server = TurnSyncOn(window);
+        ulong id = ProgramDriver.OnWindow(window, () => window.Context.ContextID);
+        Assert.Contains(id + "\t", new WebClient().DownloadString(server));
+        Assert.Equal(new[] { "on", new Uri(server).Port.ToString() }, File.ReadAllLines(Path.Combine(ProgramDriver.Home, "LifeBalance", "iphone-sync")));
+    }
+
+    [Fact]
+    public void ATaskChangedInTheFetchedFileShowsInTheWindowOnceSentBack()
+    {
+        LBForm window = Window();
+        LifeBalanceDocument context = window.Context;
+        Wish task = ProgramDriver.OnWindow(window, () =>
+        {
+            if (context.FirstExistingWish == null)
+                context.Perform("New Task", new NewWishAction(context, "New Task", 0));
+            return context.FirstExistingWish;
+        });
+        string document = TurnSyncOn(window) + context.ContextID;
+        string file = Path.Combine(ProgramDriver.Home, "fetched.sqlite");
+        File.WriteAllBytes(file, new WebClient().DownloadData(document));
+        Execute(file, "UPDATE Tasks SET Name = $0 WHERE ID = $1", "Renamed on the phone", (long)task.ID);
+        new WebClient().UploadData(document, File.ReadAllBytes(file));
+        Assert.Equal("Renamed on the phone", ProgramDriver.OnWindow(window, () => task.Name));
+        Assert.True(ProgramDriver.OnWindow(window, () => window.IsModified));
+        // Saved, so that the window closes without asking.
+        ProgramDriver.OnWindow(window, () => context.SaveAs(Path.Combine(ProgramDriver.Home, "synced.lbd")));
+    }
+
+    /// <summary>A document of the initial tasks, sent to the iPhone as file.</summary>
+    static DesktopContext Sent(out string file)
+    {
+        DesktopContext document = new DesktopContext();
+        document.CreateInitialData();
+        file = Path.Combine(ProgramDriver.Home, Guid.NewGuid().ToString("N") + ".sqlite");
+        document.SaveAsSQLite(file);
+        return document;
+    }
+
+    [Fact]
+    public void MergeTakesATaskTheIPhoneChangedAndKeepsOneOnlyTheDesktopChanged()
+    {
+        string file;
+        DesktopContext document = Sent(out file);
+        Wish phones = document.FirstExistingWish, desktops = phones.Next;
+        Execute(file, "UPDATE Tasks SET Notes = $0 WHERE ID = $1", "Every day", (long)phones.ID);
+        new SetWishNameAction(desktops, "Run").Do();
+        document.SyncWithSQLite(file);
+        Assert.Equal("Every day", phones.Notes);
+        Assert.Equal("Run", desktops.Name);
+        Assert.False(desktops.HasAnnotations());
+    }
+
+    [Fact]
+    public void MergeAddsATaskTheIPhoneAddedUnderTheTaskBeforeIt()
+    {
+        string file;
+        DesktopContext document = Sent(out file);
+        Wish last = null, added = null;
+        for (Wish wish = document.FirstExistingWish; wish != null; wish = wish.Next)
+            if (wish.Level == 1)
+                last = wish;
+        Execute(file, "INSERT INTO Tasks (Level, Name) VALUES (2, $0)", "Stretch");
+        document.SyncWithSQLite(file);
+        for (Wish wish = document.FirstExistingWish; wish != null; wish = wish.Next)
+            if (wish.Exists && wish.Name == "Stretch")
+                added = wish;
+        Assert.Equal(last.Name, added.Parent.Name);
+    }
+
+    [Fact]
+    public void MergeDeletesATaskTheIPhoneDeleted()
+    {
+        string file;
+        DesktopContext document = Sent(out file);
+        Wish deleted = document.FirstExistingWish.Next;
+        Execute(file, "DELETE FROM Tasks WHERE ID = $0", (long)deleted.ID);
+        document.SyncWithSQLite(file);
+        Assert.False(deleted.Exists);
+        Assert.True(document.FirstExistingWish.Exists);
+    }
+}
