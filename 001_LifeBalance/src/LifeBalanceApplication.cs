@@ -71,6 +71,9 @@ namespace Life_Balance
 			}
 
 			AppDomain.CurrentDomain.ProcessExit += new EventHandler(SaveUserPreferences);
+			// An exception that a window's handler lets through is shown to the user, as Windows
+			// Forms does; Mono would otherwise end every window.
+			Application.ThreadException += delegate (object sender, ThreadExceptionEventArgs e) { new ThreadExceptionDialog (e.Exception).ShowDialog (); };
 			StartIPhoneSyncServer ();
 
 			// Text is laid out once on this thread, which lives as long as the program, before the
