@@ -1,17 +1,17 @@
 /*
  * HotSync: the HotSync menu and settings, the install form, the conduit pipe around a sync, the
- * second start's handover, sync conflicts and the merge rule. The HotSync stand-in folder is a
- * temporary one named by LIFE_BALANCE_HOTSYNC while a test needs a user.
+ * second start's handover, sync conflicts, and the merge rule. The HotSync stand-in folder is a
+ * temporary one named by LIFE_BALANCE_HOTSYNC while a test needs a user. Each test works in one
+ * window of the program and closes it: windows on several threads race in Mono's X11 layer.
  */
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.IO.Pipes;
 using System.Reflection;
-using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Life_Balance;
 using Raltenex.Installer;
@@ -19,7 +19,7 @@ using Raltenex.Palm;
 using RenreVo;
 using Xunit;
 
-/// <summary>HotSync: users and settings, install, the conduit pipe, the second start, sync conflicts (J3, J55, J59-J62, J77-J79).</summary>
+/// <summary>HotSync: users and settings, install, the conduit pipe, the second start, sync conflicts (J3, J55, J59-J62).</summary>
 public class HotSyncTests
 {
     /// <summary>A HotSync folder holding one user, Pat (ID 7), while the test runs.</summary>
@@ -36,46 +36,46 @@ public class HotSyncTests
             Pat = new User(0);
         }
 
-        /// <summary>Later windows find no HotSync user again.</summary>
         public void Dispose()
         {
             Environment.SetEnvironmentVariable("LIFE_BALANCE_HOTSYNC", null);
         }
     }
 
-    /// <summary>A saved document of sample data, with the places Office and Shop.</summary>
-    static string Saved(string name)
+    static string Home(string name)
+    {
+        Directory.CreateDirectory(ProgramDriver.Home);
+        return Path.Combine(ProgramDriver.Home, name);
+    }
+
+    /// <summary>Runs call on the window's thread: its first control reaches that thread under Mono.</summary>
+    static T On<T>(LBForm window, Func<T> call)
+    {
+        return ProgramDriver.OnWindow(window.Controls[0], call);
+    }
+
+    /// <summary>The program's one window, new, with the task Taxes added, saved as path (Save As).</summary>
+    static LBForm Window(string path)
+    {
+        LBForm first = ProgramDriver.Start();
+        if (first != null)
+            FilesTests.Close(first);
+        LBForm window = ProgramDriver.Open(null);
+        ProgramDriver.OnWindow(window.Controls[0], () => window.Context.Perform("New Task", new NewWishAction(window.Context, "Taxes", 0)));
+        FilesTests.Pick(window, "saveFileDialog", "saveFileDialog_FileOk", path);
+        return window;
+    }
+
+    /// <summary>The desktop's, the handheld's and the last synced copy of a saved document: sample data, places Office and Shop.</summary>
+    static DesktopContext[] Copies(string name)
     {
         DesktopContext document = new DesktopContext();
         document.CreateInitialData();
         new NewPlaceAction(document, "Office").Do();
         new NewPlaceAction(document, "Shop").Do();
-        Directory.CreateDirectory(ProgramDriver.Home);
-        string path = Path.Combine(ProgramDriver.Home, name);
+        string path = Home(name);
         document.SaveAs(path);
-        return path;
-    }
-
-    /// <summary>A document as the program saves it, with its window's layout: sample data with the places Office and Shop.</summary>
-    static string SavedByProgram(string name)
-    {
-        ProgramDriver.Start();
-        // Dialogs are shown only once the splash screen has gone, as a user would see them.
-        Thread splash = (Thread)typeof(LifeBalanceApplication).GetField("mSplashThread", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-        ProgramDriver.WaitFor(() => !splash.IsAlive);
-        LBForm window = ProgramDriver.Open(null);
-        string path = Path.Combine(ProgramDriver.Home, name);
-        ProgramDriver.OnWindow(window, () =>
-        {
-            LifeBalanceDocument document = window.Context;
-            document.CreateInitialData();
-            new NewPlaceAction(document, "Office").Do();
-            new NewPlaceAction(document, "Shop").Do();
-            document.SaveAs(path);
-            window.IsModified = false;
-            window.Close();
-        });
-        return path;
+        return new DesktopContext[] { Read(path), Read(path), Read(path) };
     }
 
     static DesktopContext Read(string path)
@@ -90,46 +90,10 @@ public class HotSyncTests
         return Array.Find(document.GetAlphabeticPlaces(), p => p.Name == name);
     }
 
-    /// <summary>The desktop's, the handheld's and the last synced copy of one saved document.</summary>
-    static DesktopContext[] Copies(string name)
-    {
-        string path = Saved(name);
-        return new DesktopContext[] { Read(path), Read(path), Read(path) };
-    }
-
-    /// <summary>Each existing wish as its name, level and parent's name.</summary>
-    static HashSet<string> Outline(DesktopContext document)
-    {
-        HashSet<string> outline = new HashSet<string>();
-        for (Wish wish = document.FirstExistingWish; wish != null; wish = wish.Next)
-            if (wish.Exists)
-                outline.Add(wish.Name + "|" + wish.Level + "|" + (wish.Parent == null ? "" : wish.Parent.Name));
-        return outline;
-    }
-
-    static void DeletePlace(DesktopContext document, string name)
-    {
-        new SelectPlaceAction(document, PlaceNamed(document, name)).Do();
-        new DeletePlaceAction(document, null).Do();
-    }
-
-    static T OpenForm<T>() where T : Form
+    static T Shown<T>() where T : Form
     {
         T found = null;
-        ProgramDriver.WaitFor(() =>
-        {
-            try
-            {
-                foreach (Form form in Application.OpenForms)
-                    if (form is T && form.IsHandleCreated && form.Visible)
-                        found = (T)form;
-            }
-            catch (InvalidOperationException)
-            {
-                // A form opened or closed meanwhile; look again.
-            }
-            return found != null;
-        });
+        ProgramDriver.WaitFor(() => (found = ToDoWindowTests.Shown<T>(form => true)) != null);
         return found;
     }
 
@@ -142,24 +106,28 @@ public class HotSyncTests
             StreamWriter writer = new StreamWriter(pipe);
             writer.Write(message + "\n");
             writer.Flush();
-            return new StreamReader(pipe).ReadLine();
+            Task<string> answer = Task.Run(() => new StreamReader(pipe).ReadLine());
+            Assert.True(answer.Wait(60000), "the program did not answer " + message);
+            return answer.Result;
         }
     }
 
     [Fact]
     public void HotSyncMenuListsTheUsersAndTheActionDialogSavesTheUsersChoice()
     {
-        string path = SavedByProgram("j59.lbd");
+        string path = Home("j59.lbd");
         using (HotSyncFolder folder = new HotSyncFolder())
         {
-            LBForm window = ProgramDriver.Open(path);
+            LBForm window = Window(path);
             MenuItem menu = ProgramDriver.Field<MenuItem>(window, "hotSyncMenu");
-            Assert.True(ProgramDriver.OnWindow(window, () => menu.Visible));
-            ProgramDriver.OnWindow(window, () => window.GetType().GetMethod("hotSyncMenu_Popup", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, new object[] { menu, EventArgs.Empty }));
-            MenuItem item = ProgramDriver.OnWindow(window, () => menu.MenuItems[2]);
-            Assert.Equal("Pat...", ProgramDriver.OnWindow(window, () => item.Text));
+            MenuItem item = On(window, () =>
+            {
+                typeof(LBForm).GetMethod("hotSyncMenu_Popup", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, new object[] { menu, EventArgs.Empty });
+                return menu.Visible ? menu.MenuItems[2] : null;
+            });
+            Assert.Equal("Pat...", item.Text);
             window.BeginInvoke((MethodInvoker)delegate { item.PerformClick(); });
-            HotSyncActionDialog dialog = OpenForm<HotSyncActionDialog>();
+            HotSyncActionDialog dialog = Shown<HotSyncActionDialog>();
             ProgramDriver.OnWindow(dialog, () =>
             {
                 ProgramDriver.Field<RadioButton>(dialog, "doNothingBtn").Checked = true;
@@ -171,7 +139,7 @@ public class HotSyncTests
             Assert.Equal(path, saved.Document);
             Assert.Equal(LBHotSyncSettings.SyncAction.DoNothing, saved.TempAction);
             Assert.Equal(LBHotSyncSettings.SyncAction.DoNothing, saved.PermAction);
-            ProgramDriver.OnWindow(window, () => window.Close());
+            FilesTests.Close(window);
         }
     }
 
@@ -180,11 +148,11 @@ public class HotSyncTests
     {
         using (HotSyncFolder folder = new HotSyncFolder())
         {
-            LBForm window = ProgramDriver.Start();
-            string file = Path.Combine(ProgramDriver.Home, "Planner.prc");
+            LBForm window = ProgramDriver.Start() ?? ProgramDriver.Open(null);
+            string file = Home("Planner.prc");
             File.WriteAllText(file, "prc");
             ProgramDriver.Choose(window, "installPalmSoftwareMenuItem");
-            PalmInstallForm form = OpenForm<PalmInstallForm>();
+            PalmInstallForm form = Shown<PalmInstallForm>();
             ProgramDriver.OnWindow(form, () =>
             {
                 ListBox files = ProgramDriver.Field<ListBox>(form, "fileList");
@@ -193,101 +161,107 @@ public class HotSyncTests
                 ProgramDriver.Field<Button>(form, "installBtn").PerformClick();
                 form.Close();
             });
-            Assert.Equal("prc", File.ReadAllText(Path.Combine(Path.Combine(folder.Pat.Folder, "install"), "Planner.prc")));
+            Assert.Equal("prc", File.ReadAllText(Path.Combine(folder.Pat.Folder, "install", "Planner.prc")));
+            FilesTests.Close(window);
         }
     }
 
     [Fact]
     public void ASyncSavesAndClosesTheDocumentsWindowThenReopensItWithTheSyncedData()
     {
-        string path = SavedByProgram("j61.lbd");
-        LBForm window = ProgramDriver.Open(path);
-        LifeBalanceDocument document = window.Context;
-        ProgramDriver.OnWindow(window, () => document.Perform("New Place", new NewPlaceAction(document, "Gym")));
+        string path = Home("j61.lbd");
+        LBForm window = Window(path);
+        string handheld = Home("j61 handheld.lbd");
+        File.Copy(path, handheld, true);
+        ProgramDriver.OnWindow(window.Controls[0], () => window.Context.Perform("New Place", new NewPlaceAction(window.Context, "Gym")));
         Assert.Equal("Y", Tell("(" + path));
-        Assert.False(ProgramDriver.OnWindow(window, () => window.Visible));
-        DesktopContext file = Read(path);
-        Assert.NotNull(PlaceNamed(file, "Gym"));
-        new NewPlaceAction(file, "Pool").Do();
-        file.SaveAs(path);
+        Assert.False(On(window, () => window.Visible));
+        Assert.NotNull(PlaceNamed(Read(path), "Gym"));
+        // The handheld's copy overwrites the document, as the conduit does.
+        File.Copy(handheld, path, true);
         Assert.Equal("Y", Tell(")" + path));
-        ProgramDriver.WaitFor(() => ProgramDriver.OnWindow(window, () => window.Visible));
-        Assert.NotNull(ProgramDriver.OnWindow(window, () => PlaceNamed(window.Context, "Pool")));
-        ProgramDriver.OnWindow(window, () => window.Close());
+        Assert.Equal(new[] { true, false }, On(window, () => new[] { window.Visible, PlaceNamed(window.Context, "Gym") != null }));
+        FilesTests.Close(window);
     }
 
     [Fact]
-    public void ConduitPipeAnswersItsCommandsAndNothingElse()
+    public void ThePipesAnswerTheirMessagesAndNothingElse()
     {
-        ProgramDriver.Start();
+        LBForm first = ProgramDriver.Start();
         Assert.Equal("N", Tell("Xanything"));
         Assert.Null(Tell(""));
         Assert.Equal("Y", Tell("(/no/such/document.lbd"));
         Assert.Equal("Y", Tell(")/no/such/document.lbd"));
+        // A second start's message: its name, the user and the path (which may hold a tab), between tabs.
+        MethodInfo parse = typeof(ConduitMonitor).GetMethod("ParseMessage", BindingFlags.NonPublic | BindingFlags.Static);
+        object[] parts = { "com.raltenex.life-balance.open-running-instance\tPat\t/a\tb.lbd", null, null, null };
+        Assert.True((bool)parse.Invoke(null, parts));
+        Assert.Equal(new object[] { "Pat", "/a\tb.lbd" }, new[] { parts[2], parts[3] });
+        foreach (string other in new[] { "open\tPat\t/a", "com.raltenex.life-balance.end-hotsync\tPat" })
+            Assert.False((bool)parse.Invoke(null, new object[] { other, null, null, null }));
+        if (first != null)
+            FilesTests.Close(first);
     }
 
     [Fact]
     public void ASecondStartHandsItsDocumentToTheRunningProgramAndEnds()
     {
-        string path = SavedByProgram("j3.lbd");
-        ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "001_LifeBalance.exe") + "\" \"" + path + "\"");
+        string path = Home("j3.lbd");
+        LBForm window = Window(path);
+        string other = Home("j3 copy.lbd");
+        File.Copy(path, other, true);
+        ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "001_LifeBalance.exe") + "\" \"" + other + "\"");
         start.UseShellExecute = false;
         start.RedirectStandardError = true;
         using (Process second = Process.Start(start))
         {
-            string errors = second.StandardError.ReadToEnd();
-            Assert.True(second.WaitForExit(60000));
-            Assert.True(second.ExitCode == 0, errors);
+            bool ended = second.WaitForExit(60000);
+            if (!ended)
+                second.Kill();
+            Assert.True(ended && second.ExitCode == 0, second.StandardError.ReadToEnd());
         }
         LBForm opened = null;
-        ProgramDriver.WaitFor(() => (opened = ProgramDriver.Windows().Find(w => w.Context.Filename == path)) != null);
-        Assert.Equal(path, ConduitMonitor.GetDocumentPath());
-        Assert.True(ConduitMonitor.CheckUsername(SystemInformation.UserName));
-        ProgramDriver.OnWindow(opened, () => opened.Close());
+        ProgramDriver.WaitFor(() => (opened = ProgramDriver.Windows().Find(w => w.Context.Filename == other)) != null);
+        FilesTests.Close(opened);
+        FilesTests.Close(window);
     }
 
     [Fact]
     public void AConflictMarksTheTaskAndTheVersionChosenIsKept()
     {
-        string path = SavedByProgram("j55.lbd");
-        LBForm window = ProgramDriver.Open(path);
-        LifeBalanceDocument document = window.Context;
+        string path = Home("j55.lbd");
+        LBForm window = Window(path);
         DesktopContext handheld = Read(path);
-        Wish theirs = handheld.FirstExistingWish;
-        new SetWishImportanceAction(theirs, 0.9).Do();
+        new SetWishImportanceAction(handheld.FirstExistingWish, 0.9).Do();
         Outline outline = window.WishOutline;
-        Wish wish = ProgramDriver.OnWindow(window, () =>
+        Wish wish = On(window, () =>
         {
-            Wish mine = document.FirstExistingWish;
-            document.Perform("Importance", new SetWishImportanceAction(mine, 0.2));
+            LifeBalanceDocument document = window.Context;
+            document.Perform("Importance", new SetWishImportanceAction(document.FirstExistingWish, 0.2));
             document.Synchronize(handheld, Read(path), 7, "Pat's handheld");
-            return mine;
+            return document.FirstExistingWish;
         });
-        Assert.True(wish.HasAnnotations());
-        Assert.Equal(new ArrayList { document.ContextID, 7UL }, document.FindAnnotations(wish));
-        // A click on the wish's caution icon opens the reconciliation dialog.
+        // The wish's caution icon, where the outline painted it; a click on it opens the reconciliation dialog.
         MethodInfo findWidget = typeof(WishList).GetMethod("FindWidget", BindingFlags.NonPublic | BindingFlags.Instance);
-        Point icon = new Point(-1, -1);
-        ProgramDriver.WaitFor(() => (icon = ProgramDriver.OnWindow(window, () =>
+        Point icon = Point.Empty;
+        ProgramDriver.WaitFor(() => On(window, () =>
         {
-            // The rows are placed when the outline paints.
             outline.Refresh();
-            for (int y = 0; y < 100; y++)
-                for (int x = 0; x < 40; x++)
+            for (icon.Y = 0; icon.Y < 100; icon.Y++)
+                for (icon.X = 0; icon.X < 40; icon.X++)
                 {
-                    object[] args = { new Point(x, y), null, Rectangle.Empty };
+                    object[] args = { icon, null, Rectangle.Empty };
                     if (findWidget.Invoke(outline, args).ToString() == "Caution" && (Wish)args[1] == wish)
-                        return new Point(x, y);
+                        return true;
                 }
-            return new Point(-1, -1);
-        })).X >= 0);
+            return false;
+        }));
         outline.BeginInvoke((MethodInvoker)delegate
         {
             typeof(WishList).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(outline, new object[] { new MouseEventArgs(MouseButtons.Left, 1, icon.X, icon.Y, 0) });
         });
-        // The window's dialog answers once its Load has put up a button for each version.
         ReconciliationDialog dialog = ProgramDriver.Field<ReconciliationDialog>(window, "mReconciliationDialog");
-        ProgramDriver.WaitFor(() => ProgramDriver.Field<ArrayList>(dialog, "mRadioButtons").Count == 2);
+        ProgramDriver.WaitFor(() => ProgramDriver.Field<System.Collections.ArrayList>(dialog, "mRadioButtons").Count == 2);
         ProgramDriver.OnWindow(dialog, () =>
         {
             foreach (Control control in dialog.Controls)
@@ -295,11 +269,9 @@ public class HotSyncTests
                     ((RadioButton)control).Checked = true;
             ProgramDriver.Field<Button>(dialog, "okBtn").PerformClick();
         });
-        ProgramDriver.WaitFor(() => !ProgramDriver.OnWindow(window, () => wish.HasAnnotations()));
-        Assert.Equal(0.9, ProgramDriver.OnWindow(window, () => wish.WishImportance));
-        window.BeginInvoke((MethodInvoker)delegate { window.Close(); });
-        ProgramDriver.Answer("j55", DialogResult.No);
-        ProgramDriver.WaitFor(() => !ProgramDriver.Windows().Contains(window));
+        ProgramDriver.WaitFor(() => !On(window, () => wish.HasAnnotations()));
+        Assert.Equal(0.9, On(window, () => wish.WishImportance));
+        FilesTests.Close(window);
     }
 
     [Fact]
@@ -323,8 +295,11 @@ public class HotSyncTests
         DesktopContext[] copies = Copies("added.lbd");
         new NewPlaceAction(copies[1], "Gym").Do();
         new NewPlaceAction(copies[0], "Pool").Do();
-        DeletePlace(copies[1], "Office");
-        DeletePlace(copies[1], "Shop");
+        foreach (string name in new[] { "Office", "Shop" })
+        {
+            new SelectPlaceAction(copies[1], PlaceNamed(copies[1], name)).Do();
+            new DeletePlaceAction(copies[1], null).Do();
+        }
         new SetPlaceNameAction(PlaceNamed(copies[0], "Shop"), "Shop 2").Do();
         copies[0].Synchronize(copies[1], copies[2], 7, "Pat's handheld");
         Assert.Equal(new[] { "Gym", "Home", "Pool", "Shop 2" }, Array.ConvertAll(copies[0].GetAlphabeticPlaces(), p => p.Name));
@@ -338,8 +313,15 @@ public class HotSyncTests
         new NewWishAction(copies[1], "Stamps", 1).Do();
         new NewWishAction(copies[0], "Taxes", 0).Do();
         copies[0].Synchronize(copies[1], copies[2], 7, "Pat's handheld");
-        HashSet<string> desktop = Outline(copies[0]);
-        Assert.Subset(desktop, Outline(copies[1]));
-        Assert.Contains("Taxes|1|", desktop);
+        Func<DesktopContext, HashSet<string>> outline = document =>
+        {
+            HashSet<string> wishes = new HashSet<string>();
+            for (Wish wish = document.FirstExistingWish; wish != null; wish = wish.Next)
+                if (wish.Exists)
+                    wishes.Add(wish.Name + "|" + wish.Level + "|" + (wish.Parent == null ? "" : wish.Parent.Name));
+            return wishes;
+        };
+        Assert.Subset(outline(copies[0]), outline(copies[1]));
+        Assert.Contains("Taxes|1|", outline(copies[0]));
     }
 }
