@@ -309,8 +309,7 @@ public class FilesTests
         Thread prompt = new Thread(() => typeof(LifeBalanceApplication).GetMethod("RecoverAutoSaveFile", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { info }));
         prompt.SetApartmentState(ApartmentState.STA);
         prompt.Start();
-        Form dialog = null;
-        ProgramDriver.WaitFor(() => (dialog = Application.OpenForms.OfType<AutoSaveDialog>().FirstOrDefault(f => f.IsHandleCreated)) != null);
+        Form dialog = ProgramDriver.Shown<AutoSaveDialog>();
         dialog.BeginInvoke((MethodInvoker)delegate { dialog.DialogResult = DialogResult.Yes; dialog.Close(); });
         LBForm window = Added(before);
         Assert.Equal(original, window.Context.Filename);

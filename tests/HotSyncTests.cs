@@ -90,13 +90,6 @@ public class HotSyncTests
         return Array.Find(document.GetAlphabeticPlaces(), p => p.Name == name);
     }
 
-    static T Shown<T>() where T : Form
-    {
-        T found = null;
-        ProgramDriver.WaitFor(() => (found = ToDoWindowTests.Shown<T>(form => true)) != null);
-        return found;
-    }
-
     /// <summary>Sends one line to the program's conduit pipe, as the conduit does; its answer, null for none.</summary>
     static string Tell(string message)
     {
@@ -127,7 +120,7 @@ public class HotSyncTests
             });
             Assert.Equal("Pat...", item.Text);
             window.BeginInvoke((MethodInvoker)delegate { item.PerformClick(); });
-            HotSyncActionDialog dialog = Shown<HotSyncActionDialog>();
+            HotSyncActionDialog dialog = ProgramDriver.Shown<HotSyncActionDialog>();
             ProgramDriver.OnWindow(dialog, () =>
             {
                 ProgramDriver.Field<RadioButton>(dialog, "doNothingBtn").Checked = true;
@@ -152,7 +145,7 @@ public class HotSyncTests
             string file = Home("Planner.prc");
             File.WriteAllText(file, "prc");
             ProgramDriver.Choose(window, "installPalmSoftwareMenuItem");
-            PalmInstallForm form = Shown<PalmInstallForm>();
+            PalmInstallForm form = ProgramDriver.Shown<PalmInstallForm>();
             ProgramDriver.OnWindow(form, () =>
             {
                 ListBox files = ProgramDriver.Field<ListBox>(form, "fileList");

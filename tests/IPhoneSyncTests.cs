@@ -30,8 +30,7 @@ public class IPhoneSyncTests
         int port = ((IPEndPoint)probe.LocalEndpoint).Port;
         probe.Stop();
         ProgramDriver.Choose(window, "iPhoneSyncSettingsItem");
-        IPhoneSyncSettingsDialog dialog = null;
-        ProgramDriver.WaitFor(() => (dialog = FindDialog()) != null);
+        IPhoneSyncSettingsDialog dialog = ProgramDriver.Shown<IPhoneSyncSettingsDialog>();
         ProgramDriver.OnWindow(dialog, () =>
         {
             ProgramDriver.Field<CheckBox>(dialog, "enabledCheck").Checked = true;
@@ -41,21 +40,6 @@ public class IPhoneSyncTests
         string server = "http://127.0.0.1:" + port + "/";
         ProgramDriver.WaitFor(() => { try { new WebClient().DownloadString(server); return true; } catch (WebException) { return false; } });
         return server;
-    }
-
-    static IPhoneSyncSettingsDialog FindDialog()
-    {
-        try
-        {
-            foreach (Form form in Application.OpenForms)
-                if (form is IPhoneSyncSettingsDialog && form.IsHandleCreated)
-                    return (IPhoneSyncSettingsDialog)form;
-        }
-        catch (InvalidOperationException)
-        {
-            // The list changed while it was read; the caller asks again.
-        }
-        return null;
     }
 
     /// <summary>The program's first window (a new one once the program's windows are closed).</summary>

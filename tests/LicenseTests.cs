@@ -12,19 +12,6 @@ using Xunit;
 /// <summary>Help, licence code, beta check, About (J66, J69, J71, J72).</summary>
 public class LicenseTests
 {
-    /// <summary>Waits for a form of type T, returns it.</summary>
-    static T Find<T>(Func<T, bool> which = null) where T : Form
-    {
-        T found = null;
-        ProgramDriver.WaitFor(() =>
-        {
-            try { foreach (Form f in Application.OpenForms) if (f is T && f.IsHandleCreated && (which == null || which((T)f))) { found = (T)f; return true; } }
-            catch (InvalidOperationException) { }
-            return false;
-        });
-        return found;
-    }
-
     static void Close(Form form, DialogResult result)
     {
         form.BeginInvoke((MethodInvoker)delegate { form.DialogResult = result; form.Close(); });
@@ -43,7 +30,7 @@ public class LicenseTests
     {
         LBForm window = ProgramDriver.Start() ?? ProgramDriver.Open(null);
         ProgramDriver.Choose(window, "licenseItem");
-        RegistrationDialog dialog = Find<RegistrationDialog>();
+        RegistrationDialog dialog = ProgramDriver.Shown<RegistrationDialog>();
         Assert.Contains(LBApplicationPrefs.LaunchCount.ToString(), ProgramDriver.OnWindow(dialog, () => ProgramDriver.Field<Label>(dialog, "messageLabel").Text));
         ProgramDriver.OnWindow(dialog, () => ProgramDriver.Field<TextBox>(dialog, "codeBox").Text = "ABC-123");
         Close(dialog, DialogResult.OK);
@@ -65,7 +52,7 @@ public class LicenseTests
     {
         LBForm window = ProgramDriver.Start() ?? ProgramDriver.Open(null);
         ProgramDriver.Choose(window, "aboutItem");
-        AboutBox about = Find<AboutBox>(f => f.Text == "About Life Balance");
+        AboutBox about = ProgramDriver.Shown<AboutBox>(f => f.Text == "About Life Balance");
         string text = ProgramDriver.OnWindow(about, () => ProgramDriver.Field<RichTextBox>(about, "richTextBox1").Text);
         Assert.Contains("Version " + LifeBalanceVersion.VersionString, text);
         Assert.Contains("Copyright", text);

@@ -350,8 +350,7 @@ public class PlacesTests
             document.Perform("Select Place", new SelectPlaceAction(document, Named(document, "Home")));
         });
         ProgramDriver.Choose(window, "deleteItem");
-        Form dialog = null;
-        ProgramDriver.WaitFor(() => (dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f is PlaceDeletionDialog && f.Visible)) != null);
+        Form dialog = ProgramDriver.Shown<PlaceDeletionDialog>();
         ProgramDriver.OnWindow(dialog, () =>
         {
             ComboBox popup = ProgramDriver.Field<ComboBox>(dialog, "placePopup");

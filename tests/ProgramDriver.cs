@@ -7,6 +7,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -153,6 +154,14 @@ public static class ProgramDriver
             box.Close();
         });
         return shown;
+    }
+
+    /// <summary>Waits for a form of type T on the screen that which takes (any, when null), and returns it.</summary>
+    public static T Shown<T>(Func<T, bool> which = null) where T : Form
+    {
+        T found = null;
+        WaitFor(() => (found = OpenForms().OfType<T>().FirstOrDefault(form => form.IsHandleCreated && form.Visible && (which == null || which(form)))) != null);
+        return found;
     }
 
     static Form FindMessageBox(string text)

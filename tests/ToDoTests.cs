@@ -318,14 +318,6 @@ public class ToDoWindowTests : IClassFixture<ToDoWindow>
         return null;
     }
 
-    /// <summary>Waits for the modal dialog of type T the window shows.</summary>
-    static T Dialog<T>() where T : Form
-    {
-        T found = null;
-        ProgramDriver.WaitFor(() => (found = Shown<T>(form => true)) != null);
-        return found;
-    }
-
     /// <summary>Presses the mouse at angle degrees (clockwise from 12) halfway out in chart, as on a slice; with to, drags there.</summary>
     void Press(PieChart chart, int angle, int? to = null)
     {
@@ -464,7 +456,7 @@ public class ToDoWindowTests : IClassFixture<ToDoWindow>
 
         Wish call = Find("Call parents");
         Choose(call, "postponeMenuItem");
-        PostponeDialog dialog = Dialog<PostponeDialog>();
+        PostponeDialog dialog = ProgramDriver.Shown<PostponeDialog>();
         ProgramDriver.OnWindow(dialog, () => F<Button>(dialog, "postponeBtn").PerformClick());
         ProgramDriver.WaitFor(() => call.WishDueFlag == Wish.DueFlag.kPostponedFlag);
         On(() => F<Button>(window, "updateBtn").PerformClick());
@@ -488,7 +480,7 @@ public class ToDoWindowTests : IClassFixture<ToDoWindow>
     public void PreferencesSetTheCreditHalfLifeAndTheBalanceWeight()
     {
         ProgramDriver.Choose(window, "preferencesItem");
-        PreferencesDialog dialog = Dialog<PreferencesDialog>();
+        PreferencesDialog dialog = ProgramDriver.Shown<PreferencesDialog>();
         ProgramDriver.OnWindow(dialog, () =>
         {
             F<TrackBar>(dialog, "balanceBar").Value = 100;
@@ -506,7 +498,7 @@ public class ToDoWindowTests : IClassFixture<ToDoWindow>
         Perform(new CheckBoxAction(plan, answer));
         Perform(new SetWishLastDoneAction(answer, DateTime.Now.AddDays(-40)));
         ProgramDriver.Choose(window, "purgeItem");
-        PurgeDialog dialog = Dialog<PurgeDialog>();
+        PurgeDialog dialog = ProgramDriver.Shown<PurgeDialog>();
         ProgramDriver.OnWindow(dialog, () =>
         {
             F<TextBox>(dialog, "daysBox").Text = "30";
