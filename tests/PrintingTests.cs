@@ -1,49 +1,70 @@
 /*
  * Page setup, print preview and print of the six views (J13-J15), driven through the File menu
- * of a running window. The dialogs are modal: each test chooses the menu item, then answers the
- * dialog that opens on the window's thread, and counts the pages the shared print document draws.
- * Printing needs a printer: .ci/run installs a CUPS PDF queue.
+ * of one running window shared by the tests. The dialogs are modal: each test chooses the menu
+ * item, then answers the dialog that opens on the window's thread, and counts the pages the
+ * shared print document draws. Printing needs a printer: .ci/run installs a CUPS PDF queue.
  */
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.IO;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Life_Balance;
 using Xunit;
 
-public class PrintingTests
+/// <summary>
+/// The program's first window, shared by the tests (libgdiplus draws safely on one window's thread
+/// at a time): a new one, of sample data, once the program's windows are closed, and then closed
+/// after the tests.
+/// </summary>
+public class PrintingWindow : IDisposable
 {
-    /// <summary>A window of its own on a new document of sample data.</summary>
-    static LBForm Window()
-    {
-        ProgramDriver.Start();
-        LBForm window = ProgramDriver.Open(null);
-        AppointmentList day = ProgramDriver.Field<AppointmentList>(window, "dayAppointmentList");
-        ProgramDriver.WaitFor(() => ProgramDriver.OnWindow(window, () => day.Document == window.Context));
-        ProgramDriver.OnWindow(window, () => window.Context.CreateInitialData());
-        return window;
-    }
+    public readonly LBForm Window;
+    readonly bool mOpened, mModified;
 
-    /// <summary>Closes the window without saving.</summary>
-    static void Close(LBForm window)
+    public PrintingWindow()
     {
-        window.BeginInvoke((MethodInvoker)delegate { window.Close(); });
-        ProgramDriver.WaitFor(() => !ProgramDriver.Windows().Contains(window) || AsksToSave());
-        if (AsksToSave())
+        LBForm first = ProgramDriver.Start();
+        mOpened = first == null;
+        Window = first ?? ProgramDriver.Open(null);
+        AppointmentList day = ProgramDriver.Field<AppointmentList>(Window, "dayAppointmentList");
+        ProgramDriver.WaitFor(() => ProgramDriver.OnWindow(Window, () => day.Document == Window.Context));
+        mModified = ProgramDriver.OnWindow(Window, () => Window.IsModified);
+        ProgramDriver.OnWindow(Window, () =>
         {
-            ProgramDriver.Answer("?", DialogResult.No);
-        }
-        ProgramDriver.WaitFor(() => !ProgramDriver.Windows().Contains(window));
+            if ((object)((LifeBalanceDocument)Window.Context).FirstExistingWish == null) Window.Context.CreateInitialData();
+        });
     }
 
-    static bool AsksToSave()
+    /// <summary>The window is left as changed as it was: the tests' page setups and sample data ask no save.</summary>
+    public void Dispose()
     {
-        Form box = OpenForm(null);
-        return box != null && ((string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box)).Contains("?");
+        ProgramDriver.OnWindow(Window, () => { Window.IsModified = mModified; });
+        if (mOpened)
+        {
+            Window.BeginInvoke((MethodInvoker)delegate { Window.Close(); });
+            ProgramDriver.WaitFor(() => !ProgramDriver.Windows().Contains(Window));
+        }
+    }
+}
+
+public class PrintingTests : IClassFixture<PrintingWindow>
+{
+    readonly LBForm window;
+    readonly PrintDocument document;
+
+    public PrintingTests(PrintingWindow fixture)
+    {
+        window = fixture.Window;
+        document = ProgramDriver.Field<PrintDocument>(window, "printDocument");
+    }
+
+    /// <summary>Fails at once, before any dialog opens, where no printer is installed.</summary>
+    static void NeedsPrinter()
+    {
+        Assert.True(PrinterSettings.InstalledPrinters.Count > 0, "no printer installed (.ci/run installs a CUPS PDF queue)");
     }
 
     /// <summary>Counts the pages of each run of the window's print document.</summary>
@@ -51,18 +72,18 @@ public class PrintingTests
     {
         readonly PrintDocument mDocument;
         public int Pages, Runs;
-        public List<PrintPageEventArgs> First = new List<PrintPageEventArgs>();
+        public PrintPageEventArgs First;
 
-        public PageCounter(LBForm window)
+        public PageCounter(PrintDocument document)
         {
-            mDocument = ProgramDriver.Field<PrintDocument>(window, "printDocument");
+            mDocument = document;
             mDocument.BeginPrint += Begin;
             mDocument.PrintPage += Page;
             mDocument.EndPrint += End;
         }
 
         void Begin(object sender, PrintEventArgs e) { Pages = 0; }
-        void Page(object sender, PrintPageEventArgs e) { if (Pages++ == 0) First.Add(e); }
+        void Page(object sender, PrintPageEventArgs e) { if (Pages++ == 0) First = e; }
         void End(object sender, PrintEventArgs e) { Runs++; }
 
         public void Dispose()
@@ -73,28 +94,25 @@ public class PrintingTests
         }
     }
 
-    static Form Dialog(string title)
-    {
-        Form found = null;
-        ProgramDriver.WaitFor(() => (found = OpenForm(title)) != null);
-        return found;
-    }
-
-    /// <summary>The open dialog of that title, or any message box when title is null.</summary>
-    static Form OpenForm(string title)
+    /// <summary>The open form that matches, or null.</summary>
+    static Form Shown(Func<Form, bool> match)
     {
         try
         {
-            foreach (Form form in Application.OpenForms)
-            {
-                if ((title == null ? form.GetType().Name.Contains("MessageBox") : form.Text == title) && form.Visible) return form;
-            }
+            foreach (Form form in Application.OpenForms) if (form.Visible && match(form)) return form;
         }
         catch (InvalidOperationException)
         {
             // The list changed while it was read; the caller asks again.
         }
         return null;
+    }
+
+    static Form Dialog(string title)
+    {
+        Form found = null;
+        ProgramDriver.WaitFor(() => (found = Shown(form => form.Text == title)) != null);
+        return found;
     }
 
     static IEnumerable<Control> All(Control parent)
@@ -106,25 +124,19 @@ public class PrintingTests
         }
     }
 
-    /// <summary>Sets the dialog's controls on its thread, then presses its OK button.</summary>
-    static void AnswerOK(Form dialog, Action<Control> set)
+    /// <summary>Sets the dialog's controls on its thread, then presses its button and waits until its modal loop has ended.</summary>
+    static void Answer(Form dialog, string button, Action<Control> set)
     {
-        ProgramDriver.OnWindow(dialog, () => { foreach (Control c in All(dialog)) set(c); });
-        dialog.BeginInvoke((MethodInvoker)delegate
+        ProgramDriver.OnWindow(dialog, () =>
         {
-            foreach (Control c in All(dialog)) if (c is Button && c.Text == "OK") ((Button)c).PerformClick();
+            foreach (Control c in All(dialog)) set(c);
+            foreach (Control c in All(dialog)) if (c is Button && c.Text.Replace("&", "") == button) ((Button)c).PerformClick();
         });
-        WaitClosed(dialog);
-    }
-
-    /// <summary>Waits until the dialog's modal loop has ended (its window is destroyed then).</summary>
-    static void WaitClosed(Form dialog)
-    {
         ProgramDriver.WaitFor(() => !dialog.IsHandleCreated);
     }
 
     /// <summary>Opens the preview through item and returns the pages it drew; closes it.</summary>
-    static int Preview(LBForm window, string item, PageCounter counter)
+    int Preview(string item, PageCounter counter)
     {
         PrintPreviewDialog preview = ProgramDriver.Field<PrintPreviewDialog>(window, "printPreviewDialog");
         int runs = counter.Runs;
@@ -132,161 +144,131 @@ public class PrintingTests
         ProgramDriver.WaitFor(() => counter.Runs > runs && preview.Visible);
         Assert.Equal(Rectangle.Inflate(SystemInformation.WorkingArea, -60, -50).Size, ProgramDriver.OnWindow(window, () => preview.Size));
         ProgramDriver.OnWindow(window, () => preview.Close());
-        WaitClosed(preview);
+        ProgramDriver.WaitFor(() => !preview.IsHandleCreated);
         return counter.Pages;
     }
 
     [Fact]
     public void PageSetupKeepsTheViewsOwnSettingsAndTurnsItsPreview()
     {
-        LBForm window = Window();
+        NeedsPrinter();
         WishList todo = ProgramDriver.Field<WishList>(window, "ToDoList");
         WishList outline = ProgramDriver.Field<WishList>(window, "Outline");
-        try
+        using (PageCounter counter = new PageCounter(document))
         {
-            using (PageCounter counter = new PageCounter(window))
+            ProgramDriver.Choose(window, "todoSetupItem");
+            // The dialog shows margins in millimetres: 50 mm is about 197 hundredths of an inch.
+            Answer(Dialog("Page Setup"), "OK", c =>
             {
-                ProgramDriver.Choose(window, "todoSetupItem");
-                // The dialog shows margins in millimetres: 50 mm is about 197 hundredths of an inch.
-                AnswerOK(Dialog("Page Setup"), c =>
-                {
-                    if (c is RadioButton && c.Text.Contains("andscape")) ((RadioButton)c).Checked = true;
-                    if (c.Name == "textbox_left") c.Text = "50";
-                });
-                Margins margins = todo.Settings.Margins;
-                Assert.True(todo.Settings.Landscape);
-                Assert.InRange(margins.Left, 195, 198);
-                Assert.True(outline.Settings == null || !outline.Settings.Landscape);
-                Assert.True(ProgramDriver.OnWindow(window, () => window.IsModified));
+                if (c is RadioButton && c.Text.Contains("andscape")) ((RadioButton)c).Checked = true;
+                if (c.Name == "textbox_left") c.Text = "50";
+            });
+            Margins margins = todo.Settings.Margins;
+            Assert.True(todo.Settings.Landscape);
+            Assert.InRange(margins.Left, 195, 198);
+            Assert.True(outline.Settings == null || !outline.Settings.Landscape);
+            Assert.True(ProgramDriver.OnWindow(window, () => window.IsModified));
 
-                Preview(window, "toDoListPreviewItem", counter);
-                PrintPageEventArgs page = counter.First[counter.First.Count - 1];
-                Assert.True(page.PageBounds.Width > page.PageBounds.Height);
-                Assert.Equal(new Rectangle(margins.Left, margins.Top, page.PageBounds.Width - margins.Left - margins.Right,
-                    page.PageBounds.Height - margins.Top - margins.Bottom), page.MarginBounds);
-            }
-        }
-        finally
-        {
-            Close(window);
+            Preview("toDoListPreviewItem", counter);
+            PrintPageEventArgs page = counter.First;
+            Assert.True(page.PageBounds.Width > page.PageBounds.Height);
+            Assert.Equal(new Rectangle(margins.Left, margins.Top, page.PageBounds.Width - margins.Left - margins.Right,
+                page.PageBounds.Height - margins.Top - margins.Bottom), page.MarginBounds);
         }
     }
 
     [Fact]
     public void PrintPreviewOfEachViewShowsItsPages()
     {
-        LBForm window = Window();
-        PrintDocument document = ProgramDriver.Field<PrintDocument>(window, "printDocument");
-        try
+        NeedsPrinter();
+        using (PageCounter counter = new PageCounter(document))
         {
-            using (PageCounter counter = new PageCounter(window))
+            foreach (string view in new[] { "outline", "toDoList", "accomplishments", "month", "week", "day" })
             {
-                foreach (string view in new[] { "outline", "toDoList", "accomplishments", "month", "week", "day" })
-                {
-                    int pages = Preview(window, view + "PreviewItem", counter);
-                    Assert.True(pages >= 1, view);
-                    Assert.Equal(document.PrinterSettings.ToPage, pages);
-                }
+                int pages = Preview(view + "PreviewItem", counter);
+                Assert.True(pages >= 1, view);
+                Assert.Equal(document.PrinterSettings.ToPage, pages);
             }
-        }
-        finally
-        {
-            Close(window);
         }
     }
 
     [Fact]
-    public void PrintPrintsThePagesThePreviewShows()
+    public void PrintPrintsThePagesThePreviewShowsToAFile()
     {
-        LBForm window = Window();
+        NeedsPrinter();
         WishList outline = ProgramDriver.Field<WishList>(window, "Outline");
-        PrintDocument document = ProgramDriver.Field<PrintDocument>(window, "printDocument");
         string file = Path.Combine(ProgramDriver.Home, "outline.ps");
-        try
+        ProgramDriver.OnWindow(window, () =>
         {
-            ProgramDriver.OnWindow(window, () =>
-            {
-                // A page 100 high inside its margins holds about two rows above the footer space.
-                outline.Settings = new PageSettings(document.PrinterSettings);
-                outline.Settings.Margins = new Margins(100, 100, 100, outline.Settings.PaperSize.Height - 200);
-            });
-            using (PageCounter counter = new PageCounter(window))
-            {
-                int pages = Preview(window, "outlinePreviewItem", counter);
-                Assert.True(pages > 1);
-
-                // OK in the print dialog prints on the default printer (the CUPS PDF queue).
-                int runs = counter.Runs;
-                ProgramDriver.Choose(window, "printOutlineItem");
-                AnswerOK(Dialog("Print"), c => { });
-                ProgramDriver.WaitFor(() => counter.Runs > runs);
-                Assert.Equal(pages, counter.Pages);
-
-                // The same job printed to a file: Mono writes the PostScript it sends to CUPS.
-                ProgramDriver.OnWindow(window, () =>
-                {
-                    document.PrinterSettings.PrintToFile = true;
-                    document.PrinterSettings.PrintFileName = file;
-                    outline.Print(document);
-                });
-                Assert.Equal(pages.ToString(), Regex.Match(File.ReadAllText(file), @"%%Pages: (\d+)").Groups[1].Value);
-            }
-        }
-        finally
+            // A page 100 high inside its margins holds about two rows above the footer space.
+            outline.Settings = new PageSettings(document.PrinterSettings);
+            outline.Settings.Margins = new Margins(100, 100, 100, outline.Settings.PaperSize.Height - 200);
+        });
+        using (PageCounter counter = new PageCounter(document))
         {
-            Close(window);
+            int pages = Preview("outlinePreviewItem", counter);
+            Assert.True(pages > 1);
+
+            // "Print to file" in the print dialog: Mono asks for the file and keeps there the
+            // PostScript job it hands to CUPS.
+            ProgramDriver.Choose(window, "printOutlineItem");
+            Answer(Dialog("Print"), "OK", c => { if (c is CheckBox && c.Text.Contains("fil")) ((CheckBox)c).Checked = true; });
+            Answer(Dialog("Save As"), "Save", c => { if (c.GetType() == typeof(ComboBox) && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown) c.Text = file; });
+            ProgramDriver.WaitFor(() => File.Exists(file) && File.ReadAllText(file).Contains("%%EOF"));
+            Assert.Equal(pages.ToString(), Regex.Match(File.ReadAllText(file), @"%%Pages: (\d+)").Groups[1].Value);
         }
     }
 
     [Fact]
     public void WithoutAPrinterSetupPreviewAndPrintWarnToInstallOne()
     {
-        LBForm window = Window();
-        PrinterSettings printer = ProgramDriver.Field<PrintDocument>(window, "printDocument").PrinterSettings;
+        PrinterSettings printer = document.PrinterSettings;
+        string name = printer.PrinterName;
+        MonthView month = ProgramDriver.Field<MonthView>(window, "monthView");
+        PageSettings kept = month.Settings;
+        // A printer that is not installed, as on a machine with none. Mono fails to read its
+        // settings, but keeps the name.
+        ProgramDriver.OnWindow(window, () => { try { printer.PrinterName = "NoSuchPrinter"; } catch (NullReferenceException) { } });
         try
         {
-            ProgramDriver.OnWindow(window, () =>
-            {
-                // Mono fails to read a queue that does not exist, but keeps the name.
-                try { printer.PrinterName = "NoSuchPrinter"; } catch (NullReferenceException) { }
-            });
             foreach (string item in new[] { "monthSetupItem", "weekPreviewItem", "printOutlineItem" })
             {
                 ProgramDriver.Choose(window, item);
                 Assert.Contains("install a printer", ProgramDriver.Answer("install a printer", DialogResult.OK));
-                ProgramDriver.WaitFor(() => OpenForm(null) == null);
+                ProgramDriver.WaitFor(() => Shown(form => form.GetType().Name.Contains("MessageBox")) == null);
             }
         }
         finally
         {
-            Close(window);
+            // The month's page settings made from the missing printer are dropped with it.
+            ProgramDriver.OnWindow(window, () =>
+            {
+                month.Settings = kept;
+                try { printer.PrinterName = name; } catch (NullReferenceException) { }
+            });
         }
     }
 
     [Fact]
     public void HeaderNamesThePlaceFilterForToDoAndTheSliceForAccomplishmentsOnly()
     {
-        LBForm window = Window();
-        try
+        Label slice = ProgramDriver.Field<Label>(window, "sliceLabel");
+        Func<string, string, int> header = (list, sliceText) => ProgramDriver.OnWindow(window, () =>
         {
+            slice.Text = sliceText;
             using (Bitmap sheet = new Bitmap(850, 1100))
             using (Graphics graphics = Graphics.FromImage(sheet))
             {
                 PrintPageEventArgs page = new PrintPageEventArgs(graphics, new Rectangle(100, 100, 650, 900), new Rectangle(0, 0, 850, 1100), new PageSettings());
-                Label slice = ProgramDriver.Field<Label>(window, "sliceLabel");
-                Func<string, int> header = list => ProgramDriver.OnWindow(window, () => window.PrintHeader(ProgramDriver.Field<WishList>(window, list), page));
-                int line = window.Font.Height + 16;
-                Assert.Equal(line, header("ToDoList"));
-                Assert.Equal(0, header("Outline"));
-                ProgramDriver.OnWindow(window, () => slice.Text = "");
-                Assert.Equal(0, header("Accomplishments"));
-                ProgramDriver.OnWindow(window, () => slice.Text = "Health");
-                Assert.Equal(line, header("Accomplishments"));
+                return window.PrintHeader(ProgramDriver.Field<WishList>(window, list), page);
             }
-        }
-        finally
-        {
-            Close(window);
-        }
+        });
+        string shown = slice.Text;
+        int line = ProgramDriver.OnWindow(window, () => window.Font.Height + 16);
+        Assert.Equal(line, header("ToDoList", ""));
+        Assert.Equal(0, header("Outline", "Health"));
+        Assert.Equal(0, header("Accomplishments", ""));
+        Assert.Equal(line, header("Accomplishments", "Health"));
+        ProgramDriver.OnWindow(window, () => slice.Text = shown);
     }
 }

@@ -519,7 +519,10 @@ namespace Life_Balance
 			/// therefore handed to the views as an upright page of the turned paper, which is the
 			/// same sheet with the margins Page Setup chose; the printed job keeps its landscape
 			/// paper, set up from the document's settings. And its printer graphics misplace text,
-			/// so pages go to the printer as pictures (PagePrintController).
+			/// so pages go to the printer as pictures (PagePrintController). Mono's preview, like
+			/// its print, asks for a file name whenever PrintToFile is set, and the print dialog
+			/// leaves it set after a print to a file; it is cleared before each preview or print,
+			/// so that only a print whose dialog ticks "Print to file" goes to a file.
 			/// </summary>
 			public static void FixPrintDocument(PrintDocument document)
 			{
@@ -527,6 +530,7 @@ namespace Life_Balance
 				{
 					return;
 				}
+				document.PrinterSettings.PrintToFile = false;
 				// Removed first so that a document prepared many times turns each page once.
 				document.QueryPageSettings -= sTurnLandscapePage;
 				document.QueryPageSettings += sTurnLandscapePage;
