@@ -187,14 +187,19 @@ public class FilesTests
         return window;
     }
 
-    /// <summary>Closes a window, answering No to the save prompt when there is one.</summary>
+    /// <summary>
+    /// Closes a window, answering No to the save prompt when there is one, and waits for its
+    /// thread to end: a window still being taken down while the next one lays out text can crash
+    /// libgdiplus.
+    /// </summary>
     internal static void Close(LBForm window)
     {
         bool modified = ProgramDriver.OnWindow(window, () => window.IsModified);
+        Thread thread = ProgramDriver.OnWindow(window, () => Thread.CurrentThread);
         window.BeginInvoke((MethodInvoker)delegate { window.Close(); });
         if (modified)
             ProgramDriver.Answer("?", DialogResult.No);
-        ProgramDriver.WaitFor(() => !ProgramDriver.Windows().Contains(window));
+        ProgramDriver.WaitFor(() => !thread.IsAlive);
     }
 
     /// <summary>The window that opens after the windows before.</summary>
