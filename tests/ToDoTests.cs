@@ -354,7 +354,8 @@ public class ToDoWindowTests : IClassFixture<ToDoWindow>
         Perform(new SetWishImportanceAction(call, 1.0));
         Assert.Equal(before, Rows().IndexOf(call.Name));
         On(() => F<Button>(window, "updateBtn").PerformClick());
-        Assert.Equal(0, Rows().IndexOf(call.Name));
+        // Exercise, a routine the sample plan sets for 18:00, leads once that time is past.
+        Assert.Equal(call.Name, Rows().Find(name => name != "Exercise"));
 
         On(() => F<CheckBox>(window, "lockCheck").Checked = true);
         Perform(new SetWishImportanceAction(call, 0.0));
