@@ -183,6 +183,8 @@ public class LicenseTests
             ProgramDriver.OnWindow(window, () => typeof(MenuItem).GetMethod("OnPopup", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(fileMenu, new object[] { EventArgs.Empty }));
             foreach (string item in new[] { "taskItem", "subtaskItem", "insertExchangeItem", "exportItem" })
                 Assert.False(ProgramDriver.OnWindow(window, () => ProgramDriver.Field<MenuItem>(window, item).Enabled), item);
+            ProgramDriver.OnWindow(window, () => ProgramDriver.Field<TabControl>(window, "TabsControl").SelectedTab = ProgramDriver.Field<TabPage>(window, "ToDoTab"));
+            Assert.False(ProgramDriver.OnWindow(window, () => ProgramDriver.Field<Button>(window, "updateBtn").Enabled));
             FilesTests.Close(window);
         }
     }
