@@ -219,7 +219,7 @@ public class FilesTests
         Assert.Equal("Work", ProgramDriver.OnWindow(window, () => window.Context.FirstExistingWish.Name));
         Close(window);
         List<LBForm> before = ProgramDriver.Windows();
-        Activator.CreateInstance(typeof(LBForm).GetNestedType("LBFormOpener", BindingFlags.NonPublic | BindingFlags.Public), ExchangeTests.Write("notes.lbd", "plain text"));
+        ProgramDriver.BeginOpen(ExchangeTests.Write("notes.lbd", "plain text"));
         ProgramDriver.Answer("notes.lbd", DialogResult.OK);
         Thread.Sleep(500);
         Assert.Equal(before.Count, ProgramDriver.Windows().Count);

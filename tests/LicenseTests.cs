@@ -112,11 +112,6 @@ public class LicenseTests
         throw new InvalidDataException("not in the file");
     }
 
-    static RegistrationDialog Registration()
-    {
-        return Application.OpenForms.OfType<RegistrationDialog>().FirstOrDefault(f => f.IsHandleCreated && f.Visible);
-    }
-
     /// <summary>Starts the program and closes its windows, so that each load below is the only window drawing.</summary>
     static void StartAlone()
     {
@@ -135,10 +130,10 @@ public class LicenseTests
     {
         List<LBForm> before = ProgramDriver.Windows();
         int loads = Loads();
-        Activator.CreateInstance(typeof(LBForm).GetNestedType("LBFormOpener", BindingFlags.NonPublic | BindingFlags.Public), new object[] { path });
+        ProgramDriver.BeginOpen(path);
         RegistrationDialog dialog = null;
         // The check's dialog holds up the load, which counts as done only once it is closed.
-        ProgramDriver.WaitFor(() => Loads() > loads || (dialog = Registration()) != null);
+        ProgramDriver.WaitFor(() => Loads() > loads || (dialog = ProgramDriver.Showing<RegistrationDialog>()) != null);
         message = null;
         if (dialog != null)
         {

@@ -131,12 +131,17 @@ public static class ProgramDriver
         window.BeginInvoke((MethodInvoker)delegate { menuItem.PerformClick(); });
     }
 
+    /// <summary>Starts opening a window on path as the program does (null: a new document), without waiting for it.</summary>
+    public static void BeginOpen(string path)
+    {
+        Activator.CreateInstance(typeof(LBForm).GetNestedType("LBFormOpener", BindingFlags.NonPublic | BindingFlags.Public), new object[] { path });
+    }
+
     /// <summary>Opens a window on path as the program does (null: a new document).</summary>
     public static LBForm Open(string path)
     {
         int count = Windows().Count;
-        Type opener = typeof(LBForm).GetNestedType("LBFormOpener", BindingFlags.NonPublic | BindingFlags.Public);
-        Activator.CreateInstance(opener, new object[] { path });
+        BeginOpen(path);
         WaitFor(() => Windows().Count > count);
         List<LBForm> windows = Windows();
         return windows[windows.Count - 1];
@@ -156,11 +161,17 @@ public static class ProgramDriver
         return shown;
     }
 
+    /// <summary>A form of type T on the screen that which takes (any, when null), or null.</summary>
+    public static T Showing<T>(Func<T, bool> which = null) where T : Form
+    {
+        return OpenForms().OfType<T>().FirstOrDefault(form => form.IsHandleCreated && form.Visible && (which == null || which(form)));
+    }
+
     /// <summary>Waits for a form of type T on the screen that which takes (any, when null), and returns it.</summary>
     public static T Shown<T>(Func<T, bool> which = null) where T : Form
     {
         T found = null;
-        WaitFor(() => (found = OpenForms().OfType<T>().FirstOrDefault(form => form.IsHandleCreated && form.Visible && (which == null || which(form)))) != null);
+        WaitFor(() => (found = Showing(which)) != null);
         return found;
     }
 

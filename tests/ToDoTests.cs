@@ -250,7 +250,7 @@ public class ToDoWindow : IDisposable
         DateTime end = DateTime.Now.AddSeconds(10);
         while (ProgramDriver.Windows().Contains(Window) && DateTime.Now < end)
         {
-            Form box = ToDoWindowTests.Shown<Form>(form => form.GetType().Name.Contains("MessageBox"));
+            Form box = ProgramDriver.Showing<Form>(form => form.GetType().Name.Contains("MessageBox"));
             if (box != null) box.BeginInvoke((MethodInvoker)delegate { box.DialogResult = DialogResult.No; box.Close(); });
             System.Threading.Thread.Sleep(100);
         }
@@ -305,17 +305,6 @@ public class ToDoWindowTests : IClassFixture<ToDoWindow>
     {
         On(() => window.SelectWish(wish));
         ProgramDriver.Choose(window, item);
-    }
-
-    /// <summary>A form of type T on the screen that which takes, or null.</summary>
-    internal static T Shown<T>(Func<Form, bool> which) where T : Form
-    {
-        try
-        {
-            foreach (Form form in Application.OpenForms) { if (form is T && form.IsHandleCreated && form.Visible && which(form)) return (T)form; }
-        }
-        catch (InvalidOperationException) { }
-        return null;
     }
 
     /// <summary>Presses the mouse at angle degrees (clockwise from 12) halfway out in chart, as on a slice; with to, drags there.</summary>
