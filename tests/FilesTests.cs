@@ -187,19 +187,14 @@ public class FilesTests
         return window;
     }
 
-    /// <summary>
-    /// Closes a window, answering No to the save prompt when there is one, and waits for its
-    /// thread to end: a window still being taken down while the next one lays out text can crash
-    /// libgdiplus.
-    /// </summary>
+    /// <summary>Closes a window, answering No to the save prompt when there is one, and waits until it is gone.</summary>
     internal static void Close(LBForm window)
     {
         bool modified = ProgramDriver.OnWindow(window, () => window.IsModified);
-        Thread thread = ProgramDriver.OnWindow(window, () => Thread.CurrentThread);
         window.BeginInvoke((MethodInvoker)delegate { window.Close(); });
         if (modified)
             ProgramDriver.Answer("?", DialogResult.No);
-        ProgramDriver.WaitFor(() => !thread.IsAlive);
+        ProgramDriver.WaitFor(() => window.IsDisposed);
     }
 
     /// <summary>The window that opens after the windows before.</summary>
@@ -219,10 +214,11 @@ public class FilesTests
         Assert.Equal("Work", ProgramDriver.OnWindow(window, () => window.Context.FirstExistingWish.Name));
         Close(window);
         List<LBForm> before = ProgramDriver.Windows();
-        ProgramDriver.BeginOpen(ExchangeTests.Write("notes.lbd", "plain text"));
-        ProgramDriver.Answer("notes.lbd", DialogResult.OK);
-        Thread.Sleep(500);
-        Assert.Equal(before.Count, ProgramDriver.Windows().Count);
+        System.Threading.Tasks.Task error = System.Threading.Tasks.Task.Run(() => ProgramDriver.Answer("notes.lbd", DialogResult.OK));
+        Pick(before[0], "openFileDialog", "openFileDialog_FileOk", ExchangeTests.Write("notes.lbd", "plain text"));
+        error.Wait();
+        Assert.Equal(before, ProgramDriver.Windows());
+        Assert.Equal(before[0].Text, ProgramDriver.OnWindow(before[0], () => before[0].Text));
     }
 
     [Fact]
@@ -311,9 +307,7 @@ public class FilesTests
         string original = Path.Combine(ExchangeTests.Folder, "j74.lbd"), autosave = Path.Combine(ExchangeTests.Folder, "j74-autosave.lbd");
         OpenDocumentInfo info = new OpenDocumentInfo { DocumentPathName = original, AutoSavePathName = autosave };
         List<LBForm> before = ProgramDriver.Windows();
-        Thread prompt = new Thread(() => typeof(LifeBalanceApplication).GetMethod("RecoverAutoSaveFile", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { info }));
-        prompt.SetApartmentState(ApartmentState.STA);
-        prompt.Start();
+        before[0].BeginInvoke((MethodInvoker)delegate { typeof(LifeBalanceApplication).GetMethod("RecoverAutoSaveFile", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { info }); });
         Form dialog = ProgramDriver.Shown<AutoSaveDialog>();
         dialog.BeginInvoke((MethodInvoker)delegate { dialog.DialogResult = DialogResult.Yes; dialog.Close(); });
         LBForm window = Added(before);

@@ -248,8 +248,6 @@ public class PlacesTests
     static LBForm Window(out LifeBalanceDocument document, out Control ui)
     {
         ProgramDriver.Start();
-        Thread splash = (Thread)typeof(LifeBalanceApplication).GetField("mSplashThread", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-        ProgramDriver.WaitFor(() => splash == null || !splash.IsAlive);
         LBForm window = ProgramDriver.Open(null);
         LifeBalanceDocument doc = document = (LifeBalanceDocument)window.Context;
         TabControl tabs = ProgramDriver.Field<TabControl>(window, "TabsControl");

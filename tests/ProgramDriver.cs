@@ -1,8 +1,8 @@
 /*
  * Runs the program inside the tests as it runs for a user: Main starts it (once a test run, with
- * the user's preferences in a temporary folder), windows open on their own threads, and the tests
- * click menu items and read the windows on those threads. Message boxes are answered as a user
- * would answer them.
+ * the user's preferences in a temporary folder) on a thread of its own, where every window opens,
+ * and the tests click menu items and read the windows on that thread. Message boxes are answered
+ * as a user would answer them.
  */
 using System;
 using System.Collections.Generic;
@@ -19,7 +19,6 @@ using Xunit;
 public static class ProgramDriver
 {
     static bool sStarted;
-    static readonly HashSet<LBForm> sBackground = new HashSet<LBForm>();
 
     /// <summary>The first task of the first window the start opened.</summary>
     public static string FirstWindowTask;
@@ -60,7 +59,12 @@ public static class ProgramDriver
                 Directory.CreateDirectory(Home);
                 Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Home);
                 MethodInfo main = typeof(LifeBalanceApplication).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
-                main.Invoke(null, new object[] { args });
+                // Main dispatches the windows' messages until the last window closes; the thread then
+                // goes on dispatching, for the windows later tests open through the program's opener.
+                Thread program = new Thread(() => { main.Invoke(null, new object[] { args }); Application.Run(); });
+                program.SetApartmentState(ApartmentState.STA);
+                program.IsBackground = true;
+                program.Start();
                 sStarted = true;
             }
         }
@@ -70,8 +74,6 @@ public static class ProgramDriver
             LBForm first = Windows()[0];
             FirstWindowTask = OnWindow(first, () => { RenreVo.Wish wish = ((LifeBalanceDocument)first.Context).FirstExistingWish; return (object)wish == null ? null : wish.Name; });
         }
-        Thread splash = (Thread)typeof(LifeBalanceApplication).GetField("mSplashThread", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-        WaitFor(() => splash == null || !splash.IsAlive);
         return Windows()[0];
     }
 
@@ -85,11 +87,6 @@ public static class ProgramDriver
             if (window != null && window.IsHandleCreated && window.Visible)
             {
                 windows.Add(window);
-                // A window left open by a test must not keep the test run from ending.
-                if (sBackground.Add(window))
-                {
-                    window.BeginInvoke((MethodInvoker)delegate { Thread.CurrentThread.IsBackground = true; });
-                }
             }
         }
         return windows;

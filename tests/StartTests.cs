@@ -17,9 +17,7 @@ public class StartTests
     public void FirstStartShowsTheSplashThenAWindowOfSampleData()
     {
         Window();
-        Thread splash = (Thread)typeof(LifeBalanceApplication).GetField("mSplashThread", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
-        Assert.NotNull(splash);
-        Assert.False(splash.IsAlive);
+        Assert.Null(ProgramDriver.Showing<AboutBox>());
         Assert.NotNull(ProgramDriver.FirstWindowTask);
     }
 

@@ -23,23 +23,17 @@ namespace Life_Balance
 				((System.Reflection.AssemblyCopyrightAttribute)(attributes[0])).Copyright;
 		}
 
-		/// <summary>
-		/// Set once the splash has been drawn. Under Mono two threads must not lay out text at the
-		/// same time, so the start waits for it before the first window is built.
-		/// </summary>
-		internal static System.Threading.ManualResetEvent sShown = new System.Threading.ManualResetEvent(false);
-
 		public static void Start()
 		{
 			mStartupBox = new AboutBox();
-			mStartupBox.Shown += delegate { mStartupBox.Refresh(); sShown.Set(); };
 			try
 			{
 				mStartupBox.StartPosition = FormStartPosition.CenterScreen;
 				mStartupBox.Text = "Life Balance is Starting...";
-				// Blocks until the box closes, so Start needs a thread of its own; Stop ends it
-				// from elsewhere.
-				Application.Run(mStartupBox);
+				// Shown on the start's thread, which runs every window, and drawn at once, before
+				// the first window loads; the first window's load calls Stop.
+				mStartupBox.Show();
+				mStartupBox.Refresh();
 			}
 			catch (System.Threading.ThreadAbortException)
 			{
@@ -51,8 +45,6 @@ namespace Life_Balance
 		{
 			if (mStartupBox != null)
 			{
-				// Close is marshalled onto the splash's own thread, because Stop is called from a
-				// different one.
 				mStartupBox.Invoke(new CloseFormDelegate(mStartupBox.Close));
 				mStartupBox = null;
 			}

@@ -77,6 +77,9 @@ namespace Life_Balance
 					mDocument.Close();
 					mDocument = null;
 					IsModified = false;
+					// Under Mono a form closed in its Load is still being shown, and setting its
+					// menu on the closed window ends the program.
+					Menu = null;
 					Close();
 					return;
                 }
@@ -93,6 +96,7 @@ namespace Life_Balance
                     LifeBalanceApplication.Shared.OpenDocumentSucceeded(this);
                 } catch (System.Exception e2) {
                     LifeBalanceApplication.Shared.OpenDocumentFailed();
+                    LifeBalanceApplication.Shared.CloseSplashScreen();
 
                     MessageBox.Show(String.Format(StrUtils.Localized("LOAD_ERROR_MESSAGE"),
                                                   System.IO.Path.GetFileName(mFilename), e2.Message),
@@ -104,6 +108,7 @@ namespace Life_Balance
 					IsModified = false;
                     LifeBalanceApplication.UserPreferences.FreeOpenDocumentInfo(mOpenDocumentInfo);
                     mOpenDocumentInfo = null;
+					Menu = null;
 					Close();
 					return;
 				}

@@ -37,7 +37,6 @@ public partial class LBForm : System.Windows.Forms.Form, IStorableObject
 	private void OpenFile(string savedFilename, string targetFilename, bool unsavedChanges)
 	{
 		mDocument				=	new LifeBalanceDocument(this, targetFilename);
-		mFilename				=	targetFilename;
 		
 		// While set, placePopup_SelectedIndexChanged and closedPlacesCheck_CheckedChanged return
 		// early, so controls that ReadSlot changes during Read neither rebuild the wish cursor nor
@@ -45,6 +44,8 @@ public partial class LBForm : System.Windows.Forms.Form, IStorableObject
 		mIsInitializing = true;
 		mDocument.Read(savedFilename);
 		mIsInitializing = false;
+		// Set once the file has been read, so a load error names the file that failed.
+		mFilename				=	targetFilename;
 
 		SetDocument(mDocument);
 		

@@ -5,9 +5,9 @@
  * print as one page. Both paths create the view's PageSettings on first use, then call FixFPU
  * before handing the shared printDocument to the view. PrinterFixer wraps Win32 spooler and C
  * runtime calls used around printing (on Linux, Mono prints through CUPS and glibc masks the FPU
- * exception; FixPrintDocument mends Mono's landscape pages and printed text). LBFormOpener starts
- * each extra window on its own STA thread with its own message loop, which is why the shared form
- * list is synchronized.
+ * exception; FixPrintDocument mends Mono's landscape pages and printed text). LBFormOpener opens
+ * every window on the program's one window thread, the start's; the shared form list stays
+ * synchronized because the HotSync pipe's thread reads it.
  */
 using System;
 using System.Drawing;
@@ -32,8 +32,8 @@ namespace Life_Balance
 
 		#region Halves of the window
 		/// <summary>
-		/// Synchronized wrapper because each LBForm runs its message loop on its own thread (see
-		/// LBFormOpener), so several threads may add or remove forms at the same time.
+		/// Synchronized wrapper because the HotSync pipe's thread walks it while the window thread
+		/// adds or removes forms.
 		/// </summary>
 		private static ArrayList sAllLBForms = ArrayList.Synchronized(new ArrayList());
 		private static String sTTlockCheckLocked = StrUtils.Localized("Updates occur only when Update Now is clicked.", "");
@@ -393,11 +393,23 @@ namespace Life_Balance
 		}
 
 		/// <summary>
-		/// Opens another planner window on a new thread. The file names and the unsaved flag are
-		/// stored before the thread starts, so StartNew reads them already set.
+		/// Opens another planner window on the program's window thread. The file names and the
+		/// unsaved flag are stored before StartNew runs, so it reads them already set.
 		/// </summary>
 		internal class LBFormOpener
 		{
+			/// <summary>
+			/// A control of the thread that runs every window, the start's, where the first opener
+			/// is made: Mono's Windows Forms does not bear message loops on several threads, so an
+			/// opener on another thread (the sync servers') hands its window to this one.
+			/// </summary>
+			private static Control sWindowThread = new Control();
+
+			static LBFormOpener()
+			{
+				IntPtr handle = sWindowThread.Handle;
+			}
+
 			public LBFormOpener(String filename)
 			{
 				this.MakeFormOpener(filename);
@@ -418,26 +430,19 @@ namespace Life_Balance
 				mSavedFilename = savedFilename;
 				mTargetFilename = targetFilename;
 				mUnsavedChanges = unsavedChanges;
-				Thread newFormThread = new Thread(new ThreadStart(this.StartNew));
-				// The thread name only identifies the window's thread. A null or empty target
-				// gives "Sample data".
-				if (targetFilename == null || targetFilename == "")
+				if (sWindowThread.InvokeRequired)
 				{
-					newFormThread.Name = "Sample data";
+					sWindowThread.BeginInvoke(new MethodInvoker(this.StartNew));
 				}
 				else
 				{
-					newFormThread.Name = targetFilename;
+					this.StartNew();
 				}
-				// Windows Forms needs a single-threaded apartment on the thread that creates its
-				// controls, and this must be set before Start.
-				newFormThread.SetApartmentState(ApartmentState.STA);
-				newFormThread.Start();
 			}
 		
 			/// <summary>
-			/// Runs on the new thread, so the form is created there and belongs to that thread.
-			/// Application.Run blocks until this form closes.
+			/// Runs on the window thread, so the form is created there and belongs to that thread.
+			/// Show returns once the form has loaded; the start's message loop runs it.
 			/// </summary>
 			public void StartNew()
 			{
@@ -445,7 +450,7 @@ namespace Life_Balance
 				newForm.mFilename = mSavedFilename;
 				newForm.mTargetFilename = mTargetFilename;
 				newForm.mUnsavedChanges = mUnsavedChanges;
-				Application.Run(newForm);
+				newForm.Show();
 			}
 			
 			public String mSavedFilename;

@@ -2,8 +2,10 @@
  * The program's start and the services its windows share. Main shows the splash screen, reopens
  * the documents that were open when the program last ended (offering to recover unsaved changes
  * from their autosave files), or opens sample data when there are none; each document opens in
- * its own window on its own thread, and Main waits for each window to report whether its document
- * opened. The user's preferences are saved when the program ends.
+ * its own window, and Main waits for each window to report whether its document opened. Every
+ * window's messages are then dispatched on Main's thread until the last document window closes:
+ * Mono's Windows Forms does not bear message loops on several threads at once. The user's
+ * preferences are saved when the program ends.
  */
 using System;
 using System.Windows.Forms;
@@ -18,7 +20,6 @@ namespace Life_Balance
 	{
 		private static LifeBalanceApplication sShared = new LifeBalanceApplication();
 		private static LBUserPreferences sUserPrefs;
-		private static Thread mSplashThread;
 		private static Mutex mIsRunningMutex;
 		private static int sAttemptedOpenCount;
 		private static int sSuccessfulOpenCount;
@@ -76,24 +77,14 @@ namespace Life_Balance
 			Application.ThreadException += delegate (object sender, ThreadExceptionEventArgs e) { new ThreadExceptionDialog (e.Exception).ShowDialog (); };
 			StartIPhoneSyncServer ();
 
-			// Text is laid out once on this thread, which lives as long as the program, before the
-			// splash's thread does: under Mono the text engine keeps what the first thread to lay
-			// out text made, and it must not go when the splash's thread ends.
-			using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap (1, 1))
-			using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage (bitmap))
-				graphics.MeasureString ("Life Balance", Control.DefaultFont);
-
-			mSplashThread = new Thread (new ThreadStart (AboutBox.Start));
-			mSplashThread.Name = "About box";
-			mSplashThread.ApartmentState = ApartmentState.STA;
-			mSplashThread.Start ();
-			AboutBox.sShown.WaitOne (10000);
+			AboutBox.Start ();
 
 			ConduitMonitor.LifeBalanceStarted ();
 			sConduitPipeMonitor = new ConduitPipeMonitor ();
 
 			if (args.Length > 0) {
 				new LBForm.LBFormOpener (args[0]);
+				RunWindows ();
 				return;
 			}
 
@@ -117,6 +108,18 @@ namespace Life_Balance
 				if (sSuccessfulOpenCount == 0)
 					new LBForm.LBFormOpener ("");
 			}
+			RunWindows ();
+		}
+
+		/// <summary>Dispatches the messages of every window on this thread until the last document window closes.</summary>
+		static void RunWindows ()
+		{
+			ApplicationContext windows = new ApplicationContext ();
+			Application.Idle += delegate {
+				if (LBForm.AllLBForms.Count == 0)
+					windows.ExitThread ();
+			};
+			Application.Run (windows);
 		}
 
 		static void RecoverAutoSaveFile (OpenDocumentInfo docInfo)

@@ -3,8 +3,8 @@
  * and the handheld files to install (programs and databases: .prc, .pdb, .pqa), and Install copies
  * them into that user's install folder, where HotSync takes them to the handheld at the user's
  * next HotSync. The users and their folders are those of Raltenex.Palm.User (the HotSync stand-in
- * folder here, see stubs/). Like the main windows, the form runs on its own STA thread with its
- * own message loop, so it does not block the window that opened it.
+ * folder here, see stubs/). Like the main windows, the form is shown modelessly on the program's
+ * window thread, so it does not block the window that opened it.
  */
 using System;
 using System.Drawing;
@@ -48,22 +48,12 @@ namespace Raltenex.Installer
 		}
 
 		/// <summary>
-		/// Opens the form on a new STA thread and returns at once; the thread ends when the form
-		/// is closed.
+		/// Opens the form and returns at once. Its messages are dispatched on the program's window
+		/// thread, the caller's, with every window's: Mono's Windows Forms bears no second thread.
 		/// </summary>
 		public static void OpenInNewThread()
 		{
-			Thread formThread = new Thread(new ThreadStart(Run));
-			formThread.Name = "Install Palm Software";
-			// Windows Forms needs a single-threaded apartment on the thread that creates its
-			// controls, and this must be set before Start.
-			formThread.SetApartmentState(ApartmentState.STA);
-			formThread.Start();
-		}
-
-		private static void Run()
-		{
-			Application.Run(new PalmInstallForm());
+			new PalmInstallForm().Show();
 		}
 
 		/// <summary>
@@ -262,8 +252,7 @@ namespace Raltenex.Installer
 
 		private void closeBtn_Click(object sender, System.EventArgs e)
 		{
-			// The form is run by Application.Run, not shown modally, so the button closes it
-			// itself.
+			// The form is shown modelessly, so the button closes it itself.
 			Close();
 		}
 	}
