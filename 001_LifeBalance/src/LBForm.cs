@@ -205,12 +205,16 @@ namespace Life_Balance
 		/// </summary>
 		private AppointmentModDialog mAppointmentModDialog = new AppointmentModDialog();
 		private ulong mPlacePopupPlaceID;
-		private uint mSavedLeft;
-		private uint mSavedTop;
-		private uint mSavedWidth;
-		private uint mSavedHeight;
-		private uint mSavedMainPanelWidth;
-		private uint mSavedTopRightPanelHeight;
+		/// <summary>
+		/// Out of range until the document's window layout slot is read, so a document without
+		/// that slot opens with the mNormal layout.
+		/// </summary>
+		private uint mSavedLeft = uint.MaxValue;
+		private uint mSavedTop = uint.MaxValue;
+		private uint mSavedWidth = uint.MaxValue;
+		private uint mSavedHeight = uint.MaxValue;
+		private uint mSavedMainPanelWidth = uint.MaxValue;
+		private uint mSavedTopRightPanelHeight = uint.MaxValue;
 		private System.Windows.Forms.FormWindowState mSavedWindowState;
 
 		private MenuItem sampleDataItem;
