@@ -10,7 +10,8 @@
  *                                                      into the file
  * In between, the file is changed as the app would change it, e.g. with sqlite3:
  *     sqlite3 <file> "UPDATE Tasks SET Name = 'Call Mum' WHERE ID = 9"
- * Exit code: 0 done, 1 the server refused or could not be reached, 2 wrong arguments.
+ * Exit code: 0 done, 1 the server refused (the reason it gives is printed) or could not be
+ * reached, 2 wrong arguments.
  */
 using System;
 using System.IO;
@@ -51,6 +52,10 @@ public static class IPhoneClient
             catch (WebException error)
             {
                 Console.Error.WriteLine(error.Message);
+                if (error.Response != null)
+                {
+                    Console.Error.WriteLine(new StreamReader(error.Response.GetResponseStream()).ReadToEnd());
+                }
                 return 1;
             }
         }
