@@ -180,10 +180,11 @@ internal sealed unsafe partial class ContextData
         BroadcastWish(c => c.broadcast_OnChangedWishSectionExistence(wish, old, existence));
     }
 
-    /// <summary>Marks a wish done at when, or not done again, and reports the change.</summary>
+    /// <summary>Marks a wish done at when, or not done again, as a change for sync, and reports the change.</summary>
     internal void SetDone(WishRecord* record, bool done, DateTime when)
     {
         List<DateTime> completions = WishRecord.Completions(record);
+        record->mModificationStamp = NewModificationStamp();
         if (done)
         {
             completions.Add(when);

@@ -12,11 +12,13 @@
  * A document that is not open answers 404 to GET; a request that fails answers 500 and the error.
  *
  * The SQLite file holds the document's tasks in outline order in the table
- *   Tasks (ID INTEGER, Level INTEGER, Name TEXT, Notes TEXT)     (level 1 = top level)
+ *   Tasks (ID INTEGER, Level INTEGER, Name TEXT, Notes TEXT, Done INTEGER)
+ * (level 1 = top level; Done 1 for a task marked done). The order and levels of the file only place
+ * a task it adds; the document keeps its own outline.
  * Writing it also keeps the document as sent, as a document file named after the context
  * identifier in the iPhone folder beside the user's preferences. A file sent back is merged
  * against that copy: its tasks laid over the copy make the iPhone's version of the document (a
- * task whose name or notes differ changed, one of an identifier the copy lacks, or of none, was
+ * task whose name, notes or Done differ changed, one of an identifier the copy lacks, or of none, was
  * added, one the file lacks was deleted), and the engine's sync merges that version into the
  * document (see Sync.Native.cs). The iPhone is the other context there, known by the complement
  * of the document's identifier.
@@ -142,7 +144,8 @@ internal static unsafe partial class NativeMethods
         catch (Exception error)
         {
             response.StatusCode = 500;
-            byte[] message = Encoding.UTF8.GetBytes(error.Message);
+            // The reason, not the wrapper a call on the window's thread puts around it.
+            byte[] message = Encoding.UTF8.GetBytes(error.GetBaseException().Message);
             response.OutputStream.Write(message, 0, message.Length);
         }
         finally
@@ -180,9 +183,9 @@ internal static unsafe partial class NativeMethods
         using (SqliteCommand command = connection.CreateCommand())
         {
             command.Transaction = transaction;
-            command.CommandText = "CREATE TABLE Tasks (ID INTEGER, Level INTEGER, Name TEXT, Notes TEXT)";
+            command.CommandText = "CREATE TABLE Tasks (ID INTEGER, Level INTEGER, Name TEXT, Notes TEXT, Done INTEGER)";
             command.ExecuteNonQuery();
-            command.CommandText = "INSERT INTO Tasks (ID, Level, Name, Notes) VALUES ($id, $level, $name, $notes)";
+            command.CommandText = "INSERT INTO Tasks (ID, Level, Name, Notes, Done) VALUES ($id, $level, $name, $notes, $done)";
             foreach (IntPtr p in ContextData.Of(context).mWishes)
             {
                 WishRecord* wish = (WishRecord*)p;
@@ -193,6 +196,7 @@ internal static unsafe partial class NativeMethods
                     command.Parameters.AddWithValue("$level", wish->Wish.mLevel);
                     command.Parameters.AddWithValue("$name", WishRecord.Name(wish));
                     command.Parameters.AddWithValue("$notes", WishRecord.Notes(wish));
+                    command.Parameters.AddWithValue("$done", wish->Wish.mWishIsDone);
                     command.ExecuteNonQuery();
                 }
             }
@@ -223,8 +227,10 @@ internal static unsafe partial class NativeMethods
 
     /// <summary>
     /// Lays the tasks of the SQLite file over the context's wishes: they take the file's order,
-    /// levels, names and notes; one whose name or notes change gets a new modification stamp, one
-    /// of an identifier the context lacks (or of none) is added, and one the file lacks is deleted.
+    /// levels (for placing the tasks the merge adds), names, notes and done state; one whose name
+    /// or notes change gets a new modification stamp, one whose done state changes is marked done or
+    /// not done now, as its check box would, one of an identifier the context lacks (or of none) is
+    /// added, and one the file lacks is deleted.
     /// </summary>
     private static void LayTasks(Context* context, string sqlPath)
     {
@@ -238,13 +244,14 @@ internal static unsafe partial class NativeMethods
         using (SqliteConnection connection = OpenSQLite(sqlPath))
         using (SqliteCommand command = connection.CreateCommand())
         {
-            command.CommandText = "SELECT ID, Level, Name, Notes FROM Tasks ORDER BY rowid";
+            command.CommandText = "SELECT ID, Level, Name, Notes, Done FROM Tasks ORDER BY rowid";
             using (SqliteDataReader reader = command.ExecuteReader())
             {
                 while (reader.Read())
                 {
                     ulong id = reader.IsDBNull(0) ? data.NewID() : (ulong)reader.GetInt64(0);
                     string name = reader.GetString(2), notes = reader.IsDBNull(3) ? "" : reader.GetString(3);
+                    bool done = !reader.IsDBNull(4) && reader.GetBoolean(4);
                     IntPtr p;
                     WishRecord* wish;
                     if (left.TryGetValue(id, out p))
@@ -263,6 +270,10 @@ internal static unsafe partial class NativeMethods
                         WishRecord.SetName(wish, name);
                         WishRecord.SetNotes(wish, notes);
                         wish->mModificationStamp = data.NewModificationStamp();
+                    }
+                    if (wish->Wish.mWishIsDone != done)
+                    {
+                        data.SetDone(wish, done, DateTime.Now);
                     }
                     wish->Wish.mLevel = reader.GetInt32(1);
                     wishes.Add((IntPtr)wish);
