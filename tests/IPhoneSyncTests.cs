@@ -1,6 +1,7 @@
 /*
  * iPhone sync (J64, J65): the settings turn the sync server on at their port; the server hands out
- * a window's document as an SQLite file and merges the file sent back into the window; and the
+ * a window's document as an SQLite file and merges the file sent back into the window, done tasks
+ * both ways, and opens a file for a document that is not open in a window of its own; and the
  * merge of a task the iPhone changed, added or deleted.
  */
 using System;
@@ -48,8 +49,8 @@ public class IPhoneSyncTests
         return ProgramDriver.Start() ?? ProgramDriver.Open(null);
     }
 
-    /// <summary>Runs sql on the SQLite file, with the values as parameters $0, $1, ...</summary>
-    static void Execute(string file, string sql, params object[] values)
+    /// <summary>Runs sql on the SQLite file, with the values as parameters $0, $1, ...; returns the first value it selects.</summary>
+    static object Execute(string file, string sql, params object[] values)
     {
         using (SqliteConnection connection = new SqliteConnection("Data Source=" + file + ";Pooling=False"))
         using (SqliteCommand command = connection.CreateCommand())
@@ -58,7 +59,7 @@ public class IPhoneSyncTests
             command.CommandText = sql;
             for (int i = 0; i < values.Length; i++)
                 command.Parameters.AddWithValue("$" + i, values[i]);
-            command.ExecuteNonQuery();
+            return command.ExecuteScalar();
         }
     }
 
@@ -92,6 +93,61 @@ public class IPhoneSyncTests
         Assert.True(ProgramDriver.OnWindow(window, () => window.IsModified));
         // Saved, so that the window closes without asking.
         ProgramDriver.OnWindow(window, () => context.SaveAs(Path.Combine(ProgramDriver.Home, "synced.lbd")));
+    }
+
+    [Fact]
+    public void ATaskTickedInTheProgramIsDoneInTheFetchedFileAndOneTickedInTheFileIsDoneInTheWindow()
+    {
+        LBForm window = Window();
+        LifeBalanceDocument context = window.Context;
+        Wish inProgram = ProgramDriver.OnWindow(window, () =>
+        {
+            context.Perform("New Task", new NewWishAction(context, "Ticked in the program", 0));
+            return context.SelectedWish;
+        });
+        ProgramDriver.Choose(window, "completeMenuItem");
+        ProgramDriver.WaitFor(() => ProgramDriver.OnWindow(window, () => inProgram.WishIsDone));
+        Wish onPhone = ProgramDriver.OnWindow(window, () =>
+        {
+            context.Perform("New Task", new NewWishAction(context, "Ticked on the phone", 0));
+            return context.SelectedWish;
+        });
+        string document = TurnSyncOn(window) + context.ContextID;
+        string file = Path.Combine(ProgramDriver.Home, "ticked.sqlite");
+        File.WriteAllBytes(file, new WebClient().DownloadData(document));
+        Assert.Equal(1L, Execute(file, "SELECT Done FROM Tasks WHERE ID = $0", (long)inProgram.ID));
+        Execute(file, "UPDATE Tasks SET Done = 1 WHERE ID = $0", (long)onPhone.ID);
+        DateTime sent = DateTime.Now;
+        new WebClient().UploadData(document, File.ReadAllBytes(file));
+        ProgramDriver.OnWindow(window, () =>
+        {
+            // Done as by its check box: a completion at the time it came, which earns credit and
+            // is the time the task was last done.
+            Assert.True(onPhone.WishIsDone);
+            Assert.True(onPhone.MostRecentCompletion >= sent.AddSeconds(-1));
+            Assert.Equal(onPhone.MostRecentCompletion, onPhone.WishLastDone);
+            Assert.True(onPhone.TotalActualCredits(DateTime.Now) > 0);
+            Assert.True(inProgram.WishIsDone);
+            context.SaveAs(Path.Combine(ProgramDriver.Home, "ticked.lbd"));
+        });
+    }
+
+    [Fact]
+    public void AFileForADocumentNotOpenOpensInANormalVisibleWindow()
+    {
+        LBForm window = Window();
+        string file;
+        DesktopContext sent = Sent(out file);
+        int count = ProgramDriver.Windows().Count;
+        new WebClient().UploadData(TurnSyncOn(window) + sent.ContextID, File.ReadAllBytes(file));
+        ProgramDriver.WaitFor(() => ProgramDriver.Windows().Count > count);
+        LBForm opened = ProgramDriver.Windows()[count];
+        ProgramDriver.OnWindow(opened, () =>
+        {
+            Assert.True(opened.Width >= 300 && opened.Height >= 300);
+            Assert.True(Screen.FromControl(opened).WorkingArea.Contains(opened.Bounds));
+            opened.Context.SaveAs(Path.Combine(ProgramDriver.Home, "opened.lbd"));
+        });
     }
 
     /// <summary>A document of the initial tasks, sent to the iPhone as file.</summary>
