@@ -165,11 +165,14 @@ public class LicenseTests
         FilesTests.Close(quiet);
     }
 
-    [Fact]
-    public void AfterTheTrialEveryLoadSaysSoAndTheGatedCommandsAreOff()
+    /// <summary>-365: a stored creation time a year after now counts as past the trial too.</summary>
+    [Theory]
+    [InlineData(31)]
+    [InlineData(-365)]
+    public void AfterTheTrialEveryLoadSaysSoAndTheGatedCommandsAreOff(int age)
     {
         StartAlone();
-        string path = Aged("expired", TimeSpan.FromDays(31), TimeSpan.FromDays(0.5));
+        string path = Aged("expired" + age, TimeSpan.FromDays(age), TimeSpan.FromDays(0.5));
         for (int load = 0; load < 2; load++)
         {
             LBForm window = Load(path, out string message);

@@ -225,7 +225,7 @@ namespace Life_Balance
                 string description = null;
                 // Once the trial has expired the message is shown on every call, because this
                 // branch neither checks nor updates LastTrialWarning.
-                if (remainingTime <= TimeSpan.FromDays(0))
+                if (!mDocument.MajorFeaturesAreEnabled)
                 {
                     description = string.Format(StrUtils.Localized("REG_EXPIRED", "registration expired message"),
                                                   LBApplicationPrefs.LaunchCount,

@@ -123,11 +123,12 @@ internal unsafe struct LifeBalancePrefs
 
     /// <summary>
     /// The major features (new tasks, exchange files, the to-do order) are on while the document
-    /// is in its trial, counted from its creation time.
+    /// is in its trial, counted from its creation time; a creation time after now is past it.
     /// </summary>
     internal static bool majorFeaturesAreEnabled(Context* context)
     {
-        return DateTime.Now < ContextData.Of(context).mCreationTime + kTrialPeriod;
+        DateTime created = ContextData.Of(context).mCreationTime;
+        return created <= DateTime.Now && DateTime.Now < created + kTrialPeriod;
     }
 
     /// <summary>Clears the selection, telling the wrappers what was deselected.</summary>
