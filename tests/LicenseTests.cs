@@ -52,15 +52,16 @@ public class LicenseTests
     }
 
     [Fact]
-    public void AboutShowsThePictureTheVersionAndTheCopyright()
+    public void AboutShowsTheNameThePictureTheVersionTheCopyrightAndItsOKButton()
     {
         LBForm window = ProgramDriver.Start() ?? ProgramDriver.Open(null);
         ProgramDriver.Choose(window, "aboutItem");
         AboutBox about = ProgramDriver.Shown<AboutBox>(f => f.Text == "About Life Balance");
         string text = ProgramDriver.OnWindow(about, () => ProgramDriver.Field<RichTextBox>(about, "richTextBox1").Text);
-        Assert.Contains("Version " + LifeBalanceVersion.VersionString, text);
+        Assert.StartsWith("Life Balance\nVersion " + LifeBalanceVersion.VersionString, text);
         Assert.Contains("Copyright", text);
         Assert.NotNull(ProgramDriver.OnWindow(about, () => ProgramDriver.Field<PictureBox>(about, "pictureBox1").Image));
+        Assert.True(ProgramDriver.OnWindow(about, () => about.ClientRectangle.Contains(ProgramDriver.Field<Button>(about, "OKButton").Bounds)));
         Close(about, DialogResult.Cancel);
     }
 

@@ -117,7 +117,6 @@ namespace Life_Balance
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
 			this.BackColor = System.Drawing.SystemColors.ControlLight;
 			this.CancelButton = this.OKButton;
-			this.ClientSize = new System.Drawing.Size(350, 183);
 			this.ControlBox = false;
 			this.Controls.Add(this.pictureBox1);
 			this.Controls.Add(this.richTextBox1);
@@ -130,6 +129,9 @@ namespace Life_Balance
 			this.ShowInTaskbar = false;
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
 			this.Text = "About Life Balance";
+			// Set once the box has its title: Mono sizes a box without a control box for a title bar
+			// only when it has a title, and keeps that size when the title comes later.
+			this.ClientSize = new System.Drawing.Size(350, 183);
 			this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.AboutBox_FormClosed);
 			((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).EndInit();
 			this.ResumeLayout(false);
