@@ -105,6 +105,17 @@ public class HotSyncTests
         }
     }
 
+    /// <summary>Opens the window's HotSync menu as the program does; gives Pat's item (null: the menu is hidden).</summary>
+    static MenuItem PatsItem(LBForm window)
+    {
+        MenuItem menu = ProgramDriver.Field<MenuItem>(window, "hotSyncMenu");
+        return On(window, () =>
+        {
+            typeof(LBForm).GetMethod("hotSyncMenu_Popup", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, new object[] { menu, EventArgs.Empty });
+            return menu.Visible ? menu.MenuItems[2] : null;
+        });
+    }
+
     [Fact]
     public void HotSyncMenuListsTheUsersAndTheActionDialogSavesTheUsersChoice()
     {
@@ -112,12 +123,7 @@ public class HotSyncTests
         using (HotSyncFolder folder = new HotSyncFolder())
         {
             LBForm window = Window(path);
-            MenuItem menu = ProgramDriver.Field<MenuItem>(window, "hotSyncMenu");
-            MenuItem item = On(window, () =>
-            {
-                typeof(LBForm).GetMethod("hotSyncMenu_Popup", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, new object[] { menu, EventArgs.Empty });
-                return menu.Visible ? menu.MenuItems[2] : null;
-            });
+            MenuItem item = PatsItem(window);
             Assert.Equal("Pat...", item.Text);
             window.BeginInvoke((MethodInvoker)delegate { item.PerformClick(); });
             HotSyncActionDialog dialog = ProgramDriver.Shown<HotSyncActionDialog>();
@@ -132,6 +138,18 @@ public class HotSyncTests
             Assert.Equal(path, saved.Document);
             Assert.Equal(LBHotSyncSettings.SyncAction.DoNothing, saved.TempAction);
             Assert.Equal(LBHotSyncSettings.SyncAction.DoNothing, saved.PermAction);
+            FilesTests.Close(window);
+        }
+    }
+
+    [Fact]
+    public void AnUntitledDocumentIsNotTheDocumentOfAUserWithNone()
+    {
+        using (HotSyncFolder folder = new HotSyncFolder())
+        {
+            File.Delete(Path.Combine(folder.Pat.Folder, "settings"));
+            LBForm window = ProgramDriver.Start() ?? ProgramDriver.Open(null);
+            Assert.False(PatsItem(window).Checked);
             FilesTests.Close(window);
         }
     }

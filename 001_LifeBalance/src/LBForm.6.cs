@@ -710,7 +710,7 @@ namespace Life_Balance
 				// if the document path for the user is the current document
 				// then we should check the menu item and set the action the user
 				// set
-				if (settings.Document == mDocument.Filename)
+				if (settings.Document != null && settings.Document == mDocument.Filename)
 				{
 					menu_item.Checked = true;
 					// The radio mark means the item is linked to this document but the user's
