@@ -52,15 +52,16 @@ public class LicenseTests
     }
 
     [Fact]
-    public void AboutShowsThePictureTheVersionAndTheCopyright()
+    public void AboutShowsTheNameThePictureTheVersionTheCopyrightAndItsOKButton()
     {
         LBForm window = ProgramDriver.Start() ?? ProgramDriver.Open(null);
         ProgramDriver.Choose(window, "aboutItem");
         AboutBox about = ProgramDriver.Shown<AboutBox>(f => f.Text == "About Life Balance");
         string text = ProgramDriver.OnWindow(about, () => ProgramDriver.Field<RichTextBox>(about, "richTextBox1").Text);
-        Assert.Contains("Version " + LifeBalanceVersion.VersionString, text);
+        Assert.StartsWith("Life Balance\nVersion " + LifeBalanceVersion.VersionString, text);
         Assert.Contains("Copyright", text);
         Assert.NotNull(ProgramDriver.OnWindow(about, () => ProgramDriver.Field<PictureBox>(about, "pictureBox1").Image));
+        Assert.True(ProgramDriver.OnWindow(about, () => about.ClientRectangle.Contains(ProgramDriver.Field<Button>(about, "OKButton").Bounds)));
         Close(about, DialogResult.Cancel);
     }
 
@@ -165,11 +166,14 @@ public class LicenseTests
         FilesTests.Close(quiet);
     }
 
-    [Fact]
-    public void AfterTheTrialEveryLoadSaysSoAndTheGatedCommandsAreOff()
+    /// <summary>-365: a stored creation time a year after now counts as past the trial too.</summary>
+    [Theory]
+    [InlineData(31)]
+    [InlineData(-365)]
+    public void AfterTheTrialEveryLoadSaysSoAndTheGatedCommandsAreOff(int age)
     {
         StartAlone();
-        string path = Aged("expired", TimeSpan.FromDays(31), TimeSpan.FromDays(0.5));
+        string path = Aged("expired" + age, TimeSpan.FromDays(age), TimeSpan.FromDays(0.5));
         for (int load = 0; load < 2; load++)
         {
             LBForm window = Load(path, out string message);
