@@ -336,6 +336,28 @@ public class ToDoWindowTests : IClassFixture<ToDoWindow>
     }
 
     [Fact]
+    public void ToDoListOfANewSampleWindowDrawsItsRowsWhenItsTabIsShown()
+    {
+        LBForm sample = ProgramDriver.Open("");
+        WishList list = F<WishList>(sample, "ToDoList");
+        // A user sees the new window drawn before choosing the tab; under Mono the hidden list is painted too.
+        System.Threading.Thread.Sleep(1000);
+        ProgramDriver.OnWindow(sample, () => F<TabControl>(sample, "TabsControl").SelectedTab = F<TabPage>(sample, "ToDoTab"));
+        // The first row's colour bar, at the list's left edge, is drawn in the row's colour.
+        int pixel = ProgramDriver.OnWindow(sample, () =>
+        {
+            using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(list.Width, list.Height))
+            {
+                list.DrawToBitmap(bitmap, list.ClientRectangle);
+                return bitmap.GetPixel(2, 4).ToArgb();
+            }
+        });
+        int background = ProgramDriver.OnWindow(sample, () => list.BackColor.ToArgb());
+        FilesTests.Close(sample);
+        Assert.NotEqual(background, pixel);
+    }
+
+    [Fact]
     public void ToDoListIsReRankedByUpdateNowOrAtOnceWhenUnlocked()
     {
         Wish call = Find("Call parents");

@@ -1477,12 +1477,12 @@ namespace Life_Balance
             // here, on the first paint.
             if (m_NeedToPosition)
             { 
+                m_NeedToPosition = false;
                 PositionWishes();
                 if (m_Context.SelectedWish != null && mSelectEdits)
                 {
                     ShowEditBox(m_Context.SelectedWish, Point.Empty);
                 }
-                m_NeedToPosition = false;
             }
             Rectangle drawingBounds = new Rectangle(0, Bounds.Y, Width, Height);
             DoPaint(e.Graphics, drawingBounds, e.ClipRectangle, mScrollBar.Value, m_Locator, false);
