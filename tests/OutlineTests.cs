@@ -431,6 +431,40 @@ public class OutlineTests
     }
 
     [Fact]
+    public void EnterEndsTheNameEditWithTheTypedNameEscWithTheOldAndTheListKeepsTheKeys()
+    {
+        LBForm window = Window();
+        Outline outline = window.WishOutline;
+        AutosizeTextBox box = Get<AutosizeTextBox>(outline, "editBox");
+        Click(window, "Work", "Name");
+        ProgramDriver.OnWindow(window, () => box.SelectAll());
+        ProgramDriver.Press(box, Keys.J, 'J');
+        ProgramDriver.Press(box, Keys.Enter, '\r');
+        Assert.Equal("J", Selected(window));
+        Assert.True(On(window, () => !box.Visible && outline.Focused));
+
+        Click(window, "J", "Name");
+        ProgramDriver.Press(box, Keys.X, 'X');
+        ProgramDriver.Press(box, Keys.Escape, '\x1b');
+        Assert.Equal("J", Selected(window));
+        Assert.True(On(window, () => !box.Visible && outline.Focused));
+        Close(window);
+    }
+
+    [Fact]
+    public void ShiftEnterInTheNameEditorAddsTheNextTaskWithItsNameOpen()
+    {
+        LBForm window = Window();
+        AutosizeTextBox box = Get<AutosizeTextBox>(window.WishOutline, "editBox");
+        Click(window, "Exercise", "Name");
+        ProgramDriver.Press(box, Keys.Enter | Keys.Shift, '\r');
+        Assert.Equal("New Task", Selected(window));
+        Assert.Equal("New Task", On(window, () => box.Visible ? box.Text : null));
+        Assert.Contains(">Exercise,>New Task,>Cook", On(window, () => Outline(window.Context)));
+        Close(window);
+    }
+
+    [Fact]
     public void TaskDetailsNameAndNotesAreEditedAndClearedFromTheEditMenu()
     {
         LBForm window = Window();
@@ -526,7 +560,8 @@ public class OutlineTests
         Assert.Equal(4, On(window, () => outline.WishCursor.Count));
         Click(window, "Family", "Bullet");
         Assert.Equal(6, On(window, () => outline.WishCursor.Count));
-        Assert.Null(Selected(window));
+        // The click enters the list, which selects its first task (J26); the triangle selects nothing.
+        Assert.Equal("Health", Selected(window));
         Choose(window, "ExpandAll");
         Assert.Equal(11, On(window, () => outline.WishCursor.Count));
         Choose(window, "undoMenuItem");

@@ -330,6 +330,21 @@ public class PlacesTests
     }
 
     [Fact]
+    public void ReturnInThePlaceNameEndsTheRename()
+    {
+        LBForm window = Window(out LifeBalanceDocument document, out Control ui);
+        RichTextBox name = ProgramDriver.Field<RichTextBox>(ProgramDriver.Field<PlaceDetails>(window, "placeDetails"), "placeBox");
+        ProgramDriver.OnWindow(ui, () => document.Perform("Select Place", new SelectPlaceAction(document, Named(document, "Home"))));
+        ProgramDriver.OnWindow(ui, () => name.Focus());
+        ProgramDriver.WaitFor(() => ProgramDriver.OnWindow(ui, () => name.Focused));
+        ProgramDriver.Press(name, Keys.B, 'B');
+        ProgramDriver.Press(name, Keys.Return, '\r');
+        Assert.Equal("BHome", ProgramDriver.OnWindow(ui, () => document.SelectedPlace.Name));
+        Assert.Equal("BHome", ProgramDriver.OnWindow(ui, () => name.Text));
+        Close(window, ui);
+    }
+
+    [Fact]
     public void DuplicatePlaceFromTheEditMenuAddsASelectedCopy()
     {
         LBForm window = Window(out LifeBalanceDocument document, out Control ui);

@@ -131,6 +131,20 @@ public static class ProgramDriver
         window.BeginInvoke((MethodInvoker)delegate { menuItem.PerformClick(); });
     }
 
+    /// <summary>
+    /// Presses key in control as the keyboard does under Mono: the key goes down in the control,
+    /// then the character it types comes to the same control.
+    /// </summary>
+    public static void Press(Control control, Keys key, char typed)
+    {
+        MethodInfo wndProc = typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance);
+        OnWindow(control, () =>
+        {
+            wndProc.Invoke(control, new object[] { Message.Create(control.Handle, 0x100, (IntPtr)(int)key, IntPtr.Zero) });
+            wndProc.Invoke(control, new object[] { Message.Create(control.Handle, 0x102, (IntPtr)typed, IntPtr.Zero) });
+        });
+    }
+
     /// <summary>Starts opening a window on path as the program does (null: a new document), without waiting for it.</summary>
     public static void BeginOpen(string path)
     {

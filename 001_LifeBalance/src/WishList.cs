@@ -249,6 +249,10 @@ namespace Life_Balance
             this.SetStyle(ControlStyles.DoubleBuffer, true);
             this.SetStyle(ControlStyles.UserPaint, true);
             this.SetStyle(ControlStyles.Selectable, true);
+            // Not a container of its edit box: under Mono a container hands its focus on to the
+            // box it last held, even hidden, so the list could not take the keyboard back.
+            // OnGotFocus passes the focus on to the box only while it is shown.
+            this.SetStyle(ControlStyles.ContainerControl, false);
 
             m_DueDateFont = this.Font;
             m_CompletionDateFont = this.Font;
@@ -1846,14 +1850,14 @@ namespace Life_Balance
                     // pending action and commits the name.
                     HideEditBox();
                     Focus();
-                    e.Handled = true;
+                    e.SuppressKeyPress = true;
                     return;
                 }
                 case Keys.Enter | Keys.Shift:
                 {
                     ((LBForm)TopLevelControl).NewTask();
                     ShowEditBox(m_Context.SelectedWish, Point.Empty);
-                    e.Handled = true;
+                    e.SuppressKeyPress = true;
                     return;
                 }
                 case Keys.Enter|Keys.Control:
@@ -2255,6 +2259,17 @@ namespace Life_Balance
             }
         }
 
+        /// <summary>
+        /// While a name is being edited, focus given to the list goes on to the edit box.
+        /// </summary>
+        protected override void OnGotFocus(EventArgs e)
+        {
+            base.OnGotFocus(e);
+            if (editBox.Visible)
+            {
+                editBox.Focus();
+            }
+        }
         
         /// <summary>
         /// Reassigned on every existence change, so only a change from Buffered to Exists leaves

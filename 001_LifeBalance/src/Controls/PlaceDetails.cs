@@ -1073,7 +1073,7 @@ namespace Life_Balance.Controls
 			if (returnFinishes && e.KeyCode == Keys.Return)
 			{
 				form.Context.ActionQueue.FinishPendingAction();
-				e.Handled = true;
+				e.SuppressKeyPress = true;
 			}
 			
 			else
