@@ -508,11 +508,38 @@ public class OutlineTests
         Assert.EndsWith("Move Task Right", UndoItem(window));
 
         // Home dragged by its bullet below Cook a healthy dinner, at the top level.
-        typeof(Outline).GetField("mDraggedWish", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(outline, On(window, () => Named(window.Context, "Home")));
         Rectangle row = (Rectangle)Call(window, outline, "GetWishBounds", On(window, () => Named(window.Context, "Cook a healthy dinner")));
         Point at = On(window, () => outline.PointToScreen(new Point(10, row.Y + row.Height / 2)));
-        Call(window, outline, "OnDragDrop", new DragEventArgs(null, 0, at.X, at.Y, DragDropEffects.Move, DragDropEffects.Move));
+        Call(window, outline, "OnDragDrop", new DragEventArgs(new DataObject(On(window, () => Named(window.Context, "Home"))), 0, at.X, at.Y, DragDropEffects.Move, DragDropEffects.Move));
         Assert.StartsWith("Health,>Exercise,>Cook a healthy dinner,Home,>Water the plants,Work", On(window, () => Outline(window.Context)));
+        Assert.EndsWith("Drag Task", UndoItem(window));
+        Close(window);
+    }
+
+    [Fact]
+    public void DraggingTheTaskIconOfTheDetailsIntoTheOutlineMovesTheTask()
+    {
+        LBForm window = Window();
+        Outline outline = window.WishOutline;
+        var details = Get<Life_Balance.Controls.TaskDetails>(window, "taskDetails");
+        Wish home = On(window, () => Named(window.Context, "Home"));
+        ProgramDriver.OnWindow(window, () => window.SelectWish(home));
+        Rectangle row = (Rectangle)Call(window, outline, "GetWishBounds", On(window, () => Named(window.Context, "Plan a weekend trip")));
+        Point at = On(window, () => outline.PointToScreen(new Point(10, row.Y + row.Height / 2)));
+        bool accepted = false;
+        ProgramDriver.OnWindow(window, () => outline.GiveFeedback += delegate { accepted = true; });
+        // Under Mono the drag often ends before its drop arrives: here it ends as soon as the
+        // outline has accepted it, and the drop comes afterwards.
+        ProgramDriver.OnWindow(window, () => outline.QueryContinueDrag += (sender, e) => { if (accepted) e.Action = DragAction.Cancel; });
+
+        // The pointer leaves the icon with the button down, which starts the drag, and moves over
+        // the outline.
+        System.Reflection.MethodInfo leave = details.GetType().GetMethod("taskProxy_MouseMove", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        window.BeginInvoke((MethodInvoker)delegate { leave.Invoke(details, new object[] { details, new MouseEventArgs(MouseButtons.Left, 1, -5, -5, 0) }); });
+        int step = 0;
+        ProgramDriver.WaitFor(() => { ProgramDriver.OnWindow(window, () => Cursor.Position = new Point(at.X, at.Y + step++ % 2)); return accepted && Get<Wish>(outline, "mDraggedWish") == null; });
+        Call(window, outline, "OnDragDrop", new DragEventArgs(new DataObject(home), 0, at.X, at.Y, DragDropEffects.Move, DragDropEffects.Move));
+        Assert.Contains("Family,>Call parents,>Plan a weekend trip,Home,>Water the plants,Work", On(window, () => Outline(window.Context)));
         Assert.EndsWith("Drag Task", UndoItem(window));
         Close(window);
     }

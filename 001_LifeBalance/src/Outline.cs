@@ -464,8 +464,9 @@ namespace Life_Balance
             HideEditBox();
 
             mDragImage = MakeDragImage(mDraggedWish, out mDragOffset);
-            // Blocks until the drop or the cancel. Meanwhile the drag events below run on this
-            // same control, and OnDragEnter accepts the drag because mDraggedWish is set.
+            // Blocks until the button is released or the drag cancelled (under Mono the drop may
+            // arrive later). Meanwhile the drag events below run on this same control, and
+            // OnDragEnter accepts the drag because mDraggedWish is set.
             DoDragDrop(mDraggedWish, DragDropEffects.Move);
             // Clears the drag fields and frees the image whether the drag dropped or was
             // cancelled; if OnDragDrop already cleared them, this call finds nothing left to
@@ -1162,6 +1163,9 @@ namespace Life_Balance
         {
             try
             {
+                // Under Mono the drop can arrive after DoDragDrop has returned and StartDrag has
+                // cleared the drag fields, so the dragged wish is taken from the drag's data.
+                mDraggedWish = (Wish)e.Data.GetData(typeof(Wish));
                 Wish prevWish;
                 int newLevel;
                 // Uses the same rule as the drag-over feedback, so the drop lands where the image
