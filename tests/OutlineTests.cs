@@ -563,6 +563,20 @@ public class OutlineTests
     }
 
     [Fact]
+    public void AShortcutActsOnTheEnablingItsMenuWouldShowNow()
+    {
+        LBForm window = Window();
+        Outline outline = window.WishOutline;
+        ProgramDriver.OnWindow(window, () => window.SelectWish(Named(window.Context, "Exercise")));
+        Call(window, window, "taskMenu_Popup", window, EventArgs.Empty);
+        ProgramDriver.OnWindow(window, () => window.SelectWish(Named(window.Context, "Health")));
+        // F7 (Collapse) goes down in the outline as the window's message loop hands it a key.
+        Assert.True(On(window, () => { Message key = Message.Create(outline.Handle, 0x100, (IntPtr)Keys.F7, IntPtr.Zero); return outline.PreProcessMessage(ref key); }));
+        Assert.Equal(9, On(window, () => outline.WishCursor.Count));
+        Close(window);
+    }
+
+    [Fact]
     public void SpaceTheCheckBoxAndTheMenuMarkTasksDone()
     {
         LBForm window = Window();

@@ -216,6 +216,31 @@ public partial class LBForm : System.Windows.Forms.Form, IStorableObject
 		saveItem.Enabled = (mDocument.Filename != null);
 		insertExchangeItem.Enabled = exportItem.Enabled = mDocument.MajorFeaturesAreEnabled;
 	}
+
+	/// <summary>
+	/// Windows raises the Popup of the menu that holds a shortcut's item before it runs the
+	/// shortcut, so the item acts with the enabling that menu would show now; Mono's menus run
+	/// the shortcut on the enabling of the menu's last opening, so the Popup is raised here first.
+	/// </summary>
+	protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+	{
+		foreach (MenuItem menu in Menu.MenuItems) {
+			if (HasShortcut(menu, (Shortcut)keyData)) {
+				typeof(MenuItem).GetMethod("OnPopup", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(menu, new object[] { EventArgs.Empty });
+			}
+		}
+		return base.ProcessCmdKey(ref msg, keyData);
+	}
+
+	private static bool HasShortcut(Menu menu, Shortcut shortcut)
+	{
+		foreach (MenuItem item in menu.MenuItems) {
+			if (item.Shortcut == shortcut || HasShortcut(item, shortcut)) {
+				return true;
+			}
+		}
+		return false;
+	}
 	
 	private void saveItem_Click(object sender, System.EventArgs e)
 	{
