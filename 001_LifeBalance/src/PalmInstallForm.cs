@@ -10,7 +10,6 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.IO;
-using System.Threading;
 using System.Windows.Forms;
 
 using Life_Balance;
