@@ -612,6 +612,45 @@ public class OutlineTests
     }
 
     [Fact]
+    public void DelInATextBoxEditsTheTextAndLeavesTheTask()
+    {
+        LBForm window = Window();
+        TextBoxBase name = Get<TextBoxBase>(Get<Life_Balance.Controls.TaskDetails>(window, "taskDetails"), "nameBox");
+        ProgramDriver.OnWindow(window, () => window.SelectWish(Named(window.Context, "Exercise")));
+        Focus(window, name);
+        Call(window, window, "editMenu_Popup", window, EventArgs.Empty);
+        // Del goes down at the start of the name as the window's message loop hands it a key.
+        ProgramDriver.OnWindow(window, () =>
+        {
+            name.Select(0, 0);
+            Message key = Message.Create(name.Handle, 0x100, (IntPtr)Keys.Delete, IntPtr.Zero);
+            if (!name.PreProcessMessage(ref key))
+            {
+                typeof(Control).GetMethod("WndProc", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(name, new object[] { key });
+            }
+        });
+        Assert.Equal("xercise", On(window, () => name.Text));
+        Assert.NotNull(On(window, () => Named(window.Context, "Exercise")));
+        Close(window);
+    }
+
+    [Fact]
+    public void AMnemonicOfTheHiddenEventDetailsLeavesTheProgramRunning()
+    {
+        LBForm window = Window();
+        TrackBar importance = Get<TrackBar>(Get<Life_Balance.Controls.TaskDetails>(window, "taskDetails"), "importanceBar");
+        CheckBox time = Get<CheckBox>(Get<AppointmentDetails>(window, "appointmentDetails"), "timeCheck");
+        ProgramDriver.OnWindow(window, () => window.SelectWish(Named(window.Context, "Exercise")));
+        Focus(window, importance);
+        bool wasChecked = On(window, () => time.Checked);
+        Assert.False(On(window, () => time.Visible));
+        // 't' of the event details' "&Time:" comes to the slider as the window's message loop hands it a character.
+        On(window, () => { Message key = Message.Create(importance.Handle, 0x102, (IntPtr)'t', IntPtr.Zero); return importance.PreProcessMessage(ref key); });
+        Assert.Equal(wasChecked, On(window, () => time.Checked));
+        Close(window);
+    }
+
+    [Fact]
     public void SpaceTheCheckBoxAndTheMenuMarkTasksDone()
     {
         LBForm window = Window();

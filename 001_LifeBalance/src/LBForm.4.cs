@@ -222,15 +222,41 @@ public partial class LBForm : System.Windows.Forms.Form, IStorableObject
 	/// Windows raises the Popup of the menu that holds a shortcut's item before it runs the
 	/// shortcut, so the item acts with the enabling that menu would show now; Mono's menus run
 	/// the shortcut on the enabling of the menu's last opening, so the Popup is raised here first.
+	/// Mono's menus also keep the shortcut an item had before (TextGainedFocus moves Delete from Del
+	/// to Ctrl+Del); a shortcut that no item holds now goes to the focused control, as on Windows.
 	/// </summary>
 	protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
 	{
+		bool held = false;
 		foreach (MenuItem menu in Menu.MenuItems) {
 			if (HasShortcut(menu, (Shortcut)keyData)) {
+				held = true;
 				typeof(MenuItem).GetMethod("OnPopup", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(menu, new object[] { EventArgs.Empty });
 			}
 		}
+		if (!held && Enum.IsDefined(typeof(Shortcut), (Shortcut)keyData)) {
+			return false;
+		}
 		return base.ProcessCmdKey(ref msg, keyData);
+	}
+
+	/// <summary>
+	/// Windows hands a mnemonic only to a control the user can see; Mono hands it to hidden ones
+	/// too (the event details' check boxes with no event selected), and each container offers it
+	/// to its controls again. Here it goes, in Mono's order, to the shown controls alone.
+	/// </summary>
+	protected override bool ProcessMnemonic(char charCode)
+	{
+		System.Reflection.MethodInfo processMnemonic = typeof(Control).GetMethod("ProcessMnemonic", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		Control control = ActiveControl;
+		do {
+			control = GetNextControl(control, true);
+			if (control != null && control.Visible && control.Enabled && !(control is ContainerControl)
+				&& (bool)processMnemonic.Invoke(control, new object[] { charCode })) {
+				return true;
+			}
+		} while (control != ActiveControl);
+		return false;
 	}
 
 	private static bool HasShortcut(Menu menu, Shortcut shortcut)
