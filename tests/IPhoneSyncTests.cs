@@ -133,6 +133,37 @@ public class IPhoneSyncTests
     }
 
     [Fact]
+    public void ATaskAddedOnTheIPhoneGetsASliceAndAColourOfItsOwn()
+    {
+        LBForm window = Window();
+        LifeBalanceDocument context = window.Context;
+        ProgramDriver.OnWindow(window, () => context.Perform("New Task", new NewWishAction(context, "On the desktop", 0)));
+        string document = TurnSyncOn(window) + context.ContextID;
+        string file = Path.Combine(ProgramDriver.Home, "added.sqlite");
+        File.WriteAllBytes(file, new WebClient().DownloadData(document));
+        Execute(file, "INSERT INTO Tasks (Level, Name, Done) VALUES (1, $0, 1)", "Added on the phone");
+        new WebClient().UploadData(document, File.ReadAllBytes(file));
+        ActualPieChart actual = ProgramDriver.Field<ActualPieChart>(window, "actualPieChart");
+        ProgramDriver.OnWindow(window, () =>
+        {
+            Wish added = null;
+            int slices = 0;
+            System.Collections.Generic.HashSet<System.Drawing.Color> colours = new System.Collections.Generic.HashSet<System.Drawing.Color>();
+            for (Wish wish = context.FirstExistingWish; wish != null; wish = wish.NextExistingSection, slices++)
+            {
+                added = wish;
+                colours.Add(LifeBalanceDocument.GetWishColor(wish));
+            }
+            Assert.Equal("Added on the phone", added.Name);
+            Assert.Equal(slices, colours.Count);
+            System.Collections.ArrayList angles = ProgramDriver.Field<System.Collections.ArrayList>(actual, "mAngles");
+            Assert.Equal(slices + 1, angles.Count);
+            Assert.True((int)angles[slices] > (int)angles[slices - 1]);
+            context.SaveAs(Path.Combine(ProgramDriver.Home, "added.lbd"));
+        });
+    }
+
+    [Fact]
     public void AFileForADocumentNotOpenOpensInANormalVisibleWindow()
     {
         LBForm window = Window();

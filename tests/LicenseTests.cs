@@ -88,7 +88,7 @@ public class LicenseTests
         }
         byte[] bytes = File.ReadAllBytes(made);
         string path = Path.Combine(ProgramDriver.Home, name + ".lbd");
-        Replace(bytes, 0, sMade.Ticks, (DateTime.Now - age).Ticks);
+        Replace(bytes, 0, sMade.Ticks, (DateTime.UtcNow - age).Ticks);
         Replace(bytes, Find(bytes, System.Text.Encoding.ASCII.GetBytes("trwn"), 0), sWarned.Ticks, lastWarning.Ticks);
         File.WriteAllBytes(path, bytes);
         return path;
@@ -164,6 +164,34 @@ public class LicenseTests
         Assert.Null(none);
         Assert.True(ProgramDriver.OnWindow(quiet, () => ProgramDriver.Field<MenuItem>(quiet, "taskItem").Enabled));
         FilesTests.Close(quiet);
+    }
+
+    /// <summary>Sets the zone the clock reads, as TZ does for the program (null: the computer's).</summary>
+    static void Zone(string zone)
+    {
+        Environment.SetEnvironmentVariable("TZ", zone);
+        TimeZoneInfo.ClearCachedData();
+    }
+
+    [Fact]
+    public void ADocumentMadeNowIsInItsTrialWhenReadInAZoneFurtherWest()
+    {
+        StartAlone();
+        string path = Path.Combine(ProgramDriver.Home, "tokyo.lbd"), own = Environment.GetEnvironmentVariable("TZ");
+        try
+        {
+            Zone("Asia/Tokyo");
+            new DesktopContext().SaveAs(path);
+            Zone("America/New_York");
+            LBForm window = Load(path, out string message);
+            Assert.Null(message);
+            Assert.True(ProgramDriver.OnWindow(window, () => ProgramDriver.Field<MenuItem>(window, "taskItem").Enabled));
+            FilesTests.Close(window);
+        }
+        finally
+        {
+            Zone(own);
+        }
     }
 
     /// <summary>-365: a stored creation time a year after now counts as past the trial too.</summary>

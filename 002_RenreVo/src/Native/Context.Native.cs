@@ -128,7 +128,7 @@ internal unsafe struct LifeBalancePrefs
     internal static bool majorFeaturesAreEnabled(Context* context)
     {
         DateTime created = ContextData.Of(context).mCreationTime;
-        return created <= DateTime.Now && DateTime.Now < created + kTrialPeriod;
+        return created <= DateTime.UtcNow && DateTime.UtcNow < created + kTrialPeriod;
     }
 
     /// <summary>Clears the selection, telling the wrappers what was deselected.</summary>

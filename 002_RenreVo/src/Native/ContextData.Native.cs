@@ -43,7 +43,7 @@ internal sealed unsafe partial class ContextData
     {
         mContext = context;
         mNextID = 2;
-        mCreationTime = DateTime.Now;
+        mCreationTime = DateTime.UtcNow;
         mLastTrialWarning = TimeSpan.FromDays(30);
         mCreditHalfLife = TimeSpan.FromDays(14);
         mPurgeHorizon = TimeSpan.FromDays(30);

@@ -435,7 +435,7 @@ internal static unsafe class DocumentFile
                 case "rbwt": context->mRebalanceWeight = stream.ReadDouble(); break;
                 case "chlf": data.mCreditHalfLife = new TimeSpan(stream.ReadInt64()); break;
                 case "purg": data.mPurgeHorizon = new TimeSpan(stream.ReadInt64()); break;
-                case "crtm": data.mCreationTime = new DateTime(stream.ReadInt64(), DateTimeKind.Local); break;
+                case "crtm": data.mCreationTime = new DateTime(stream.ReadInt64(), DateTimeKind.Utc); break;
                 case "trwn": data.mLastTrialWarning = new TimeSpan(stream.ReadInt64()); break;
                 case "apst": data.mDefaultAppointmentStartTime = new TimeSpan(stream.ReadInt64()); break;
                 case "nxid": data.UsedID(Math.Max(stream.ReadUInt64(), 1) - 1); break;

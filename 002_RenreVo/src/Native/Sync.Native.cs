@@ -420,9 +420,10 @@ internal static unsafe partial class NativeMethods
                         d.UsedID(id);
                     }
                     CopyWishData(wish, hr, places);
-                    wish->mExistence = hr->mExistence;
+                    wish->mExistence = (int)RenreVo.RecordExistence.DoesNotExist;
                     wish->mModificationStamp = d.NewModificationStamp();
                     d.InsertWishes(index, new List<IntPtr> { (IntPtr)wish });
+                    d.SetSectionExistence(wish, (RenreVo.RecordExistence)hr->mExistence);
                     remap[id] = (IntPtr)wish;
                     added = true;
                     break;
