@@ -88,7 +88,7 @@ public class LicenseTests
         }
         byte[] bytes = File.ReadAllBytes(made);
         string path = Path.Combine(ProgramDriver.Home, name + ".lbd");
-        Replace(bytes, 0, sMade.Ticks, (DateTime.UtcNow - age).Ticks);
+        Replace(bytes, 0, sMade.ToUniversalTime().Ticks, (DateTime.UtcNow - age).Ticks);
         Replace(bytes, Find(bytes, System.Text.Encoding.ASCII.GetBytes("trwn"), 0), sWarned.Ticks, lastWarning.Ticks);
         File.WriteAllBytes(path, bytes);
         return path;

@@ -210,7 +210,7 @@ namespace Life_Balance
             {
                 // Remaining time is measured from the document's creation time, not from the
                 // install or first launch.
-                TimeSpan remainingTime = mDocument.CreationTime + TimeSpan.FromDays(30) - DateTime.UtcNow;
+                TimeSpan remainingTime = mDocument.CreationTime + TimeSpan.FromDays(30) - DateTime.Now;
                 // LastTrialWarning holds the remaining time at the last reminder, and each
                 // threshold test below compares it with the current remaining time.
                 TimeSpan lastTrialWarning = mDocument.LastTrialWarning;
@@ -218,7 +218,7 @@ namespace Life_Balance
                 // Adding 12 hours before taking whole days rounds to the nearest day: 2 days 13
                 // hours becomes 3, and 2 days 11 hours stays 2. The result is clamped to at least
                 // 1.
-                int daysTrial = (int)((DateTime.UtcNow - mDocument.CreationTime + TimeSpan.FromHours(12)).Days);	// round
+                int daysTrial = (int)((DateTime.Now - mDocument.CreationTime + TimeSpan.FromHours(12)).Days);	// round
                 if (daysTrial < 1)
                   daysTrial = 1;
                 

@@ -31,12 +31,12 @@ namespace RenreVo
             NativeMethods.desktop_context_save(mContext, this, filename);
         }
 
-        /// <summary>The time the document was created; its trial counts from it.</summary>
+        /// <summary>The time the document was created, on this computer's clock; its trial counts from it.</summary>
         public unsafe DateTime CreationTime
         {
             get
             {
-                return ContextData.Of(mContext).mCreationTime;
+                return ContextData.Of(mContext).mCreationTime.ToLocalTime();
             }
         }
 
