@@ -31,9 +31,11 @@ namespace Life_Balance
 				mStartupBox.StartPosition = FormStartPosition.CenterScreen;
 				mStartupBox.Text = "Life Balance is Starting...";
 				// Shown on the start's thread, which runs every window, and drawn at once, before
-				// the first window loads; the first window's load calls Stop.
+				// the first window loads: Mono maps and draws the box's controls only through the
+				// messages handled here. The first window's load calls Stop.
 				mStartupBox.Show();
 				mStartupBox.Refresh();
+				Application.DoEvents();
 			}
 			catch (System.Threading.ThreadAbortException)
 			{
