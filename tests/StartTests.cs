@@ -85,6 +85,23 @@ public class StartTests
     }
 
     [Fact]
+    public void CancelInTheSaveAsDialogOfAClosingUntitledWindowKeepsTheWindow()
+    {
+        Window();
+        LBForm window = ProgramDriver.Open(null);
+        ProgramDriver.OnWindow(window, () => window.IsModified = true);
+        ProgramDriver.Choose(window, "closeItem");
+        ProgramDriver.Answer("?", DialogResult.Yes);
+        Form saveAs = ProgramDriver.Shown<Form>(form => form.GetType().Name == "DialogForm");
+        saveAs.BeginInvoke((MethodInvoker)delegate { ((Button)saveAs.CancelButton).PerformClick(); });
+        ProgramDriver.WaitFor(() => !saveAs.Visible);
+        Thread.Sleep(300);
+        Assert.Contains(window, ProgramDriver.Windows());
+        ProgramDriver.OnWindow(window, () => window.IsModified = false);
+        ProgramDriver.OnWindow(window, () => window.Close());
+    }
+
+    [Fact]
     public void ExitClosesEveryWindow()
     {
         LBForm window = Window();

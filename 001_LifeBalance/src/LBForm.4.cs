@@ -753,7 +753,12 @@ public partial class LBForm : System.Windows.Forms.Form, IStorableObject
 									MessageBoxIcon.Warning)) {
 			case DialogResult.Yes:
 				if (mDocument.Filename == null) {
-					saveFileDialog.ShowDialog();
+					// Cancel in the Save As dialog keeps the window, as Cancel in the prompt does.
+					if (saveFileDialog.ShowDialog() == DialogResult.Cancel) {
+						e.Cancel = true;
+						sExitCanceled = true;
+						return;
+					}
 				} else {
 					try {
 						mDocument.SaveAs(mDocument.Filename);
