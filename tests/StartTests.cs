@@ -102,6 +102,21 @@ public class StartTests
     }
 
     [Fact]
+    public void AfterACancelledExitClosingAWindowAsksAndCloses()
+    {
+        LBForm first = Window();
+        LBForm window = ProgramDriver.Open(null);
+        ProgramDriver.OnWindow(window, () => window.IsModified = true);
+        ProgramDriver.Choose(first, "exitItem");
+        ProgramDriver.Answer("?", DialogResult.Cancel);
+        Thread.Sleep(300);
+        ProgramDriver.Choose(window, "closeItem");
+        ProgramDriver.Answer("?", DialogResult.No);
+        ProgramDriver.WaitFor(() => window.IsDisposed);
+        Assert.Contains(first, ProgramDriver.Windows());
+    }
+
+    [Fact]
     public void ExitClosesEveryWindow()
     {
         LBForm window = Window();

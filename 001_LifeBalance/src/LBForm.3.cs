@@ -479,7 +479,6 @@ namespace Life_Balance
 			for (i = n - 1 ; i >= 0 ; i--) {
 				LifeBalanceDocument doc = LifeBalanceDocument.OpenDocuments[i];
 				if (doc.TopLevel != this) {
-					// Each window closes on its own thread, where its save prompt shows.
 					doc.TopLevel.Invoke((MethodInvoker)delegate {
 					doc.TopLevel.BringToFront();
 					doc.TopLevel.Close();
@@ -488,6 +487,9 @@ namespace Life_Balance
 			}
 
 			Close();
+			// Every window runs on this thread, so each has closed or cancelled the exit by now;
+			// after a cancelled exit, later closes work as before it.
+			sExiting = false;
 		}
 
 		private void CollapseAll_Click(object sender, System.EventArgs e)
