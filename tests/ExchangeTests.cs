@@ -177,6 +177,17 @@ public class ExchangeTests
     }
 
     [Fact]
+    public void InsertingAFileThatIsNotAnExchangeFileNamesItAndInsertsNothing()
+    {
+        LBForm window = Window();
+        System.Threading.Tasks.Task<string> error = System.Threading.Tasks.Task.Run(() => ProgramDriver.Answer("notes.lbe", DialogResult.OK));
+        FilesTests.Pick(window, "insertFileDialog", "insertFileDialog_FileOk", Write("notes.lbe", "plain text"));
+        Assert.Contains("not a Life Balance exchange file", error.Result);
+        Assert.Null(ProgramDriver.OnWindow(window, () => window.Context.FirstExistingWish));
+        FilesTests.Close(window);
+    }
+
+    [Fact]
     public void ExportExchangeFileWritesTheDocument()
     {
         LBForm window = Window();

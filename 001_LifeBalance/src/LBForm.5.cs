@@ -858,7 +858,15 @@ namespace Life_Balance
         private void insertFileDialog_FileOk(object sender, System.ComponentModel.CancelEventArgs e)
         {
             // Perform the file insertion (will prompt the user that the action cannot be undone).
-            mDocument.Perform(StrUtils.Localized("Insert Exchange File", ""), new InsertExchangeFileAction(mDocument, insertFileDialog.FileName));
+            try
+            {
+                mDocument.Perform(StrUtils.Localized("Insert Exchange File", ""), new InsertExchangeFileAction(mDocument, insertFileDialog.FileName));
+            }
+            catch (Exception ex)
+            {
+                // A file that cannot be read is named in the error; nothing is inserted and the dialog closes.
+                MessageBox.Show(string.Format(StrUtils.Localized("INSERT_ERROR_MESSAGE", ""), Path.GetFileName(insertFileDialog.FileName), ex.Message), StrUtils.Localized("Life Balance error", ""), MessageBoxButtons.OK, MessageBoxIcon.Stop);
+            }
         }
 
         /// <summary>
