@@ -22,8 +22,7 @@ namespace Life_Balance
 		private const string kLicenseCodeKey = "LicenseCode";
 
 		/// <summary>
-		/// Each LBForm runs on its own thread, so every read and write of the values below goes
-		/// through this lock.
+		/// Every read and write of the values below goes through this lock.
 		/// </summary>
 		private static readonly object sLock = new object();
 		private static bool sLoaded = false;

@@ -341,7 +341,6 @@ public partial class LBForm : System.Windows.Forms.Form, IStorableObject
 			if (foreachDoc.TopLevel.Width + desiredLocation.X > willFit.Width) {
 				desiredLocation.X = borderWidth / 2;
 			}
-			// Each window is moved on its own thread, where its controls live.
 			Point location = desiredLocation;
 			foreachDoc.TopLevel.Invoke((MethodInvoker)delegate {
 			foreachDoc.TopLevel.DesktopLocation = location;
