@@ -71,7 +71,7 @@ public class StartTests
     }
 
     [Fact]
-    public void ClosingAModifiedDocumentAsksToSaveAndCancelKeepsTheWindow()
+    public void ClosingAModifiedDocumentAsksToSaveAndCancelThereOrInSaveAsKeepsTheWindow()
     {
         Window();
         LBForm window = ProgramDriver.Open(null);
@@ -80,16 +80,8 @@ public class StartTests
         Assert.Contains("?", ProgramDriver.Answer("?", DialogResult.Cancel));
         Thread.Sleep(300);
         Assert.Contains(window, ProgramDriver.Windows());
-        ProgramDriver.OnWindow(window, () => window.IsModified = false);
-        ProgramDriver.OnWindow(window, () => window.Close());
-    }
 
-    [Fact]
-    public void CancelInTheSaveAsDialogOfAClosingUntitledWindowKeepsTheWindow()
-    {
-        Window();
-        LBForm window = ProgramDriver.Open(null);
-        ProgramDriver.OnWindow(window, () => window.IsModified = true);
+        // Yes, then Cancel in the Save As dialog of the untitled document.
         ProgramDriver.Choose(window, "closeItem");
         ProgramDriver.Answer("?", DialogResult.Yes);
         Form saveAs = ProgramDriver.Shown<Form>(form => form.GetType().Name == "DialogForm");
