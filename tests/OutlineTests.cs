@@ -387,6 +387,24 @@ public class OutlineTests
         Call(window, control, "OnKeyDown", new KeyEventArgs(keys));
     }
 
+    /// <summary>
+    /// Hands control a key (0x100) or character (0x102) as the window's message loop does: the
+    /// window may take it first, else the control gets it. Whether the window took it.
+    /// </summary>
+    static bool Loop(LBForm window, Control control, int message, IntPtr param)
+    {
+        return On(window, () =>
+        {
+            Message key = Message.Create(control.Handle, message, param, IntPtr.Zero);
+            if (control.PreProcessMessage(ref key))
+            {
+                return true;
+            }
+            typeof(Control).GetMethod("WndProc", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(control, new object[] { key });
+            return false;
+        });
+    }
+
     /// <summary>The Edit menu's Undo item as the menu shows it when it opens.</summary>
     static string UndoItem(LBForm window)
     {
@@ -606,7 +624,7 @@ public class OutlineTests
         Call(window, window, "taskMenu_Popup", window, EventArgs.Empty);
         ProgramDriver.OnWindow(window, () => window.SelectWish(Named(window.Context, "Health")));
         // F7 (Collapse) goes down in the outline as the window's message loop hands it a key.
-        Assert.True(On(window, () => { Message key = Message.Create(outline.Handle, 0x100, (IntPtr)Keys.F7, IntPtr.Zero); return outline.PreProcessMessage(ref key); }));
+        Assert.True(Loop(window, outline, 0x100, (IntPtr)Keys.F7));
         Assert.Equal(9, On(window, () => outline.WishCursor.Count));
         Close(window);
     }
@@ -620,15 +638,8 @@ public class OutlineTests
         Focus(window, name);
         Call(window, window, "editMenu_Popup", window, EventArgs.Empty);
         // Del goes down at the start of the name as the window's message loop hands it a key.
-        ProgramDriver.OnWindow(window, () =>
-        {
-            name.Select(0, 0);
-            Message key = Message.Create(name.Handle, 0x100, (IntPtr)Keys.Delete, IntPtr.Zero);
-            if (!name.PreProcessMessage(ref key))
-            {
-                typeof(Control).GetMethod("WndProc", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(name, new object[] { key });
-            }
-        });
+        ProgramDriver.OnWindow(window, () => name.Select(0, 0));
+        Loop(window, name, 0x100, (IntPtr)Keys.Delete);
         Assert.Equal("xercise", On(window, () => name.Text));
         Assert.NotNull(On(window, () => Named(window.Context, "Exercise")));
         Close(window);
@@ -645,7 +656,7 @@ public class OutlineTests
         bool wasChecked = On(window, () => time.Checked);
         Assert.False(On(window, () => time.Visible));
         // 't' of the event details' "&Time:" comes to the slider as the window's message loop hands it a character.
-        On(window, () => { Message key = Message.Create(importance.Handle, 0x102, (IntPtr)'t', IntPtr.Zero); return importance.PreProcessMessage(ref key); });
+        Loop(window, importance, 0x102, (IntPtr)'t');
         Assert.Equal(wasChecked, On(window, () => time.Checked));
         Close(window);
     }
