@@ -85,10 +85,18 @@ public class IPhoneSyncTests
             return context.FirstExistingWish;
         });
         string document = TurnSyncOn(window) + context.ContextID;
+        // A file the merge refuses leaves the document as it was: not changed, its undo kept.
+        int serial = ProgramDriver.OnWindow(window, () => context.ActionQueue.CurrentSerialNumber);
+        Assert.Throws<WebException>(() => new WebClient().UploadData(document, new byte[] { 1, 2, 3 }));
+        Assert.Equal(serial, ProgramDriver.OnWindow(window, () => context.ActionQueue.CurrentSerialNumber));
         string file = Path.Combine(ProgramDriver.Home, "fetched.sqlite");
         File.WriteAllBytes(file, new WebClient().DownloadData(document));
         Execute(file, "UPDATE Tasks SET Name = $0 WHERE ID = $1", "Renamed on the phone", (long)task.ID);
+        // The send arrives on the server's thread; the merge, and the windows it updates, run on the windows' thread.
+        System.Threading.Thread windows = ProgramDriver.OnWindow(window, () => System.Threading.Thread.CurrentThread), merged = null;
+        ProgramDriver.OnWindow(window, () => context.OnChangedWishName += renamed => merged = System.Threading.Thread.CurrentThread);
         new WebClient().UploadData(document, File.ReadAllBytes(file));
+        Assert.Same(windows, merged);
         Assert.Equal("Renamed on the phone", ProgramDriver.OnWindow(window, () => task.Name));
         Assert.True(ProgramDriver.OnWindow(window, () => window.IsModified));
         // Saved, so that the window closes without asking.

@@ -903,9 +903,11 @@ namespace Life_Balance
 		public void SyncWithSQLite(String sqlPath)
 		{
 			// The merge changes the data directly, not as an action: the undo queue finishes what
-			// is pending first and can't undo past this point, and the document counts as changed.
-			mDocument.ActionQueue.CantUndo();
+			// is pending first and, once the file is merged, can't undo past this point, and the
+			// document counts as changed. A file the merge refuses leaves both as they were.
+			mDocument.ActionQueue.FinishPendingAction();
 			mDocument.SyncWithSQLite(sqlPath);
+			mDocument.ActionQueue.CantUndo();
 		}
 
 		public void SaveAsSQLite(String sqlPath)

@@ -87,13 +87,10 @@ namespace Life_Balance
 				OnWindow (new SyncWithSQLiteDelegate (mDocument.TopLevel.SaveAsSQLite), sqlPath);
 			}
 
-			/// <summary>
-			/// Calls call on the window's thread and waits for it. It goes through a control of the
-			/// window: under Mono the window's own Invoke may run on the calling thread.
-			/// </summary>
+			/// <summary>Calls call on the window's thread, the start's, and waits for it.</summary>
 			private void OnWindow (SyncWithSQLiteDelegate call, string sqlPath)
 			{
-				mDocument.TopLevel.Controls [0].Invoke (call, sqlPath);
+				mDocument.TopLevel.Invoke (call, sqlPath);
 			}
 		}
 	}
