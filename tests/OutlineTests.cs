@@ -646,10 +646,11 @@ public class OutlineTests
     }
 
     [Fact]
-    public void AMnemonicOfTheHiddenEventDetailsLeavesTheProgramRunning()
+    public void AMnemonicReachesAShownControlInTheDetailsAndLeavesTheHiddenEventDetails()
     {
         LBForm window = Window();
-        TrackBar importance = Get<TrackBar>(Get<Life_Balance.Controls.TaskDetails>(window, "taskDetails"), "importanceBar");
+        Life_Balance.Controls.TaskDetails details = Get<Life_Balance.Controls.TaskDetails>(window, "taskDetails");
+        TrackBar importance = Get<TrackBar>(details, "importanceBar");
         CheckBox time = Get<CheckBox>(Get<AppointmentDetails>(window, "appointmentDetails"), "timeCheck");
         ProgramDriver.OnWindow(window, () => window.SelectWish(Named(window.Context, "Exercise")));
         Focus(window, importance);
@@ -658,6 +659,9 @@ public class OutlineTests
         // 't' of the event details' "&Time:" comes to the slider as the window's message loop hands it a character.
         Loop(window, importance, 0x102, (IntPtr)'t');
         Assert.Equal(wasChecked, On(window, () => time.Checked));
+        // 'p' of the task details' "&Place:" moves to the place box beside it.
+        Loop(window, importance, 0x102, (IntPtr)'p');
+        Assert.True(On(window, () => Get<ComboBox>(details, "placePopup").Focused));
         Close(window);
     }
 

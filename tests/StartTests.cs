@@ -71,7 +71,7 @@ public class StartTests
     }
 
     [Fact]
-    public void ClosingAModifiedDocumentAsksToSaveAndCancelThereOrInSaveAsKeepsTheWindow()
+    public void ClosingAModifiedDocumentAsksToSaveAndCancelThereOrInSaveAsOrAFailedSaveKeepsTheWindow()
     {
         Window();
         LBForm window = ProgramDriver.Open(null);
@@ -89,8 +89,27 @@ public class StartTests
         ProgramDriver.WaitFor(() => !saveAs.Visible);
         Thread.Sleep(300);
         Assert.Contains(window, ProgramDriver.Windows());
-        ProgramDriver.OnWindow(window, () => window.IsModified = false);
-        ProgramDriver.OnWindow(window, () => window.Close());
+
+        // Yes, then in Save As a name in a folder that cannot be written: the save fails, and the
+        // window stays with its changes.
+        ProgramDriver.OnWindow(window, () => window.Context.Perform("New Task", new NewWishAction(window.Context, "Unsaved", 0)));
+        ProgramDriver.Choose(window, "closeItem");
+        ProgramDriver.Answer("?", DialogResult.Yes);
+        saveAs = ProgramDriver.Shown<Form>(form => form.GetType().Name == "DialogForm");
+        SaveFileDialog dialog = ProgramDriver.Field<SaveFileDialog>(window, "saveFileDialog");
+        saveAs.BeginInvoke((MethodInvoker)delegate
+        {
+            ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(dialog)).Text = "/proc/sys/Plan.lbd";
+            ((Button)saveAs.AcceptButton).PerformClick();
+        });
+        ProgramDriver.Answer("Plan.lbd", DialogResult.OK);
+        ProgramDriver.WaitFor(() => !saveAs.Visible);
+        Thread.Sleep(300);
+        Assert.Contains(window, ProgramDriver.Windows());
+        Assert.True(ProgramDriver.OnWindow(window, () => window.Context.IsModified()));
+        ProgramDriver.Choose(window, "closeItem");
+        ProgramDriver.Answer("?", DialogResult.No);
+        ProgramDriver.WaitFor(() => window.IsDisposed);
     }
 
     [Fact]

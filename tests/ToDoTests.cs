@@ -382,8 +382,9 @@ public class ToDoWindowTests : IClassFixture<ToDoWindow>
         On(() =>
         {
             window.SelectWish(call);
+            // End moves the slider to its end; its release is kept as an arrow's is.
             F<TrackBar>(details, "importanceBar").Value = 100;
-            Call(details, "importanceBar_KeyUp", null, new KeyEventArgs(Keys.Right));
+            Call(details, "importanceBar_KeyUp", null, new KeyEventArgs(Keys.End));
             F<TrackBar>(details, "effortBar").Value = 150;
             Call(details, "effortBar_KeyUp", null, new KeyEventArgs(Keys.Right));
         });

@@ -183,6 +183,7 @@ public partial class LBForm : System.Windows.Forms.Form, IStorableObject
 	/// </summary>
 	private void saveFileDialog_FileOk(object sender, System.ComponentModel.CancelEventArgs e)
 	{
+		mSaveFailed = false;
 		try {
 			if (saveFileDialog.FilterIndex == 1) {
 				// The name is set before SaveAsNewContext, and mFilename is copied afterwards from
@@ -199,6 +200,7 @@ public partial class LBForm : System.Windows.Forms.Form, IStorableObject
 		catch (System.Exception ex) {
 			// Any exception from either save path is shown with the chosen file name and the
 			// exception message; the document stays modified.
+			mSaveFailed = true;
 			MessageBox.Show(String.Format(
 			/* ext-begin */		StrUtils.Localized("SAVE_ERROR_MESSAGE", "")
 			/* ext-end */			,
@@ -242,20 +244,27 @@ public partial class LBForm : System.Windows.Forms.Form, IStorableObject
 
 	/// <summary>
 	/// Windows hands a mnemonic only to a control the user can see; Mono hands it to hidden ones
-	/// too (the event details' check boxes with no event selected), and each container offers it
-	/// to its controls again. Here it goes, in Mono's order, to the shown controls alone.
+	/// too (the event details' check boxes with no event selected), and its GetNextControl does not
+	/// walk into containers (the details panels). Here it goes, in Mono's order, to the shown
+	/// controls alone, those inside the containers too.
 	/// </summary>
 	protected override bool ProcessMnemonic(char charCode)
 	{
+		return ProcessMnemonic(this, charCode);
+	}
+
+	private static bool ProcessMnemonic(ContainerControl container, char charCode)
+	{
 		System.Reflection.MethodInfo processMnemonic = typeof(Control).GetMethod("ProcessMnemonic", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-		Control control = ActiveControl;
+		Control control = container.ActiveControl;
 		do {
-			control = GetNextControl(control, true);
-			if (control != null && control.Visible && control.Enabled && !(control is ContainerControl)
-				&& (bool)processMnemonic.Invoke(control, new object[] { charCode })) {
+			control = container.GetNextControl(control, true);
+			if (control != null && control.Visible && control.Enabled
+				&& (control is ContainerControl ? ProcessMnemonic((ContainerControl)control, charCode)
+					: (bool)processMnemonic.Invoke(control, new object[] { charCode }))) {
 				return true;
 			}
-		} while (control != ActiveControl);
+		} while (control != container.ActiveControl);
 		return false;
 	}
 
@@ -778,8 +787,9 @@ public partial class LBForm : System.Windows.Forms.Form, IStorableObject
 									MessageBoxIcon.Warning)) {
 			case DialogResult.Yes:
 				if (mDocument.Filename == null) {
-					// Cancel in the Save As dialog keeps the window, as Cancel in the prompt does.
-					if (saveFileDialog.ShowDialog() == DialogResult.Cancel) {
+					// Cancel in the Save As dialog, or a failed save, keeps the window, as Cancel
+					// in the prompt does.
+					if (saveFileDialog.ShowDialog() == DialogResult.Cancel || mSaveFailed) {
 						e.Cancel = true;
 						sExitCanceled = true;
 						return;

@@ -42,6 +42,8 @@ namespace Life_Balance
 		private static String sGlobalFindText = "";
 		private static bool sExiting = false;
 		private static bool sExitCanceled = false;
+		/// <summary>Whether the last save from the Save As dialog failed.</summary>
+		private bool mSaveFailed = false;
 
 		private static System.Threading.Mutex mIsRunningMutex = null;
 

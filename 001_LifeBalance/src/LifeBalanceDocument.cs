@@ -313,11 +313,12 @@ namespace Life_Balance
 
 		public override void SaveAs(string filename)
 		{
-			// Recording the serial number here is what marks the document as saved for IsModified.
-			mLastSaveSerialNumber = ActionQueue.CurrentSerialNumber;
 			PreSaveChecks();
 
 			base.SaveAs(filename);
+			// Recording the serial number once the file is written is what marks the document as
+			// saved for IsModified; a save that fails leaves it modified.
+			mLastSaveSerialNumber = ActionQueue.CurrentSerialNumber;
 		}
 
 		public void SaveAsNewContext(string filename)

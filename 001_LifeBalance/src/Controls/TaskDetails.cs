@@ -1747,7 +1747,7 @@ namespace Life_Balance.Controls
 		/// Release of any of these keys on a slider commits its value to the task.
 		/// </summary>
 		private static Keys[] kSliderKeys
-			= new Keys[] {Keys.Left, Keys.Right, Keys.Up, Keys.Down, Keys.PageUp, Keys.PageDown};
+			= new Keys[] {Keys.Left, Keys.Right, Keys.Up, Keys.Down, Keys.PageUp, Keys.PageDown, Keys.Home, Keys.End};
 		#endregion
 	}
 }
