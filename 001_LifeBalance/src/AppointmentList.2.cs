@@ -194,12 +194,13 @@ namespace Life_Balance
 				Color wishColor = LifeBalanceDocument.GetWishColor (wish);
 
 				// draw a little colored rectangle representing the wish color
-				graphics.FillRectangle (new SolidBrush (wishColor), letterBox.X - mLeftMargin, letterBox.Y, mColorBarWidth, letterBox.Height + 1);
+				using (SolidBrush barBrush = new SolidBrush (wishColor))
+					graphics.FillRectangle (barBrush, letterBox.X - mLeftMargin, letterBox.Y, mColorBarWidth, letterBox.Height + 1);
 
 				// draw a little warning if it's got annotations
 				if (appt.HasAnnotations ())
 				{
-					graphics.DrawIcon (SystemIcons.Warning, new Rectangle (new Point (0, (int) letterBox.Y), SystemInformation.SmallIconSize)); 
+					graphics.DrawIcon (SystemIcons.Warning, new Rectangle (new Point ((int) (letterBox.X - mLeftMargin), (int) letterBox.Y), SystemInformation.SmallIconSize)); 
 					letterBox.X += SystemInformation.SmallIconSize.Width + 4; // 4 pixel space
 					letterBox.Width -= SystemInformation.SmallIconSize.Width;
 				}
@@ -224,9 +225,11 @@ namespace Life_Balance
 
 				// highlight it if we've currently got that wish (or appt) selected
 				if (wish == mDocument.SelectedWish || appt == mDocument.SelectedAppointment)
-					graphics.DrawRectangle (new Pen (wishColor), letterBox.X, letterBox.Y, letterBox.Width - 1, letterBox.Height);
+					using (Pen highlightPen = new Pen (wishColor))
+						graphics.DrawRectangle (highlightPen, letterBox.X, letterBox.Y, letterBox.Width - 1, letterBox.Height);
 				if (appt == mDocument.SelectedAppointment && mIterator.AppointmentStartTime.Date == mDocument.EffectiveSelectedAppointmentTime.Date)
-					graphics.FillRectangle (new SolidBrush (wishColor), letterBox.X, letterBox.Y, letterBox.Width - 1, letterBox.Height);
+					using (SolidBrush highlightBrush = new SolidBrush (wishColor))
+						graphics.FillRectangle (highlightBrush, letterBox.X, letterBox.Y, letterBox.Width - 1, letterBox.Height);
 
 				// add the wish next (after adding the time)
 				txt.Append (" ").Append (wish.Name);
@@ -603,6 +606,7 @@ namespace Life_Balance
 			}
 
 			e.Graphics.DrawString (dateString, boldFont, Brushes.Black, e.MarginBounds.X, e.MarginBounds.Y);
+			boldFont.Dispose ();
 
 			// move down the page a little
 			printArea.Y += Font.Height + 8;
