@@ -240,16 +240,20 @@ namespace Life_Balance
 				Color color = LifeBalanceDocument.GetWishColor(wish);
 
 				// fill color bar
-				graphics.FillRectangle(new SolidBrush(color), textRec.X-mLeftMargin, textRec.Y, 
-					mColorBarWidth, textRec.Height+1);
+				using (SolidBrush barBrush = new SolidBrush(color))
+				{
+					graphics.FillRectangle(barBrush, textRec.X-mLeftMargin, textRec.Y, 
+						mColorBarWidth, textRec.Height+1);
+				}
 
 				// if annotated, then draw icon
 				if (appt.HasAnnotations())
 				{
-					// The icon is drawn at x = 0 and the text shifts right by the icon width plus
+					// The icon is drawn at the row's left edge minus the margin (x = 0 on screen)
+					// and the text shifts right by the icon width plus
 					// 4. With a 16-pixel icon the text moves 20 and narrows by 16; both are undone
 					// after the row.
-					graphics.DrawIcon(SystemIcons.Warning, new Rectangle(new Point(0, (int)textRec.Y), SystemInformation.SmallIconSize));
+					graphics.DrawIcon(SystemIcons.Warning, new Rectangle(new Point((int)(textRec.X-mLeftMargin), (int)textRec.Y), SystemInformation.SmallIconSize));
 					textRec.X += SystemInformation.SmallIconSize.Width+4;
 					textRec.Width -= SystemInformation.SmallIconSize.Width;
 				}
@@ -283,7 +287,10 @@ namespace Life_Balance
 				// if selected, fill entire list
 				if (wish == mDocument.SelectedWish || appt == mDocument.SelectedAppointment)
 				{
-					graphics.DrawRectangle(new Pen(color), textRec.X, textRec.Y, textRec.Width-1, textRec.Height);
+					using (Pen selPen = new Pen(color))
+					{
+						graphics.DrawRectangle(selPen, textRec.X, textRec.Y, textRec.Width-1, textRec.Height);
+					}
 				}
 
 				if (appt == mDocument.SelectedAppointment)
@@ -291,7 +298,10 @@ namespace Life_Balance
 					// only fill on the current day!
 					if (mIterator.AppointmentStartTime.Date == mDocument.EffectiveSelectedAppointmentTime.Date)
 					{
-						graphics.FillRectangle(new SolidBrush(color), textRec.X, textRec.Y, textRec.Width-1, textRec.Height);
+						using (SolidBrush selBrush = new SolidBrush(color))
+						{
+							graphics.FillRectangle(selBrush, textRec.X, textRec.Y, textRec.Width-1, textRec.Height);
+						}
 					}
 				}
 
@@ -335,6 +345,10 @@ namespace Life_Balance
 					// loop through stringsizes because it will have sizes for exactly events in range
 					foreach (RenreVo.Appointment appt in mIterator)
 					{
+						if (i >= mStringSizes.Count)
+						{
+							break;
+						}
 						// mStringSizes is read in step with the iterator, so the iterator must
 						// yield the same events as in the last paint.
 						RectangleF textRec = (RectangleF)mStringSizes[i];
@@ -670,6 +684,7 @@ namespace Life_Balance
 			}
 			// draw text
 			e.Graphics.DrawString(dateString, boldFont, Brushes.Black, e.MarginBounds.X, e.MarginBounds.Y);
+			boldFont.Dispose();
 			// move rectangle down
 			tempRec.Y = tempRec.Y+this.Font.Height+8;
 			// Rows begin one line plus 8 below the heading. Bounds is moved onto the page so
