@@ -863,6 +863,7 @@ namespace Life_Balance.Controls
 
 		private void DeletedPlace( Place oldPlace, Place substitute )
 		{
+			if ( mCurrentItem != null && (Place)mCurrentItem.Tag == oldPlace ) mCurrentItem = null;
 			foreach ( ListViewItem item in includedPlaces.Items )
 			{
 				if ( (Place)item.Tag == oldPlace )
@@ -924,10 +925,18 @@ namespace Life_Balance.Controls
 
 		private void RenamedPlace( RenreVo.Place place )
 		{
-			this.placeBox.Rtf = null;
-			this.placeBox.Text = place.Name;
+			if ( place == mPlace )
+			{
+				this.placeBox.Rtf = null;
+				this.placeBox.Text = place.Name;
+			}
 			// Update includes item
-			mCurrentItem.SubItems[1].Text = place.Name;
+			if ( mCurrentItem != null && (Place)mCurrentItem.Tag == place )
+				mCurrentItem.SubItems[1].Text = place.Name;
+			else foreach ( ListViewItem item in includedPlaces.Items )
+			{
+				if ( (Place)item.Tag == place ) { item.SubItems[1].Text = place.Name; break; }
+			}
 		}
 
 		private void notebox_GotFocus(object sender, EventArgs e)
