@@ -406,7 +406,8 @@ namespace Life_Balance {
 
 				// Reads the code page at the selected index from the parallel list; for example,
 				// index 0 stores -2.
-				mSettings.Encoding = (int)mEncodings[encodingList.SelectedIndex];
+				if (encodingList.SelectedIndex >= 0)
+					mSettings.Encoding = (int)mEncodings[encodingList.SelectedIndex];
 				mSettings.Save(mUser);
 			}
 			catch {
