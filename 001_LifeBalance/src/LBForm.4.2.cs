@@ -209,9 +209,11 @@ namespace Life_Balance {
 
          mIsInitializing = true;
 
-         mDocument.Read(savedFilename);
-
-         mIsInitializing = false;
+         try {
+            mDocument.Read(savedFilename);
+         } finally {
+            mIsInitializing = false;
+         }
 
          SetDocument(mDocument);
 
@@ -823,7 +825,12 @@ namespace Life_Balance {
 
                case DialogResult.Yes:
                   if (this.mDocument.Filename == null) {
-                     this.saveFileDialog.ShowDialog();
+                     if (this.saveFileDialog.ShowDialog() != DialogResult.OK) {
+                        e.Cancel = true;
+
+                        sExitCanceled = true;
+                        wCanceled = true;
+                     }
                   } else {
                      try {
                         this.mDocument.SaveAs(this.mDocument.Filename);
