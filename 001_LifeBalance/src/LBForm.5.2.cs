@@ -550,8 +550,11 @@ namespace Life_Balance
             }
         }
 
+        private Shortcut mDeleteShortcutBeforeEdit = Shortcut.None;
+
         private void placesView_BeforeLabelEdit(object sender, System.Windows.Forms.LabelEditEventArgs e)
         {
+            mDeleteShortcutBeforeEdit = this.deleteItem.Shortcut;
             this.deleteItem.Shortcut = Shortcut.CtrlDel;
         }
 
@@ -563,7 +566,7 @@ namespace Life_Balance
             {
                 mDocument.Perform (StrUtils.Localized ("Change Place Name", ""), new SetPlaceNameAction ((Place) this.placesView.Items[e.Item].Tag, e.Label));
             }
-            this.deleteItem.Shortcut = Shortcut.CtrlDel;
+            this.deleteItem.Shortcut = mDeleteShortcutBeforeEdit;
         }
 
         private void placesTimer_Tick(object sender, System.EventArgs e)
@@ -803,7 +806,7 @@ namespace Life_Balance
                 this.insertFileDialog.RestoreDirectory = false;
             else
             {
-                this.saveFileDialog.FileName = "";
+                this.insertFileDialog.FileName = "";
                 this.insertFileDialog.RestoreDirectory = true;
             }
             this.insertFileDialog.ShowDialog();
