@@ -543,8 +543,8 @@ namespace Life_Balance
 
         /// <summary>
         /// Windows Forms passes a null label when an edit ends without a change, so only a
-        /// non-null, non-empty, different label is applied, as a Set Place Name action. Ctrl+Del is
-        /// assigned again when the edit finishes.
+        /// non-null, non-empty, different label is applied, as a Set Place Name action. The plain
+        /// Delete shortcut is restored when the edit finishes.
         /// </summary>
         void placesView_AfterLabelEdit(object sender,
                                        System.Windows.Forms.LabelEditEventArgs e)
@@ -555,7 +555,7 @@ namespace Life_Balance
             else if (e.Label != null && e.Label != placesView.Items[e.Item].Text)
                 mDocument.Perform(StrUtils.Localized("Change Place Name", ""), new SetPlaceNameAction((Place)placesView.Items[e.Item].Tag, e.Label));
 
-            deleteItem.Shortcut = Shortcut.CtrlDel;
+            deleteItem.Shortcut = Shortcut.Del;
         }
 
         /// <summary>
