@@ -220,6 +220,7 @@ namespace Life_Balance
 			printDialog.Document = printDocument;
 			if (printDialog.ShowDialog(this.TopLevelControl) == DialogResult.OK)
 			{
+				PrinterFixer.FixFPU();
 				list.Print(printDocument);
 			}
 		}
@@ -454,6 +455,8 @@ namespace Life_Balance
 				Brushes.Black,
 				footerRect,
 				format);
+			smallFont.Dispose();
+			format.Dispose();
 		}
 
 		// Returns the height of the header in pixels
@@ -474,6 +477,7 @@ namespace Life_Balance
 					(System.Drawing.RectangleF)e.MarginBounds, 
 					format);
 				// return height in pixels of the label;
+				boldFont.Dispose();
 				return this.Font.Height + kCalPickerRightMargin;
 			}
 			else if (list == Accomplishments)
@@ -485,9 +489,11 @@ namespace Life_Balance
 						(System.Drawing.RectangleF)e.MarginBounds, 
 						format);
 					// return height in pixels of the label;
+					boldFont.Dispose();
 					return this.Font.Height + kCalPickerRightMargin;
 				}
 			}
+			boldFont.Dispose();
 			return 0;
 		}
 
@@ -649,7 +655,7 @@ namespace Life_Balance
 			private static extern UIntPtr GlobalSize(IntPtr hMem);
 
 			[DllImport("winspool.Drv", EntryPoint="OpenPrinterA", SetLastError=true, CharSet=CharSet.Ansi, ExactSpelling=true, CallingConvention=CallingConvention.StdCall)]
-			private static extern bool OpenPrinter([MarshalAs(UnmanagedType.LPStr)] string szPrinter, out IntPtr hPrinter, long pd);
+			private static extern bool OpenPrinter([MarshalAs(UnmanagedType.LPStr)] string szPrinter, out IntPtr hPrinter, IntPtr pd);
 			
 			[DllImport("winspool.Drv", EntryPoint="GetPrinterA", SetLastError=true, CharSet=CharSet.Ansi, ExactSpelling=true, CallingConvention=CallingConvention.StdCall)]
 			private static extern bool GetPrinter(IntPtr hPrinter, int dwLevel, IntPtr pData, int dwBufSize, out int dwReturned);
@@ -675,7 +681,7 @@ namespace Life_Balance
 			public static string GetPortForPrinter(string szPrinterName)
 			{
 				IntPtr hPrinter;
-				if (OpenPrinter(szPrinterName, out hPrinter, 0L))
+				if (OpenPrinter(szPrinterName, out hPrinter, IntPtr.Zero))
 				{
 					int dwPIsize = 0;
 					GetPrinter(hPrinter, 5, IntPtr.Zero, 0, out dwPIsize);
@@ -743,7 +749,6 @@ namespace Life_Balance
 					
 						Marshal.Copy(newDevNames2, 0, pDevNames, newGlobalSize);
 
-						deviceOffsets[3] += Convert.ToInt16(port.Length);				
 
 						Marshal.Copy(deviceOffsets, 0, pDevNames, 4);
 
