@@ -359,6 +359,7 @@ namespace Life_Balance
 				String.Format(StrUtils.Localized("Page {0}/{1}", "footer page number"), 
 				currentPage, e.PageSettings.PrinterSettings.ToPage),
 				currentFont, Brushes.Black, footer, format);			
+			currentFont.Dispose();
 		}
 
 		/// <summary>
@@ -383,14 +384,17 @@ namespace Life_Balance
 					StrUtils.Localized("excludes", ""));				
 				e.Graphics.DrawString(label,
 					headerFont, Brushes.Black, e.MarginBounds, format);
+				headerFont.Dispose();
 				return this.Font.Height + 16;
 			}
 			else if (list == Accomplishments && sliceLabel.Text != "")
 			{
 				e.Graphics.DrawString(sliceLabel.Text,
 					headerFont, Brushes.Black, e.MarginBounds, format);
+				headerFont.Dispose();
 				return Font.Height + 16;
 			}		
+			headerFont.Dispose();
 			return 0;
 		}
 
@@ -587,7 +591,6 @@ namespace Life_Balance
 					Marshal.Copy(buffer, fields, 0, bytesNeeded / 4);
 					String port = Marshal.PtrToStringAnsi(new IntPtr(fields[1]));
 					Marshal.FreeHGlobal(buffer);
-					ClosePrinter(hPrinter);
 					return port;
 				}
 				return null;
