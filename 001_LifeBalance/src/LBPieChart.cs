@@ -39,6 +39,8 @@ namespace Life_Balance
 		{
 			if (disposing)
 			{
+				if (mDocument != null)
+					Document = null;
 				if (components != null)
 				{
 					components.Dispose();
@@ -65,7 +67,12 @@ namespace Life_Balance
 				// Unregisters from the previous document before taking the new one; a null value
 				// only unregisters.
 				if (mDocument != null)
+				{
 					mDocument.UnregisterPieChart(this);
+					mDocument.OnMovedWishSection -= new MovedWishSectionHandler(MovedWishSection);
+					mDocument.OnChangedWishHue -= new ChangedWishHueHandler(ChangedWishHue);
+					mDocument.OnChangedWishSectionExistence -= new ChangedWishSectionExistenceHandler(ChangedWishSectionExistence);
+				}
 
 				mDocument = value;
 				if (mDocument != null)
