@@ -532,6 +532,7 @@ namespace Life_Balance
 			Font boldFont   = new Font(normalFont, FontStyle.Bold);
 
 			e.Graphics.DrawString(month, boldFont, Brushes.Black, e.MarginBounds.X, e.MarginBounds.Y);
+			boldFont.Dispose();
 
 			Rectangle monthBounds = e.MarginBounds;
 			// The grid starts below the bold month title, and its height loses 50 pixels plus a
