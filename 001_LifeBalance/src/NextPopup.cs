@@ -239,6 +239,7 @@ namespace Life_Balance
 				}
 			}
 
+			graphics.Dispose();
 			// The width fits the widest entry plus 20 pixels; the height is kept.
 			Size = new Size(itemWidth + 20, ClientSize.Height);
 			mResetting = true;
