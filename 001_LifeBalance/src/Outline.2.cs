@@ -656,7 +656,8 @@ namespace Life_Balance
             {
                 mOutline = outline;
                 mWish = wish;
-                mWishVisibility = outline.mVisibility;
+                mWishVisibility = new WishVisibility(outline.m_Context);
+                mWishVisibility.CopyFrom(outline.mVisibility);
                 mScrollOffset = outline.ScrollBar.Value;
             }
 
