@@ -310,6 +310,7 @@ namespace Life_Balance
                 }
             } finally {
                 m_Graf.SmoothingMode = priorMode;
+                bulletBrush.Dispose();
             }
         }
 
@@ -528,6 +529,10 @@ namespace Life_Balance
                 newDragImage.Width, newDragImage.Height,
                 GraphicsUnit.Pixel,
                 sImageAttributes);
+
+            newGraf.Dispose();
+            graf.Dispose();
+            dragImage.Dispose();
 
             return newDragImage;
         }
@@ -931,6 +936,7 @@ namespace Life_Balance
             {
                 mOutline.mVisibility.CopyFrom(mWishVisibility);
                 mOutline.SetScrollOffset(mScrollOffset);
+                mOutline.CompleteRefresh();
             }
 
             public override void Redo()
@@ -1109,7 +1115,7 @@ namespace Life_Balance
                     // the bottom it scrolls down one line while the scroll bar has room left.
                     if (ptInOutline.Y <= kAutoScrollMargin && mScrollBar.Value > 0)
                         SetScrollOffset(Math.Max(0, mScrollBar.Value - m_SingleLineHeight));
-                    else if (ptInOutline.Y >= Bottom - kAutoScrollMargin
+                    else if (ptInOutline.Y >= ClientSize.Height - kAutoScrollMargin
                         && mScrollBar.Value + mScrollBar.Height < mScrollBar.Maximum)
                         SetScrollOffset(Math.Min(mScrollBar.Maximum, mScrollBar.Value + m_SingleLineHeight));
                     // Invalidates both the old and the new image rectangles, and Update paints
