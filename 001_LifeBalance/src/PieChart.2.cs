@@ -94,7 +94,8 @@ namespace Life_Balance
 						color = GetSelectedSliceColor(i);
 					else
 						color = GetSliceColor(i);
-					graf.FillPie(new SolidBrush(color),
+					using (SolidBrush brush = new SolidBrush(color))
+						graf.FillPie(brush,
 								kMargin, kMargin, width, height, startAngle, extent);
 				}
 			}
