@@ -83,6 +83,10 @@ namespace Life_Balance
 				{
 					components.Dispose();
 				}
+				if ( mThickBlack != null )
+				{
+					mThickBlack.Dispose();
+				}
 			}
 			base.Dispose( disposing );
 		}
@@ -122,7 +126,9 @@ namespace Life_Balance
 				// rather than drawn.
 				if (sweepDeg > 0) {
 					Color color = (i == mSelectedSlice) ? GetSelectedSliceColor(i) : GetSliceColor(i);
-					graf.FillPie(new SolidBrush(color), kMargin, kMargin, width, height, startDeg, sweepDeg);
+					using (SolidBrush brush = new SolidBrush(color)) {
+						graf.FillPie(brush, kMargin, kMargin, width, height, startDeg, sweepDeg);
+					}
 				}
 			}
 			if (mSelectedSlice != -1) {
@@ -237,6 +243,9 @@ namespace Life_Balance
 				return -1;
 
 			int angle = AngleOf(x, y);
+			// 360 lies at the end of the last slice, so it is tested as the degree just before it.
+			if (angle >= 360)
+				angle = 359;
 			// Boundaries rise, so the first one greater than the angle ends the slice; an angle
 			// equal to a boundary falls into the following slice.
 			for (int i = 1, iterations = mAngles.Count; i < iterations; i++) {
