@@ -19,6 +19,7 @@ namespace Life_Balance {
 		{
 			if( disposing )
 			{
+				Context = null;
 				if(components != null)
 				{
 					components.Dispose();
@@ -40,7 +41,12 @@ namespace Life_Balance {
 
 		public Context Context {
 			get { return mContext; }
-			set { mContext = value;
+			set { if (mContext != null) {
+					mContext.OnCreatedPlace -= new CreatedPlaceHandler(CreatedPlace);
+					mContext.OnDeletedPlace -= new DeletedPlaceHandler(DeletedPlace);
+					mContext.OnRenamedPlace -= new RenamedPlaceHandler(RenamedPlace);
+				}
+				mContext = value;
 				if (mContext != null) {
 					UpdateItems();
 					mContext.OnCreatedPlace += new CreatedPlaceHandler(CreatedPlace);
@@ -75,6 +81,9 @@ namespace Life_Balance {
 			Items.Add(Place.Anywhere);
 			if (mAllPlaces) {
 				Items.Add(Place.AllPlaces);
+				if (place == Place.AllPlaces) {
+					SelectedItem = Place.AllPlaces;
+				}
 			}
 			foreach (Place listPlace in mContext.GetAlphabeticPlaces()) {
 				if (listPlace != mExcludedPlace) {
