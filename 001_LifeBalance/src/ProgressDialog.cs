@@ -17,6 +17,7 @@ namespace Life_Balance
 		private System.Windows.Forms.ProgressBar progressBar1;
 		private System.Windows.Forms.Label label1;
 		private bool firstStep = true;
+		private volatile bool stopping = false;
 
 		protected override void Dispose( bool disposing )
 		{
@@ -97,6 +98,7 @@ namespace Life_Balance
 			}
 			set
 			{
+				progressBar1.Value = progressBar1.Minimum;
 				progressBar1.Maximum = value;
 				// Resets so the next step only updates the label. For example, Steps = 3 takes
 				// four Step calls to fill the bar: one call shows text, then three increments
@@ -152,15 +154,19 @@ namespace Life_Balance
 
 		public void Stop()
 		{
+			stopping = true;
 			Invoke(closeFormDelegate);
 		}
 
 		private void ProgressDialog_FormClosing(object sender, FormClosingEventArgs e)
 		{
-			// Every close, including the one Stop requests, is cancelled and the window is only
+			// Every close other than the one Stop requests is cancelled and the window is only
 			// hidden, so the form is not disposed.
-			e.Cancel = true;
-			Hide();
+			if (!stopping)
+			{
+				e.Cancel = true;
+				Hide();
+			}
 		}
 
 		private delegate void CloseFormDelegate();
