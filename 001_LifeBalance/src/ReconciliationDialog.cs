@@ -215,6 +215,7 @@ namespace Life_Balance {
 				// Removing and clearing the buttons lets the next Load build a fresh set instead
 				// of adding to the old ones.
 				Controls.Remove(button);
+				button.Dispose();
 			}
 			mRadioButtons.Clear();
 		}
