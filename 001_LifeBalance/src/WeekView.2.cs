@@ -374,7 +374,7 @@ namespace Life_Balance
 
 			// header
 			string header = mStartTime.ToString( "ddd, MMM d, yyyy" ) + " - " + mStartTime.AddDays( 6 ).ToString( "ddd, MMM d, yyyy" );
-            Font HeaderFont = new Font(Font, FontStyle.Bold);
+            using (Font HeaderFont = new Font(Font, FontStyle.Bold))
 			e.Graphics.DrawString( header, HeaderFont, Brushes.Black, e.MarginBounds.X, e.MarginBounds.Y );
 
 			// create a rectangle for the printable area.
