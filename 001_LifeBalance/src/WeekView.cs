@@ -333,13 +333,15 @@ namespace Life_Balance
 			string messageBlock =
 				mStartTime.ToString("ddd, MMM d, yyyy")
 				+ " - " + mStartTime.AddDays(6).ToString("ddd, MMM d, yyyy");
-			Font headerFont = new Font(Font, FontStyle.Bold);
-			e.Graphics.DrawString(
-				messageBlock,
-				headerFont,
-				Brushes.Black,
-				e.MarginBounds.X,
-				e.MarginBounds.Y);
+			using (Font headerFont = new Font(Font, FontStyle.Bold))
+			{
+				e.Graphics.DrawString(
+					messageBlock,
+					headerFont,
+					Brushes.Black,
+					e.MarginBounds.X,
+					e.MarginBounds.Y);
+			}
 
 			Rectangle outerPrintRect = e.MarginBounds;
 			// Leaves room for the date-range header above and space below the grid. A margin 1000
