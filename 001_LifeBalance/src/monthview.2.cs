@@ -217,6 +217,9 @@ namespace Life_Balance
 			{
 				if( components != null )
 					components.Dispose();
+				if( mBoldFont != null )
+					mBoldFont.Dispose();
+				mColumnLabelsFormat.Dispose();
 			}
 			base.Dispose( disposing );
 		}
@@ -611,6 +614,7 @@ namespace Life_Balance
 			Font boldBigFont = new Font(Font, FontStyle.Bold);
 			e.Graphics.DrawString(monthYear, boldBigFont, Brushes.Black,
 				e.MarginBounds.X, e.MarginBounds.Y);
+			boldBigFont.Dispose();
 
 			// draw month view into inner box of page
 			Rectangle innerPositionInPage = e.MarginBounds;
