@@ -250,6 +250,7 @@ namespace Life_Balance
 					width = (int)Math.Max(width, sizeF.Width);
 				}
 			}
+			g.Dispose();
 			Size = new Size(width + 20, ClientSize.Height);
 
 			mResetting = true;
