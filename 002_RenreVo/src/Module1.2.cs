@@ -694,7 +694,7 @@ internal partial class Module1
 	/// <summary>
 	/// Sends the packet's used bytes in one send call. A null or empty packet reaches the
 	/// invalid-parameter handler before any data is sent. send returns -1 when it fails, and the
-	/// code then reads WSAGetLastError.
+	/// code then throws a SocketException carrying the WSAGetLastError code.
 	/// </summary>
 	internal static unsafe void SendPacket(PalmSimulator* simulator, Packet* packet)
 	{
@@ -711,7 +711,7 @@ internal partial class Module1
 		sbyte* data = (sbyte*)*(int*)((byte*)packet + 4);
 		if (send((uint)*(int*)simulator, data, length, 0) == -1)
 		{
-			WSAGetLastError();
+			throw new System.Net.Sockets.SocketException(WSAGetLastError());
 		}
 		return;
 	}
