@@ -122,6 +122,15 @@ namespace RenreVo
             return;
         }
 
+        unsafe ~ActionQueue()
+        {
+            if (mDelete && mActionQueue != null)
+            {
+                Module1.delete((void*)mActionQueue);
+                mActionQueue = null;
+            }
+        }
+
         public unsafe int MaximumQueueSize
         {
             get
