@@ -7,7 +7,7 @@ using System;
 
 namespace RenreVo 
 {
-    public class CreateAppointmentAction : Action
+    public partial class CreateAppointmentAction : Action
     {
         public CreateAppointmentAction(Context context, Wish wish, DateTime start, bool isSpecificTime)
         {
