@@ -8,7 +8,7 @@ using System;
 
 namespace RenreVo 
 {
-    public class CreateExceptionAppointmentAction : Action
+    public partial class CreateExceptionAppointmentAction : Action
     {
         /// <summary>An exception for the selected occurrence in context.</summary>
         internal CreateExceptionAppointmentAction(Context context)
