@@ -8,7 +8,7 @@ using System;
 
 namespace RenreVo 
 {
-    public class CreateSplitAppointmentAction : Action
+    public partial class CreateSplitAppointmentAction : Action
     {
         /// <summary>A split at the selected occurrence in context.</summary>
         internal CreateSplitAppointmentAction(Context context)
