@@ -7,7 +7,7 @@ using System;
 
 namespace RenreVo 
 {
-    public class DeleteAppointmentAction : ModifyAppointmentAction
+    public partial class DeleteAppointmentAction : ModifyAppointmentAction
     {
         public DeleteAppointmentAction(Context context) : base(context)
         {
