@@ -1004,6 +1004,8 @@ namespace Life_Balance.Controls
 		
 		private void DeletedPlace(Place oldPlace, Place substitute)
 		{
+			if (mCurrentItem != null && (Place)mCurrentItem.Tag == oldPlace)
+				mCurrentItem = null;
 			foreach (ListViewItem item in includedPlaces.Items)
 			{
 				Place place = (Place) item.Tag;
@@ -1086,15 +1088,24 @@ namespace Life_Balance.Controls
 		}
 
 		/// <summary>
-		/// Writes the new name both into the box and into mCurrentItem, the row held for the edited
-		/// place.
+		/// Writes the new name into the box when the renamed place is the edited one, and into its
+		/// row: mCurrentItem, the row held for the edited place, or its row in the list.
 		/// </summary>
 		private void RenamedPlace(Place place)
 		{
-			placeBox.Rtf = "";		// kill bold formatting that we get from the RTF file
-			placeBox.Text = place.Name;
+			if (place == mPlace)
+			{
+				placeBox.Rtf = "";		// kill bold formatting that we get from the RTF file
+				placeBox.Text = place.Name;
+			}
 			
-			mCurrentItem.SubItems[1].Text = place.Name;
+			if (mCurrentItem != null && (Place)mCurrentItem.Tag == place)
+				mCurrentItem.SubItems[1].Text = place.Name;
+			foreach (ListViewItem item in includedPlaces.Items)
+			{
+				if ((Place)item.Tag == place)
+					item.SubItems[1].Text = place.Name;
+			}
 		}
 
 		private void notebox_GotFocus(object sender, EventArgs e)
