@@ -407,8 +407,7 @@ namespace Life_Balance
 				setDefaultCheck.Checked = false;
 
 				// If the stored code page is not in mEncodings, IndexOf gives -1 and the selection
-				// is cleared. On OK, indexing mEncodings with -1 then throws, and the catch below
-				// shows the error.
+				// is cleared; OK then keeps the stored code page.
 				encodingList.SelectedIndex =
 					mEncodings.IndexOf(mSettings.Encoding);
 
@@ -447,7 +446,8 @@ namespace Life_Balance
 				if(setDefaultCheck.Checked)
 					mSettings.PermAction = mSettings.TempAction;
 
-				mSettings.Encoding = (int)mEncodings[encodingList.SelectedIndex];
+				if (encodingList.SelectedIndex >= 0)
+					mSettings.Encoding = (int)mEncodings[encodingList.SelectedIndex];
 				
 				mSettings.SaveSnapshots = saveSnapshotsCheckBox.Checked;
 				// Empty or non-numeric text makes int.Parse throw a FormatException, which goes to
