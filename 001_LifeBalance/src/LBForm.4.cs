@@ -42,8 +42,11 @@ public partial class LBForm : System.Windows.Forms.Form, IStorableObject
 		// early, so controls that ReadSlot changes during Read neither rebuild the wish cursor nor
 		// mark the document modified.
 		mIsInitializing = true;
-		mDocument.Read(savedFilename);
-		mIsInitializing = false;
+		try {
+			mDocument.Read(savedFilename);
+		} finally {
+			mIsInitializing = false;
+		}
 		// Set once the file has been read, so a load error names the file that failed.
 		mFilename				=	targetFilename;
 
