@@ -844,7 +844,7 @@ namespace Life_Balance
             else
             {
                 // Use the desktop folder.
-                saveFileDialog.FileName = "";
+                insertFileDialog.FileName = "";
                 insertFileDialog.RestoreDirectory = true;
             }
             // Show the dialog:
@@ -1217,7 +1217,10 @@ namespace Life_Balance
             // As in DoPrint, the controller Mono's print dialog wraps is put back afterwards.
             PrintController controller = printDocument.PrintController;
             if (printDialog.ShowDialog(TopLevelControl) == DialogResult.OK)
+            {
+                PrinterFixer.FixFPU();
                 list.Print(printDocument);
+            }
             printDocument.PrintController = controller;
         }
         #endregion
