@@ -482,7 +482,7 @@ namespace Life_Balance
 			private static extern UIntPtr GlobalSize(IntPtr hMem);
 
 			[DllImport("winspool.Drv", EntryPoint = "OpenPrinterA", ExactSpelling = true, CharSet = CharSet.Ansi, SetLastError = true, CallingConvention = CallingConvention.StdCall)]
-			private static extern bool OpenPrinter([MarshalAs(UnmanagedType.LPStr)] String szPrinter, out IntPtr hPrinter, long pd);
+			private static extern bool OpenPrinter([MarshalAs(UnmanagedType.LPStr)] String szPrinter, out IntPtr hPrinter, IntPtr pd);
 
 			[DllImport("winspool.Drv", EntryPoint = "GetPrinterA", ExactSpelling = true, CharSet = CharSet.Ansi, SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 			private static extern bool GetPrinter(IntPtr hPrinter, int dwLevel, IntPtr pData, int dwBufSize, out int dwReturned);
@@ -578,7 +578,7 @@ namespace Life_Balance
 			public static String GetPortForPrinter(String szPrinterName)
 			{
 				IntPtr hPrinter;
-				if (OpenPrinter(szPrinterName, out hPrinter, 0))
+				if (OpenPrinter(szPrinterName, out hPrinter, IntPtr.Zero))
 				{
 					int bytesNeeded = 0;
 					GetPrinter(hPrinter, 5, IntPtr.Zero, 0, out bytesNeeded);
@@ -648,9 +648,8 @@ namespace Life_Balance
 							newBytes[dest] = oldBytes[source++];
 						}
 						Marshal.Copy(newBytes, 0, newDevNames, newCount);
-						// The fourth header word is raised by the port length. The header is then
-						// written over the start of the new block, after the byte copy.
-						offsets[3] += Convert.ToInt16(port.Length);
+						// The header is written over the start of the new block, after the byte
+						// copy; its fourth word is the default-printer flag and stays as it was.
 						Marshal.Copy(offsets, 0, newDevNames, 4);
 						ps.SetHdevnames(newDevNames);
 						Marshal.FreeHGlobal(newDevNames);
