@@ -23,6 +23,10 @@ namespace Life_Balance
 		{
 			set
 			{
+				if (mDocument != null)
+				{
+					mDocument.OnChangedWishCredits -= new ChangedWishCreditsHandler(ChangedWishCredits);
+				}
 				base.Document = value;
 
 				if (mDocument != null)

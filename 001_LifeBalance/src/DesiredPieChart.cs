@@ -29,6 +29,10 @@ namespace Life_Balance
 		{
 			set
 			{
+				if (mDocument != null)
+				{
+					mDocument.OnChangedDesiredCredits -= new ChangedDesiredCreditsHandler(ChangedDesiredCredits);
+				}
 				base.Document = value;
 
 				if (mDocument != null)
