@@ -203,6 +203,11 @@ namespace Life_Balance
 				{
 					components.Dispose();
 				}
+				if (mBoldFont != null)
+				{
+					mBoldFont.Dispose();
+				}
+				mColumnLabelsFormat.Dispose();
 			}
 			base.Dispose(disposing);
 		}
