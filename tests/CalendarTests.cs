@@ -449,6 +449,14 @@ public class CalendarTests
         Assert.True(ProgramDriver.OnWindow(window, () => Get<AppointmentDetails>(window, "appointmentDetails").Visible));
         Call(window, day, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 20, day.Height - 2, 0));
         Assert.Null(ProgramDriver.OnWindow(window, () => document.SelectedAppointment));
+
+        // On a week day holding more events than it shows, a click on a row's colour bar deselects too.
+        Show(window, "weekPage");
+        AppointmentList weekDay = Get<AppointmentList[]>(Get<WeekView>(window, "weekView"), "mApptLists")[0];
+        for (int dropped = 0; Painted(window, weekDay) == dropped; dropped++)
+            Drop(window, weekDay);
+        Call(window, weekDay, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 1, 2, 0));
+        Assert.Null(ProgramDriver.OnWindow(window, () => document.SelectedAppointment));
         Close(window);
     }
 

@@ -122,6 +122,10 @@ public class HotSyncTests
         string path = Home("j59.lbd");
         using (HotSyncFolder folder = new HotSyncFolder())
         {
+            // Pat's handheld uses a code page this computer cannot convert, so the dialog lists none selected.
+            LBHotSyncSettings settings = new LBHotSyncSettings(folder.Pat);
+            settings.Encoding = (int)TextEncoding.CharEncodingMacUkraine;
+            settings.Save(folder.Pat);
             LBForm window = Window(path);
             MenuItem item = PatsItem(window);
             Assert.Equal("Pat...", item.Text);
@@ -138,6 +142,7 @@ public class HotSyncTests
             Assert.Equal(path, saved.Document);
             Assert.Equal(LBHotSyncSettings.SyncAction.DoNothing, saved.TempAction);
             Assert.Equal(LBHotSyncSettings.SyncAction.DoNothing, saved.PermAction);
+            Assert.Equal(settings.Encoding, saved.Encoding);
             FilesTests.Close(window);
         }
     }

@@ -324,6 +324,8 @@ public class PlacesTests
         Rename(window, ui, "Attic");
         ProgramDriver.WaitFor(() => Rows(window, ui) == "Attic*,Home");
         Assert.Equal("Change Place Name", document.ActionQueue.CurrentUndoActionName);
+        // Once the rename is over, Delete deletes the place again.
+        Assert.Equal(Shortcut.Del, ProgramDriver.OnWindow(ui, () => ProgramDriver.Field<MenuItem>(window, "deleteItem").Shortcut));
         Close(window, ui);
     }
 

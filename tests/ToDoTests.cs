@@ -323,6 +323,9 @@ public class ToDoWindowTests : IClassFixture<ToDoWindow>
     [Fact]
     public void ToDoListShowsTheTasksOfThePlaceChosenAndClosedPlacesOnRequest()
     {
+        // A place made while all places are chosen leaves that choice.
+        Perform(new NewPlaceAction(plan, "Garden"));
+        Assert.Equal(Place.AllPlaces, On(() => F<PlacePopup>(window, "placePopup").SelectedItem));
         Wish cook = Find("Cook a healthy dinner");
         On(() => F<PlacePopup>(window, "placePopup").SelectedItem = Place.Anywhere);
         Assert.DoesNotContain(cook.Name, Rows());
