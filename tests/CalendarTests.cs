@@ -1,5 +1,5 @@
 /*
- * Calendar and events (issue 9; jobs J20, J42-J47, J50, J53, J54, J76): the appointment actions on a
+ * Calendar and events: the appointment actions on a
  * document of sample data through its undo queue, the repeat rules over month ends and leap years,
  * exceptions and splits, and the same jobs from the main window.
  */

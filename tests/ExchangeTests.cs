@@ -6,7 +6,7 @@ using Life_Balance;
 using RenreVo;
 using Xunit;
 
-/// <summary>The exchange file (.lbe): export, insert, undo, the reader's error paths, and the window's exchange jobs (J2, J6, J9, J10).</summary>
+/// <summary>The exchange file (.lbe): export, insert, undo, the reader's error paths, and the window's exchange jobs.</summary>
 public class ExchangeTests
 {
     internal static readonly string Folder = Path.Combine(Path.GetTempPath(), "lb-exchange-" + Guid.NewGuid().ToString("N"));
@@ -142,7 +142,7 @@ public class ExchangeTests
     public void OpeningAnExchangeFileMakesAnUntitledDocumentHoldingIt()
     {
         ProgramDriver.Start();
-        LBForm window = ProgramDriver.Open(Write("j2.lbe", Rich));
+        LBForm window = ProgramDriver.Open(Write("OpenExchange.lbe", Rich));
         ProgramDriver.WaitFor(() => ProgramDriver.OnWindow(window, () => window.Text).Contains("Untitled"));
         Assert.Null(window.Context.Filename);
         Assert.Equal("Work", ProgramDriver.OnWindow(window, () => window.Context.FirstExistingWish.Name));
@@ -169,7 +169,7 @@ public class ExchangeTests
     public void InsertExchangeFileMergesItAsOneUndoableAction()
     {
         LBForm window = Window();
-        FilesTests.Pick(window, "insertFileDialog", "insertFileDialog_FileOk", Write("j9.lbe", Rich));
+        FilesTests.Pick(window, "insertFileDialog", "insertFileDialog_FileOk", Write("Insert.lbe", Rich));
         Assert.Equal("Work", ProgramDriver.OnWindow(window, () => window.Context.FirstExistingWish.Name));
         ProgramDriver.OnWindow(window, () => window.Context.ActionQueue.Undo());
         Assert.Null(ProgramDriver.OnWindow(window, () => window.Context.FirstExistingWish));
@@ -191,8 +191,8 @@ public class ExchangeTests
     public void ExportExchangeFileWritesTheDocument()
     {
         LBForm window = Window();
-        FilesTests.Pick(window, "insertFileDialog", "insertFileDialog_FileOk", Write("j10.lbe", Rich));
-        string exported = Path.Combine(Folder, "j10-out.lbe");
+        FilesTests.Pick(window, "insertFileDialog", "insertFileDialog_FileOk", Write("Export.lbe", Rich));
+        string exported = Path.Combine(Folder, "Export-out.lbe");
         FilesTests.Pick(window, "exportFileDialog", "exportFileDialog_FileOk", exported);
         Assert.Equal("Work", Inserted(exported).FirstExistingWish.Name);
         FilesTests.Close(window);

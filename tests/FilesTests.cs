@@ -10,7 +10,7 @@ using Life_Balance;
 using RenreVo;
 using Xunit;
 
-/// <summary>The document file (.lbd): its fields, its slot rules, the sanity check, and the window's file jobs (J2, J7, J8, J11, J12, J73-J75).</summary>
+/// <summary>The document file (.lbd): its fields, its slot rules, the sanity check, and the window's file jobs.</summary>
 public class FilesTests
 {
     /// <summary>A document that keeps a priority list, an outline visibility and a number of its own in its slots.</summary>
@@ -178,7 +178,7 @@ public class FilesTests
         });
     }
 
-    /// <summary>A window on the rich exchange file, saved as name.lbd (Save As, J12).</summary>
+    /// <summary>A window on the rich exchange file, saved as name.lbd (Save As).</summary>
     static LBForm OpenSaved(string name, string firstTask = "Work")
     {
         ProgramDriver.Start();
@@ -208,9 +208,9 @@ public class FilesTests
     [Fact]
     public void OpeningADocumentShowsItUnderItsNameAndAnotherFileGivesTheLoadError()
     {
-        Close(OpenSaved("j2"));
-        LBForm window = ProgramDriver.Open(Path.Combine(ExchangeTests.Folder, "j2.lbd"));
-        Assert.Contains("j2.lbd", ProgramDriver.OnWindow(window, () => window.Text));
+        Close(OpenSaved("Open"));
+        LBForm window = ProgramDriver.Open(Path.Combine(ExchangeTests.Folder, "Open.lbd"));
+        Assert.Contains("Open.lbd", ProgramDriver.OnWindow(window, () => window.Text));
         Assert.Equal("Work", ProgramDriver.OnWindow(window, () => window.Context.FirstExistingWish.Name));
         Close(window);
         List<LBForm> before = ProgramDriver.Windows();
@@ -224,10 +224,10 @@ public class FilesTests
     [Fact]
     public void FileOpenOpensTheChosenDocumentInANewWindow()
     {
-        Close(OpenSaved("j7b", "Play"));
-        LBForm window = OpenSaved("j7");
+        Close(OpenSaved("FileOpenOther", "Play"));
+        LBForm window = OpenSaved("FileOpen");
         List<LBForm> before = ProgramDriver.Windows();
-        Pick(window, "openFileDialog", "openFileDialog_FileOk", Path.Combine(ExchangeTests.Folder, "j7b.lbd"));
+        Pick(window, "openFileDialog", "openFileDialog_FileOk", Path.Combine(ExchangeTests.Folder, "FileOpenOther.lbd"));
         LBForm opened = Added(before);
         Assert.Equal("Play", ProgramDriver.OnWindow(opened, () => opened.Context.FirstExistingWish.Name));
         Close(opened);
@@ -237,25 +237,25 @@ public class FilesTests
     [Fact]
     public void ClosingWithSaveWritesTheChangesFirst()
     {
-        LBForm window = OpenSaved("j8");
-        Pick(window, "insertFileDialog", "insertFileDialog_FileOk", ExchangeTests.Write("j8.lbe", ExchangeTests.Rich.Replace("'Work'", "'Added'")));
+        LBForm window = OpenSaved("CloseSave");
+        Pick(window, "insertFileDialog", "insertFileDialog_FileOk", ExchangeTests.Write("CloseSave.lbe", ExchangeTests.Rich.Replace("'Work'", "'Added'")));
         ProgramDriver.Choose(window, "closeItem");
-        ProgramDriver.Answer("j8", DialogResult.Yes);
+        ProgramDriver.Answer("CloseSave", DialogResult.Yes);
         ProgramDriver.WaitFor(() => !ProgramDriver.Windows().Contains(window));
         DesktopContext read = new DesktopContext();
-        read.Read(Path.Combine(ExchangeTests.Folder, "j8.lbd"));
+        read.Read(Path.Combine(ExchangeTests.Folder, "CloseSave.lbd"));
         Assert.Equal("Added", read.FindExistingToplevelWishByIndex(1).Name);
     }
 
     [Fact]
     public void SaveWritesTheDocumentAndRecordsItForTheNextStart()
     {
-        LBForm window = OpenSaved("j11");
-        Pick(window, "insertFileDialog", "insertFileDialog_FileOk", ExchangeTests.Write("j11.lbe", ExchangeTests.Rich.Replace("'Work'", "'Added'")));
+        LBForm window = OpenSaved("Save");
+        Pick(window, "insertFileDialog", "insertFileDialog_FileOk", ExchangeTests.Write("Save.lbe", ExchangeTests.Rich.Replace("'Work'", "'Added'")));
         Assert.True(ProgramDriver.OnWindow(window, () => window.IsModified));
         ProgramDriver.Choose(window, "saveItem");
         ProgramDriver.WaitFor(() => !ProgramDriver.OnWindow(window, () => window.IsModified));
-        string path = Path.Combine(ExchangeTests.Folder, "j11.lbd");
+        string path = Path.Combine(ExchangeTests.Folder, "Save.lbd");
         DesktopContext read = new DesktopContext();
         read.Read(path);
         Assert.Equal("Added", read.FindExistingToplevelWishByIndex(1).Name);
@@ -266,10 +266,10 @@ public class FilesTests
     [Fact]
     public void SaveAsRenamesTheDocumentWithANewIdOrWritesAnExchangeCopy()
     {
-        LBForm window = OpenSaved("j12");
+        LBForm window = OpenSaved("SaveAs");
         LifeBalanceDocument document = window.Context;
         ulong id = document.ContextID;
-        string renamed = Path.Combine(ExchangeTests.Folder, "j12-renamed.lbd"), copy = Path.Combine(ExchangeTests.Folder, "j12-copy.lbe");
+        string renamed = Path.Combine(ExchangeTests.Folder, "SaveAs-renamed.lbd"), copy = Path.Combine(ExchangeTests.Folder, "SaveAs-copy.lbe");
         Pick(window, "saveFileDialog", "saveFileDialog_FileOk", renamed, 1);
         Assert.Equal(renamed, document.Filename);
         Assert.NotEqual(id, document.ContextID);
@@ -285,8 +285,8 @@ public class FilesTests
     [Fact]
     public void AutosaveWritesARecoveryFileThatSavingDeletes()
     {
-        LBForm window = OpenSaved("j73");
-        Pick(window, "insertFileDialog", "insertFileDialog_FileOk", ExchangeTests.Write("j73.lbe", ExchangeTests.Rich));
+        LBForm window = OpenSaved("Autosave");
+        Pick(window, "insertFileDialog", "insertFileDialog_FileOk", ExchangeTests.Write("Autosave.lbe", ExchangeTests.Rich));
         ProgramDriver.OnWindow(window, () => typeof(LBForm).GetMethod("autoSaveTimer_Tick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, new object[] { null, EventArgs.Empty }));
         string autosave = ProgramDriver.Field<OpenDocumentInfo>(window, "mOpenDocumentInfo").AutoSavePathName;
         Assert.True(File.Exists(autosave));
@@ -302,9 +302,9 @@ public class FilesTests
     [Fact]
     public void RecoverOpensTheAutosaveFileUnderTheDocumentsNameAsModified()
     {
-        Close(OpenSaved("j74"));
-        Close(OpenSaved("j74-autosave", "Unsaved"));
-        string original = Path.Combine(ExchangeTests.Folder, "j74.lbd"), autosave = Path.Combine(ExchangeTests.Folder, "j74-autosave.lbd");
+        Close(OpenSaved("Recover"));
+        Close(OpenSaved("Recover-autosave", "Unsaved"));
+        string original = Path.Combine(ExchangeTests.Folder, "Recover.lbd"), autosave = Path.Combine(ExchangeTests.Folder, "Recover-autosave.lbd");
         OpenDocumentInfo info = new OpenDocumentInfo { DocumentPathName = original, AutoSavePathName = autosave };
         List<LBForm> before = ProgramDriver.Windows();
         before[0].BeginInvoke((MethodInvoker)delegate { typeof(LifeBalanceApplication).GetMethod("RecoverAutoSaveFile", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { info }); });
@@ -320,7 +320,7 @@ public class FilesTests
     [Fact]
     public void TheWindowLayoutComesBackWithTheDocument()
     {
-        LBForm window = OpenSaved("j75");
+        LBForm window = OpenSaved("Layout");
         ProgramDriver.OnWindow(window, () =>
         {
             ProgramDriver.Field<TabControl>(window, "TabsControl").SelectedIndex = 2;
@@ -330,7 +330,7 @@ public class FilesTests
         ProgramDriver.Choose(window, "saveItem");
         ProgramDriver.WaitFor(() => !ProgramDriver.OnWindow(window, () => window.IsModified));
         Close(window);
-        LBForm reopened = ProgramDriver.Open(Path.Combine(ExchangeTests.Folder, "j75.lbd"));
+        LBForm reopened = ProgramDriver.Open(Path.Combine(ExchangeTests.Folder, "Layout.lbd"));
         Assert.Equal(new object[] { 2, 1, new System.Drawing.Size(760, 560) }, ProgramDriver.OnWindow(reopened, () => new object[]
         {
             ProgramDriver.Field<TabControl>(reopened, "TabsControl").SelectedIndex,

@@ -19,7 +19,7 @@ using Raltenex.Palm;
 using RenreVo;
 using Xunit;
 
-/// <summary>HotSync: users and settings, install, the conduit pipe, the second start, sync conflicts (J3, J55, J59-J62).</summary>
+/// <summary>HotSync: users and settings, install, the conduit pipe, the second start, sync conflicts.</summary>
 public class HotSyncTests
 {
     /// <summary>A HotSync folder holding one user, Pat (ID 7), while the test runs.</summary>
@@ -119,7 +119,7 @@ public class HotSyncTests
     [Fact]
     public void HotSyncMenuListsTheUsersAndTheActionDialogSavesTheUsersChoice()
     {
-        string path = Home("j59.lbd");
+        string path = Home("Settings.lbd");
         using (HotSyncFolder folder = new HotSyncFolder())
         {
             // Pat's handheld uses a code page this computer cannot convert, so the dialog lists none selected.
@@ -185,9 +185,9 @@ public class HotSyncTests
     [Fact]
     public void ASyncSavesAndClosesTheDocumentsWindowThenReopensItWithTheSyncedData()
     {
-        string path = Home("j61.lbd");
+        string path = Home("Sync.lbd");
         LBForm window = Window(path);
-        string handheld = Home("j61 handheld.lbd");
+        string handheld = Home("Sync handheld.lbd");
         File.Copy(path, handheld, true);
         ProgramDriver.OnWindow(window.Controls[0], () => window.Context.Perform("New Place", new NewPlaceAction(window.Context, "Gym")));
         Assert.Equal("Y", Tell("(" + path));
@@ -222,9 +222,9 @@ public class HotSyncTests
     [Fact]
     public void ASecondStartHandsItsDocumentToTheRunningProgramAndEnds()
     {
-        string path = Home("j3.lbd");
+        string path = Home("SecondStart.lbd");
         LBForm window = Window(path);
-        string other = Home("j3 copy.lbd");
+        string other = Home("SecondStart copy.lbd");
         File.Copy(path, other, true);
         ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "001_LifeBalance.exe") + "\" \"" + other + "\"");
         start.UseShellExecute = false;
@@ -245,7 +245,7 @@ public class HotSyncTests
     [Fact]
     public void AConflictMarksTheTaskAndTheVersionChosenIsKept()
     {
-        string path = Home("j55.lbd");
+        string path = Home("Conflict.lbd");
         LBForm window = Window(path);
         DesktopContext handheld = Read(path);
         new SetWishImportanceAction(handheld.FirstExistingWish, 0.9).Do();

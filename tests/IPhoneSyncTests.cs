@@ -1,5 +1,5 @@
 /*
- * iPhone sync (J64, J65): the settings turn the sync server on at their port; the server hands out
+ * iPhone sync: the settings turn the sync server on at their port; the server hands out
  * a window's document as an SQLite file and merges the file sent back into the window, done tasks
  * both ways, and opens a file for a document that is not open in a window of its own; and the
  * merge of a task the iPhone changed, added or deleted.

@@ -1,6 +1,6 @@
 /*
  * The licence code, trial reminders, beta check, help and About box as the running program meets
- * them (J66, J69 to J72); no key is made: trial states come from documents whose stored creation
+ * them; no key is made: trial states come from documents whose stored creation
  * time is old.
  */
 using System;
@@ -13,7 +13,7 @@ using Life_Balance;
 using RenreVo;
 using Xunit;
 
-/// <summary>Help, licence code, trial reminders, beta check, About (J66, J69 to J72).</summary>
+/// <summary>Help, licence code, trial reminders, beta check, About.</summary>
 public class LicenseTests
 {
     static void Close(Form form, DialogResult result)

@@ -1,5 +1,5 @@
 /*
- * Tasks in the outline (issue 4; jobs J17-J21, J23, J25-J28, J34-J36, J48, J51): the outline's
+ * Tasks in the outline: the outline's
  * actions on a document of sample data through its undo queue, the rules of sections and levels
  * they rest on, and the same jobs from the main window.
  */
@@ -605,7 +605,7 @@ public class OutlineTests
         Assert.Equal(4, On(window, () => outline.WishCursor.Count));
         Click(window, "Family", "Bullet");
         Assert.Equal(6, On(window, () => outline.WishCursor.Count));
-        // The click enters the list, which selects its first task (J26); the triangle selects nothing.
+        // The click enters the list, which selects its first task; the triangle selects nothing.
         Assert.Equal("Health", Selected(window));
         Choose(window, "ExpandAll");
         Assert.Equal(11, On(window, () => outline.WishCursor.Count));

@@ -1,5 +1,5 @@
 /*
- * Places (issue 7; jobs J19, J20, J22, J39, J49, J52): the place actions on a document of sample
+ * Places: the place actions on a document of sample
  * data through its undo queue, the opening-hours rules, and the same jobs from the main window.
  */
 using System;

@@ -1,5 +1,5 @@
 /*
- * Page setup, print preview and print of the six views (J13-J15), driven through the File menu
+ * Page setup, print preview and print of the six views, driven through the File menu
  * of one running window shared by the tests. The dialogs are modal: each test chooses the menu
  * item, then answers the dialog that opens on the window's thread, and counts the pages the
  * shared print document draws. Printing needs a printer: .ci/run installs a CUPS PDF queue.

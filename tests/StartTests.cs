@@ -5,7 +5,7 @@ using Life_Balance;
 using RenreVo;
 using Xunit;
 
-/// <summary>The start, new windows, the Window menu, closing and exit (J1, J4-J6, J8, J16, J56-J58).</summary>
+/// <summary>The start, new windows, the Window menu, closing and exit.</summary>
 public class StartTests
 {
     static LBForm Window()

@@ -1,7 +1,7 @@
 /*
  * Tests of the to-do list, schedules, credits and balance: first the engine's rules on a sample
  * plan (the to-do order, due and repeat dates, credit decay, the purge horizon), then one test per
- * job through a window of the program (J24, J28-J33, J37, J38, J40, J41, J49, J50).
+ * job through a window of the program.
  */
 using System;
 using System.Collections.Generic;
