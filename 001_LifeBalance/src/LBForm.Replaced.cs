@@ -1,7 +1,7 @@
 /*
  * Pieces of LBForm that stand twice in the built set, kept here out of the build: the opener of
- * LBForm.3.cs (LBForm.6.cs holds the one the window uses) and the two click delegates of LBForm.cs
- * (LBForm.6.cs holds the (object, EventArgs) forms the handlers use).
+ * LBForm.Document.cs (LBForm.Printing.cs holds the one the window uses) and the two click delegates of LBForm.cs
+ * (LBForm.Printing.cs holds the (object, EventArgs) forms the handlers use).
  */
 namespace Life_Balance
 {
