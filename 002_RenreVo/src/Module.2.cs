@@ -35,7 +35,7 @@ internal unsafe partial class Module
 		PlaceRecord* record = ((PlaceRecord*)(*((int*)(((uint)place) + 4))));
 		if ((record != null))
 		{
-			Module.fxv(((RefcountedObject*)(record)));
+			Module.ReleaseReference(((RefcountedObject*)(record)));
 		}
 	}
 	public static void gzm(PlaceMonitor* self, Place* place)
@@ -43,7 +43,7 @@ internal unsafe partial class Module
 		PlaceRecord* record = ((PlaceRecord*)(*((int*)(((uint)place) + 4))));
 		if ((record != null))
 		{
-			fxv(((RefcountedObject*)(record)));
+			ReleaseReference(((RefcountedObject*)(record)));
 		}
 	}
 	public static void gzn(PlaceMonitor* self, Place* place)
@@ -51,7 +51,7 @@ internal unsafe partial class Module
 		PlaceRecord* record = ((PlaceRecord*)(*((int*)(((uint)place) + 4))));
 		if ((record != null))
 		{
-			fxv(((RefcountedObject*)(record)));
+			ReleaseReference(((RefcountedObject*)(record)));
 		}
 	}
 	public static void haa(PlaceRecordBase* self, int existence)

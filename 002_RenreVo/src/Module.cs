@@ -39,7 +39,7 @@ internal unsafe partial class Module
         *(RefcountedObject**)((nint)wish + 4) = record;
         if (record != null)
         {
-            dak(record);
+            AddReference(record);
         }
         return wish;
     }
@@ -51,7 +51,7 @@ internal unsafe partial class Module
         *(RefcountedObject**)((nint)place + 4) = record;
         if (record != null)
         {
-            dak(record);
+            AddReference(record);
         }
         return place;
     }
@@ -98,7 +98,7 @@ internal unsafe partial class Module
         *(RefcountedObject**)((nint)appointment + 4) = record;
         if (record != null)
         {
-            dak(record);
+            AddReference(record);
         }
         return appointment;
     }
@@ -222,7 +222,7 @@ internal unsafe partial class Module
         WishRecord* record = *(WishRecord**)((nint)wish + 4);
         if (record != null)
         {
-            fxv((RefcountedObject*)record);
+            ReleaseReference((RefcountedObject*)record);
         }
     }
 
@@ -231,7 +231,7 @@ internal unsafe partial class Module
         AppointmentRecord* record = *(AppointmentRecord**)((nint)appointment + 4);
         if (record != null)
         {
-            fxv((RefcountedObject*)record);
+            ReleaseReference((RefcountedObject*)record);
         }
     }
 
@@ -262,7 +262,7 @@ internal unsafe partial class Module
         *(RefcountedObject**)((nint)result + 4) = record;
         if (record != null)
         {
-            dak(record);
+            AddReference(record);
         }
         return result;
     }
@@ -272,7 +272,7 @@ internal unsafe partial class Module
         AppointmentRecord* record = *(AppointmentRecord**)((nint)iterator + 28);
         if (record != null)
         {
-            fxv((RefcountedObject*)record);
+            ReleaseReference((RefcountedObject*)record);
         }
     }
 
@@ -290,7 +290,7 @@ internal unsafe partial class Module
         *(PlaceRecord**)((nint)place + 4) = record;
         if (record != null)
         {
-            dak((RefcountedObject*)record);
+            AddReference((RefcountedObject*)record);
         }
         return place;
     }
@@ -309,7 +309,7 @@ internal unsafe partial class Module
         *(RefcountedObject**)((nint)result + 4) = record;
         if (record != null)
         {
-            dak(record);
+            AddReference(record);
         }
         return result;
     }
@@ -319,7 +319,7 @@ internal unsafe partial class Module
         PlaceRecord* record = *(PlaceRecord**)((nint)place + 4);
         if (record != null)
         {
-            fxv((RefcountedObject*)record);
+            ReleaseReference((RefcountedObject*)record);
         }
     }
 
@@ -435,7 +435,7 @@ internal unsafe partial class Module
         SyncInfoRecord* record = *(SyncInfoRecord**)((nint)syncInfo + 4);
         if (record != null)
         {
-            fxv((RefcountedObject*)record);
+            ReleaseReference((RefcountedObject*)record);
         }
     }
 
@@ -937,11 +937,11 @@ internal unsafe partial class Module
             *(RefcountedObject**)((nint)place + 4) = newRecord;
             if (newRecord != null)
             {
-                dak(newRecord);
+                AddReference(newRecord);
             }
             if (oldRecord != null)
             {
-                fxv(oldRecord);
+                ReleaseReference(oldRecord);
             }
         }
         return place;

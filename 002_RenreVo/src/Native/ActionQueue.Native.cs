@@ -111,7 +111,7 @@ namespace RenreVo
 internal static unsafe partial class Module
 {
     /// <summary>Builds the proxy for a managed action in memory from @new.</summary>
-    internal static RenreVo.Action.ProxyAction* dbk(RenreVo.Action.ProxyAction* proxy, RenreVo.Action target)
+    internal static RenreVo.Action.ProxyAction* NewProxyAction(RenreVo.Action.ProxyAction* proxy, RenreVo.Action target)
     {
         proxy->mAction.mKind = global::Action.kProxy;
         LBWindowsPlatform.String.Assign(&proxy->mTarget, target);
@@ -119,7 +119,7 @@ internal static unsafe partial class Module
     }
 
     /// <summary>Builds the proxy for a managed filter in memory from @new.</summary>
-    internal static RenreVo.ActionFilter.ProxyFilter* dbe(RenreVo.ActionFilter.ProxyFilter* proxy, RenreVo.ActionFilter target)
+    internal static RenreVo.ActionFilter.ProxyFilter* NewProxyFilter(RenreVo.ActionFilter.ProxyFilter* proxy, RenreVo.ActionFilter target)
     {
         proxy->mFilter.mKind = global::Action.kProxy;
         LBWindowsPlatform.String.Assign(&proxy->mTarget, target);
@@ -127,7 +127,7 @@ internal static unsafe partial class Module
     }
 
     /// <summary>Builds the proxy for a managed memento in memory from @new.</summary>
-    internal static RenreVo.Memento.ProxyMemento* dbg(RenreVo.Memento.ProxyMemento* proxy, RenreVo.Memento target)
+    internal static RenreVo.Memento.ProxyMemento* NewProxyMemento(RenreVo.Memento.ProxyMemento* proxy, RenreVo.Memento target)
     {
         proxy->mMemento.mKind = global::Action.kProxy;
         LBWindowsPlatform.String.Assign(&proxy->mTarget, target);
@@ -163,7 +163,7 @@ internal static unsafe partial class Module1
     }
 
     /// <summary>Attaches memento to action as the memento lower layers archive.</summary>
-    internal static void kba(global::Action* action, global::Action.Memento* memento)
+    internal static void ActionAttachMemento(global::Action* action, global::Action.Memento* memento)
     {
         if (*(int*)&action->mMemento != 0)
         {
@@ -181,7 +181,7 @@ internal static unsafe partial class Module1
     }
 
     /// <summary>Sets up an empty queue in memory from @new that keeps at most maxQueueSize actions.</summary>
-    internal static global::ActionQueue* kac(global::ActionQueue* queue, int maxQueueSize)
+    internal static global::ActionQueue* ActionQueueConstruct(global::ActionQueue* queue, int maxQueueSize)
     {
         LBWindowsPlatform.String.Assign(&queue->mState, new global::ActionQueue.State());
         queue->mMaximumQueueSize = maxQueueSize;
@@ -196,7 +196,7 @@ internal static unsafe partial class Module1
     }
 
     /// <summary>Sets the queue size, committing the oldest actions that no longer fit.</summary>
-    internal static void kal(global::ActionQueue* queue, int maxQueueSize)
+    internal static void ActionQueueSetMaximumSize(global::ActionQueue* queue, int maxQueueSize)
     {
         queue->mMaximumQueueSize = maxQueueSize;
         TrimQueue(queue, QueueState(queue));
@@ -308,7 +308,7 @@ internal static unsafe partial class Module1
     }
 
     /// <summary>Drops the pending action when filter takes it; the queue returns to the state before it.</summary>
-    internal static void kar(global::ActionQueue* queue, global::ActionFilter* filter)
+    internal static void ActionQueueRemovePending(global::ActionQueue* queue, global::ActionFilter* filter)
     {
         global::ActionQueue.State state = QueueState(queue);
         uint serial = TakePending(state, filter);
@@ -319,31 +319,31 @@ internal static unsafe partial class Module1
     }
 
     /// <summary>Drops the pending action, whatever it is.</summary>
-    internal static void kar(global::ActionQueue* queue)
+    internal static void ActionQueueRemovePending(global::ActionQueue* queue)
     {
-        kar(queue, null);
+        ActionQueueRemovePending(queue, null);
     }
 
     /// <summary>Finishes the pending action, with no action following it.</summary>
-    internal static void kat(global::ActionQueue* queue, int unused)
+    internal static void ActionQueueFinishPending(global::ActionQueue* queue, int unused)
     {
         FinishPending(queue, QueueState(queue), null);
     }
 
     /// <summary>The pending action, or null.</summary>
-    internal static global::Action* kao(global::ActionQueue* queue)
+    internal static global::Action* ActionQueuePendingAction(global::ActionQueue* queue)
     {
         return (global::Action*)QueueState(queue).mPending;
     }
 
     /// <summary>The serial number of the current state.</summary>
-    internal static uint kaw(global::ActionQueue* queue)
+    internal static uint ActionQueueSerialNumber(global::ActionQueue* queue)
     {
         return QueueState(queue).mSerialNumber;
     }
 
     /// <summary>Undoes the last action done; with none, nothing happens.</summary>
-    internal static void kau(global::ActionQueue* queue)
+    internal static void ActionQueueUndo(global::ActionQueue* queue)
     {
         global::ActionQueue.State state = QueueState(queue);
         FinishPending(queue, state, null);
@@ -359,7 +359,7 @@ internal static unsafe partial class Module1
     }
 
     /// <summary>Redoes the last action undone; with none, nothing happens.</summary>
-    internal static void kav(global::ActionQueue* queue)
+    internal static void ActionQueueRedo(global::ActionQueue* queue)
     {
         global::ActionQueue.State state = QueueState(queue);
         FinishPending(queue, state, null);
@@ -375,7 +375,7 @@ internal static unsafe partial class Module1
     }
 
     /// <summary>Commits the actions done and rolls back the ones undone, emptying the queue.</summary>
-    internal static void kai(global::ActionQueue* queue)
+    internal static void ActionQueueCommitAll(global::ActionQueue* queue)
     {
         global::ActionQueue.State state = QueueState(queue);
         FinishPending(queue, state, null);
@@ -392,17 +392,17 @@ internal static unsafe partial class Module1
     /// After a change that cannot be undone: empties the queue and gives the document a new
     /// serial number, since it changed.
     /// </summary>
-    internal static void kaj(global::ActionQueue* queue)
+    internal static void ActionQueueCantUndo(global::ActionQueue* queue)
     {
-        kai(queue);
+        ActionQueueCommitAll(queue);
         global::ActionQueue.State state = QueueState(queue);
         SetSerialNumber(queue, state, ++state.mLastSerialNumber);
     }
 
-    /// <summary>An action that has no undo was done: the same as kaj.</summary>
-    internal static void kak(global::ActionQueue* queue)
+    /// <summary>An action that has no undo was done: the same as ActionQueueCantUndo.</summary>
+    internal static void ActionQueueUnimplemented(global::ActionQueue* queue)
     {
-        kaj(queue);
+        ActionQueueCantUndo(queue);
     }
 
     /// <summary>The name of the action Undo would reverse, or null.</summary>

@@ -167,7 +167,7 @@ internal static unsafe partial class NativeMethods
         LBWindowsPlatform.String.Assign(&context->mData, new ContextData(context));
         context->mRebalanceWeight = 0.5;
         context->mSelectedField = LifeBalancePrefs.FieldType.kNoField;
-        Module1.kac(&context->mActionQueue, 100);
+        Module1.ActionQueueConstruct(&context->mActionQueue, 100);
         LifeBalancePrefs.generateNewContextID(context);
         return context;
     }

@@ -85,7 +85,7 @@ internal unsafe struct VisibleWishCursor
         fixed (VisibleWishCursor* self = &this)
         {
             WishCursor.State state = WishCursor.StateOf(&self->mCursor);
-            return wish != null && Module.gll(wish) && WishVisibility.IsCollapsed(state.mVisibility, wish);
+            return wish != null && Module.WishHasExistingChildren(wish) && WishVisibility.IsCollapsed(state.mVisibility, wish);
         }
     }
 
@@ -95,7 +95,7 @@ internal unsafe struct VisibleWishCursor
         fixed (VisibleWishCursor* self = &this)
         {
             WishCursor.State state = WishCursor.StateOf(&self->mCursor);
-            return Module.gll(wish) && !WishVisibility.IsCollapsed(state.mVisibility, wish) && wish->Wish.mLevel < state.mMaxLevel;
+            return Module.WishHasExistingChildren(wish) && !WishVisibility.IsCollapsed(state.mVisibility, wish) && wish->Wish.mLevel < state.mMaxLevel;
         }
     }
 }
@@ -125,7 +125,7 @@ internal unsafe struct WishVisibility
             HashSet<ulong> collapsed = Collapsed(self);
             foreach (IntPtr p in ContextData.Of(mContext).mWishes)
             {
-                if (Module.gll((WishRecord*)p))
+                if (Module.WishHasExistingChildren((WishRecord*)p))
                 {
                     collapsed.Add(((WishRecord*)p)->mID);
                 }
@@ -201,7 +201,7 @@ namespace RenreVo
 internal static unsafe partial class Module
 {
     /// <summary>Builds the monitor proxy of a managed cursor and attaches it to the native cursor.</summary>
-    internal static RenreVo.WishCursor.WishCursorMonitorProxy* dnv(RenreVo.WishCursor.WishCursorMonitorProxy* proxy, RenreVo.WishCursor cursor)
+    internal static RenreVo.WishCursor.WishCursorMonitorProxy* NewCursorMonitorProxy(RenreVo.WishCursor.WishCursorMonitorProxy* proxy, RenreVo.WishCursor cursor)
     {
         LBWindowsPlatform.String.Assign(&proxy->mCursor, cursor);
         if (cursor.Unwrap() != null)
@@ -212,7 +212,7 @@ internal static unsafe partial class Module
     }
 
     /// <summary>The position of the cursor in its list.</summary>
-    internal static ushort ggf(WishCursor* cursor)
+    internal static ushort CursorPosition(WishCursor* cursor)
     {
         return (ushort)WishCursor.StateOf(cursor).mIndex;
     }
@@ -221,7 +221,7 @@ internal static unsafe partial class Module
 internal static unsafe partial class Module1
 {
     /// <summary>Builds a visibility in storage with the collapsed set of other.</summary>
-    internal static WishVisibility* gto(WishVisibility* storage, WishVisibility* other)
+    internal static WishVisibility* WishVisibilityConstruct(WishVisibility* storage, WishVisibility* other)
     {
         storage->mContext = other->mContext;
         LBWindowsPlatform.String.Assign(&storage->mState, new HashSet<ulong>(WishVisibility.Collapsed(other)));
@@ -229,7 +229,7 @@ internal static unsafe partial class Module1
     }
 
     /// <summary>Builds the visibility of a context in storage, with every section collapsed.</summary>
-    internal static WishVisibility* gto(WishVisibility* storage, Context* context)
+    internal static WishVisibility* WishVisibilityConstruct(WishVisibility* storage, Context* context)
     {
         storage->mContext = context;
         LBWindowsPlatform.String.Assign(&storage->mState, new HashSet<ulong>());

@@ -43,7 +43,7 @@ namespace http.server
 internal static unsafe partial class Module1
 {
     /// <summary>Stops the server: its listener closes, and the run on the server's thread ends.</summary>
-    internal static void mrn(http.server.server* server)
+    internal static void HttpServerStop(http.server.server* server)
     {
         ((HttpListener)LBWindowsPlatform.String.Target(&server->mListener)).Close();
     }

@@ -111,7 +111,7 @@ internal sealed unsafe partial class ContextData
     /// <summary>The deepest level of an existing wish in record's section.</summary>
     internal int DeepestLevel(WishRecord* record)
     {
-        return record->Wish.mLevel + Module.gli(record) - 1;
+        return record->Wish.mLevel + Module.WishSectionLevels(record) - 1;
     }
 
     // ------------------------------------------------------------------ moves

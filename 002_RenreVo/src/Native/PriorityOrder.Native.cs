@@ -70,7 +70,7 @@ internal static unsafe class PriorityOrder
     /// <summary>True for a task left to do now: see the header.</summary>
     private static bool IsToDo(WishRecord* w)
     {
-        if (w->Wish.mWishIsDone || Module.gll(w))
+        if (w->Wish.mWishIsDone || Module.WishHasExistingChildren(w))
         {
             return false;
         }
@@ -101,7 +101,7 @@ internal static unsafe class PriorityOrder
             for (int i = data.IndexOf(parent) + 1, end = data.IndexOf(child); i < end; i++)
             {
                 WishRecord* sibling = (WishRecord*)data.mWishes[i];
-                if (sibling->Wish.mLevel == parent->Wish.mLevel + 1 && WishRecord.Exists(sibling) && !Module.gls(sibling))
+                if (sibling->Wish.mLevel == parent->Wish.mLevel + 1 && WishRecord.Exists(sibling) && !Module.WishSectionIsDone(sibling))
                 {
                     return true;
                 }

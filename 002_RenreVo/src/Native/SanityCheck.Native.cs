@@ -14,7 +14,7 @@ using System.Collections.Generic;
 internal static unsafe partial class Module
 {
     /// <summary>Checks the context and repairs each inconsistency the checker agrees to.</summary>
-    internal static void fqs(Context* context, SanityChecker* checker)
+    internal static void ContextSanityCheck(Context* context, SanityChecker* checker)
     {
         RenreVo.SanityChecker managed = (RenreVo.SanityChecker)LBWindowsPlatform.String.Target(&((RenreVo.SanityCheckerProxy*)checker)->mChecker);
         ContextData data = ContextData.Of(context);

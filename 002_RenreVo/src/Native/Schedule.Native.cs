@@ -153,7 +153,7 @@ internal static unsafe class Schedule
     {
         DateTime now = DateTime.Now;
         ContextData data = ContextData.Of(record->mContext);
-        Module.fdy((WishRecordBase*)record);
+        Module.WishUpdateModificationStamp((WishRecordBase*)record);
         foreach (IntPtr p in data.Section(record))
         {
             WishRecord* w = (WishRecord*)p;

@@ -156,7 +156,7 @@ namespace RenreVo
 internal static unsafe partial class Module
 {
     /// <summary>Builds the proxy of a managed sanity checker.</summary>
-    internal static RenreVo.SanityCheckerProxy* dlb(RenreVo.SanityCheckerProxy* proxy, RenreVo.SanityChecker checker)
+    internal static RenreVo.SanityCheckerProxy* NewSanityCheckerProxy(RenreVo.SanityCheckerProxy* proxy, RenreVo.SanityChecker checker)
     {
         LBWindowsPlatform.String.Assign(&proxy->mChecker, checker);
         return proxy;

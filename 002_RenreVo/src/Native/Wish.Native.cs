@@ -126,19 +126,19 @@ internal unsafe partial struct WishRecord
 internal static unsafe partial class Module
 {
     /// <summary>Takes a reference to a record.</summary>
-    internal static void dak(RefcountedObject* record)
+    internal static void AddReference(RefcountedObject* record)
     {
         record->addRef();
     }
 
     /// <summary>The context a wish belongs to.</summary>
-    internal static Context* fdx(WishRecordBase* record)
+    internal static Context* WishGetContext(WishRecordBase* record)
     {
         return ((WishRecord*)record)->mContext;
     }
 
     /// <summary>How many levels the wish's section spans below and including the wish.</summary>
-    internal static int gli(WishRecord* record)
+    internal static int WishSectionLevels(WishRecord* record)
     {
         ContextData data = ContextData.Of(record->mContext);
         int deepest = record->Wish.mLevel;
@@ -154,31 +154,31 @@ internal static unsafe partial class Module
     }
 
     /// <summary>True for a top-level wish.</summary>
-    internal static bool glj(WishRecord* record)
+    internal static bool WishIsTopLevel(WishRecord* record)
     {
         return record->Wish.mLevel == 1;
     }
 
     /// <summary>Marks the wish done, or not done again; being done earns its credit now.</summary>
-    internal static void glo(WishRecord* record, Context* context)
+    internal static void WishToggleDone(WishRecord* record, Context* context)
     {
         ContextData.Of(context).SetDone(record, !record->Wish.mWishIsDone, DateTime.Now);
     }
 
     /// <summary>Brings the scheduled time up to date with the schedule and the last time done.</summary>
-    internal static void fep(WishRecordBase* record)
+    internal static void WishUpdateScheduledTime(WishRecordBase* record)
     {
         ContextData.UpdateScheduledTime((WishRecord*)record);
     }
 
     /// <summary>Clears the scheduled time.</summary>
-    internal static void glp(WishRecord* record)
+    internal static void WishClearScheduledTime(WishRecord* record)
     {
         record->mScheduledTime = 0;
     }
 
     /// <summary>True when the wish and every existing wish in its section are done.</summary>
-    internal static bool gls(WishRecord* record)
+    internal static bool WishSectionIsDone(WishRecord* record)
     {
         foreach (IntPtr p in ContextData.Of(record->mContext).Section(record))
         {
@@ -191,26 +191,26 @@ internal static unsafe partial class Module
         return true;
     }
 
-    internal static void fdm(WishRecordBase* record, double importance)
+    internal static void WishSetImportance(WishRecordBase* record, double importance)
     {
         ((WishRecord*)record)->Wish.mWishImportance = importance;
         ContextData.Of(((WishRecord*)record)->mContext).ChangedWish((WishRecord*)record, ContextData.WishChange.Importance);
     }
 
-    internal static void fdo(WishRecordBase* record, double effort)
+    internal static void WishSetEffort(WishRecordBase* record, double effort)
     {
         ((WishRecord*)record)->Wish.mEffort = effort;
         ContextData.Of(((WishRecord*)record)->mContext).ChangedWish((WishRecord*)record, ContextData.WishChange.Effort);
     }
 
-    internal static void fek(WishRecordBase* record, bool staged)
+    internal static void WishSetStaged(WishRecordBase* record, bool staged)
     {
         ((WishRecord*)record)->Wish.mWishIsStaged = staged;
         ContextData.Of(((WishRecord*)record)->mContext).ChangedWish((WishRecord*)record, ContextData.WishChange.IsStaged);
     }
 
     /// <summary>True when the wish has a child that exists.</summary>
-    internal static bool gll(WishRecord* record)
+    internal static bool WishHasExistingChildren(WishRecord* record)
     {
         foreach (IntPtr p in ContextData.Of(record->mContext).Section(record))
         {
@@ -223,25 +223,25 @@ internal static unsafe partial class Module
     }
 
     /// <summary>Brings a deleted or archived wish's section back into existence.</summary>
-    internal static void gmp(WishRecord* record)
+    internal static void WishRestoreSection(WishRecord* record)
     {
         ContextData.Of(record->mContext).SetSectionExistence(record, RenreVo.RecordExistence.Exists);
     }
 
     /// <summary>The wish's existence: 0 while it exists.</summary>
-    internal static int gmc(WishRecord* record)
+    internal static int WishExistence(WishRecord* record)
     {
         return record->mExistence;
     }
 
     /// <summary>True when a sync left other versions of the wish to choose from.</summary>
-    internal static bool fer(WishRecordBase* record)
+    internal static bool WishHasAnnotations(WishRecordBase* record)
     {
         return ContextData.Of(((WishRecord*)record)->mContext).HasAnnotations((IntPtr)record);
     }
 
     /// <summary>Marks the wish as changed now, for sync.</summary>
-    internal static void fdy(WishRecordBase* record)
+    internal static void WishUpdateModificationStamp(WishRecordBase* record)
     {
         ((WishRecord*)record)->mModificationStamp = ContextData.Of(((WishRecord*)record)->mContext).NewModificationStamp();
     }

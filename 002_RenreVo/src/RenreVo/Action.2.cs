@@ -31,7 +31,7 @@ namespace RenreVo
 			{
 				if ((proxy != null))
 				{
-					proxyAction = Module.dbk(proxy, this);
+					proxyAction = Module.NewProxyAction(proxy, this);
 				}
 				else
 				{
@@ -55,7 +55,7 @@ namespace RenreVo
 		/// <param cref="memento">The memento to attach to this action.</param>
 		public unsafe void AttachMemento(RenreVo.Memento memento)
 		{
-			Module.gpl(Unwrap(), memento.Unwrap());
+			Module.ActionAttachMemento(Unwrap(), memento.Unwrap());
 		}
 		internal global::Action* Unwrap()
 		{

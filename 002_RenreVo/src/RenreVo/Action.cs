@@ -33,7 +33,7 @@ namespace RenreVo
             {
                 if ((proxy != null))
                 {
-                    proxyFilter = Module.dbe(proxy, this);
+                    proxyFilter = Module.NewProxyFilter(proxy, this);
                 }
                 else
                 {
@@ -92,7 +92,7 @@ namespace RenreVo
 
         public unsafe ActionQueue(int maxQueueSize)
         {
-            // Native memory is allocated first. If the Module1.kac call throws, constructed stays
+            // Native memory is allocated first. If the Module1.ActionQueueConstruct call throws, constructed stays
             // false and the finally block frees that memory. On success the pointer is kept, and
             // mDelete marks it as owned.
             var memory = (global::ActionQueue*)Module1.@new(108u);
@@ -102,7 +102,7 @@ namespace RenreVo
             {
                 if (memory != null)
                 {
-                    queue = Module1.kac(memory, maxQueueSize);
+                    queue = Module1.ActionQueueConstruct(memory, maxQueueSize);
                 }
                 else
                 {
@@ -135,42 +135,42 @@ namespace RenreVo
         {
             get
             {
-                // Read straight from the native queue, while the setter goes through Module1.kal.
+                // Read straight from the native queue, while the setter goes through Module1.ActionQueueSetMaximumSize.
                 return *(int*)((nint)mActionQueue + 92);
             }
             set
             {
-                Module1.kal(mActionQueue, value);
+                Module1.ActionQueueSetMaximumSize(mActionQueue, value);
             }
         }
 
         public unsafe void CommitAllActions()
         {
-            Module1.kai(mActionQueue);
+            Module1.ActionQueueCommitAll(mActionQueue);
             return;
         }
 
         public unsafe void CantUndo()
         {
-            Module1.kaj(mActionQueue);
+            Module1.ActionQueueCantUndo(mActionQueue);
             return;
         }
 
         public unsafe void Unimplemented()
         {
-            Module1.kak(mActionQueue);
+            Module1.ActionQueueUnimplemented(mActionQueue);
             return;
         }
 
         public unsafe void Undo()
         {
-            Module1.kau(mActionQueue);
+            Module1.ActionQueueUndo(mActionQueue);
             return;
         }
 
         public unsafe void Redo()
         {
-            Module1.kav(mActionQueue);
+            Module1.ActionQueueRedo(mActionQueue);
             return;
         }
 
@@ -179,7 +179,7 @@ namespace RenreVo
             get
             {
                 // CurrentAction reads a stored value directly, whereas PendingAction below asks
-                // Module1.kao; both go through Action.Wrap.
+                // Module1.ActionQueuePendingAction; both go through Action.Wrap.
                 return Action.Wrap(*(global::Action**)((nint)mActionQueue + 96));
             }
         }
@@ -188,7 +188,7 @@ namespace RenreVo
         {
             get
             {
-                return Action.Wrap(Module1.kao(mActionQueue));
+                return Action.Wrap(Module1.ActionQueuePendingAction(mActionQueue));
             }
         }
 
@@ -196,7 +196,7 @@ namespace RenreVo
         {
             get
             {
-                return (int)Module1.kaw(mActionQueue);
+                return (int)Module1.ActionQueueSerialNumber(mActionQueue);
             }
         }
 
@@ -205,19 +205,19 @@ namespace RenreVo
         /// </summary>
         public unsafe void RemovePendingAction(ActionFilter filter)
         {
-            Module1.kar(mActionQueue, filter.Unwrap());
+            Module1.ActionQueueRemovePending(mActionQueue, filter.Unwrap());
             return;
         }
 
         public unsafe void RemovePendingAction()
         {
-            Module1.kar(mActionQueue);
+            Module1.ActionQueueRemovePending(mActionQueue);
             return;
         }
 
         public unsafe void FinishPendingAction()
         {
-            Module1.kat(mActionQueue, 0);
+            Module1.ActionQueueFinishPending(mActionQueue, 0);
             return;
         }
 
@@ -291,7 +291,7 @@ namespace RenreVo
             {
                 if ((proxy != null))
                 {
-                    proxyMemento = Module.dbg(proxy, this);
+                    proxyMemento = Module.NewProxyMemento(proxy, this);
                 }
                 else
                 {
@@ -351,7 +351,7 @@ namespace RenreVo
             {
                 if ((proxy != null))
                 {
-                    proxyAction = Module.dbk(proxy, this);
+                    proxyAction = Module.NewProxyAction(proxy, this);
                 }
                 else
                 {
@@ -443,7 +443,7 @@ namespace RenreVo
             {
                 target = (global::Action*)proxy;
             }
-            Module1.kba(target, memento.Unwrap());
+            Module1.ActionAttachMemento(target, memento.Unwrap());
             return;
         }
 

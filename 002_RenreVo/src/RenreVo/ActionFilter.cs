@@ -24,7 +24,7 @@ namespace RenreVo
 			{
 				if ((proxy != null))
 				{
-					proxyFilter = Module.dbe(proxy, this);
+					proxyFilter = Module.NewProxyFilter(proxy, this);
 				}
 				else
 				{

@@ -31,7 +31,7 @@ namespace RenreVo
 			{
 				if ((storage != null))
 				{
-					queue = Module.gom(storage, maxQueueSize);
+					queue = Module.ActionQueueConstruct(storage, maxQueueSize);
 				}
 				else
 				{
@@ -60,7 +60,7 @@ namespace RenreVo
 			}
 			set
 			{
-				Module.gow(mActionQueue, value);
+				Module.ActionQueueSetMaximumSize(mActionQueue, value);
 			}
 		}
 		/// <summary>
@@ -68,14 +68,14 @@ namespace RenreVo
 		/// </summary>
 		public unsafe void CantUndo()
 		{
-			Module.gou(mActionQueue);
+			Module.ActionQueueCantUndo(mActionQueue);
 		}
 		/// <summary>
 		///      Announces that undoing the current action is not implemented.
 		/// </summary>
 		public unsafe void Unimplemented()
 		{
-			Module.gov(mActionQueue);
+			Module.ActionQueueUnimplemented(mActionQueue);
 		}
 		/// <summary>
 		///      Undoes the latest undoable action. CurrentAction() will subsequently return 
@@ -83,14 +83,14 @@ namespace RenreVo
 		/// </summary>
 		public unsafe void Undo()
 		{
-			Module.gpf(mActionQueue);
+			Module.ActionQueueUndo(mActionQueue);
 		}
 		/// <summary>
 		///      Redoes the latest undone action.
 		/// </summary>
 		public unsafe void Redo()
 		{
-			Module.gpg(mActionQueue);
+			Module.ActionQueueRedo(mActionQueue);
 		}
 		/// <summary>
 		///      Returns the action that was just completed; this allows access
@@ -108,14 +108,14 @@ namespace RenreVo
 		{
 			get
 			{
-				return (RenreVo.Action.Wrap(Module.goz(mActionQueue)));
+				return (RenreVo.Action.Wrap(Module.ActionQueuePendingAction(mActionQueue)));
 			}
 		}
 		public unsafe int CurrentSerialNumber
 		{
 			get
 			{
-				return ((int)(Module.gph(mActionQueue)));
+				return ((int)(Module.ActionQueueSerialNumber(mActionQueue)));
 			}
 		}
 		/// <summary>
@@ -125,21 +125,21 @@ namespace RenreVo
 		/// <param cref="filter">Defines the action group to be removed.</param>
 		public unsafe void RemovePendingAction(RenreVo.ActionFilter filter)
 		{
-			Module.gpc(mActionQueue, filter.Unwrap());
+			Module.ActionQueueRemovePending(mActionQueue, filter.Unwrap());
 		}
 		/// <summary>
 		///      Removes the pending action.
 		/// </summary>
 		public unsafe void RemovePendingAction()
 		{
-			Module.gpc(mActionQueue);
+			Module.ActionQueueRemovePending(mActionQueue);
 		}
 		/// <summary>
 		///      Finish a full action that has been assembled via a preview action.
 		/// </summary>
 		public unsafe void FinishPendingAction()
 		{
-			Module.gpe(mActionQueue);
+			Module.ActionQueueFinishPending(mActionQueue);
 		}
 		/// <summary>
 		///      Returns the action queue in the C++ form.

@@ -173,8 +173,8 @@ namespace RenreVo
         public unsafe void SanityCheck(SanityChecker checker)
         {
             // checker.Unwrap() is evaluated before the native call, so a null checker throws
-            // NullReferenceException on the managed side and Module.fqs is never reached.
-            Module.fqs(mContext, checker.Unwrap());
+            // NullReferenceException on the managed side and Module.ContextSanityCheck is never reached.
+            Module.ContextSanityCheck(mContext, checker.Unwrap());
         }
     }
 }

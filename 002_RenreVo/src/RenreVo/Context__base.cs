@@ -106,13 +106,13 @@ namespace RenreVo
         }
 
         /// <summary>
-        /// Passes the native context, reinterpreted as a LifeBalancePrefs pointer, to Module.ews
+        /// Passes the native context, reinterpreted as a LifeBalancePrefs pointer, to Module.ContextRandomNumber
         /// and returns its 64-bit result unchanged; nothing is cached or adjusted on the managed
         /// side.
         /// </summary>
         public unsafe ulong GetRandomNumber()
         {
-            return Module.ews((LifeBalancePrefs*)mContext);
+            return Module.ContextRandomNumber((LifeBalancePrefs*)mContext);
         }
 
         public unsafe double RebalanceWeight
@@ -139,13 +139,13 @@ namespace RenreVo
         }
 
         /// <summary>
-        /// Forwards to Module.fqp with the native context. The wrapper keeps no selection state of
+        /// Forwards to Module.ContextDeselect with the native context. The wrapper keeps no selection state of
         /// its own; SelectedField and the other selection getters read native memory each time, so
         /// they see whatever the native call leaves behind.
         /// </summary>
         public unsafe void Deselect()
         {
-            Module.fqp(mContext);
+            Module.ContextDeselect(mContext);
         }
 
         public unsafe ulong ContextID
@@ -223,16 +223,16 @@ namespace RenreVo
         public unsafe void SanityCheck(SanityChecker checker)
         {
             // checker.Unwrap() is evaluated before the native call, so a null checker throws
-            // NullReferenceException on the managed side and Module.fqs is never reached.
-            Module.fqs(mContext, checker.Unwrap());
+            // NullReferenceException on the managed side and Module.ContextSanityCheck is never reached.
+            Module.ContextSanityCheck(mContext, checker.Unwrap());
         }
 
         public unsafe void GenerateNewContextID()
         {
-            // Forwards to Module.fpt. ContextID caches nothing, so its next read shows whatever
+            // Forwards to Module.ContextGenerateNewID. ContextID caches nothing, so its next read shows whatever
             // value the native context then holds at offset 248, and no managed state has to be
             // refreshed here.
-            Module.fpt(mContext);
+            Module.ContextGenerateNewID(mContext);
         }
 
         /* protected functions */
@@ -301,7 +301,7 @@ namespace RenreVo
             mOnChangedActionQueueSerialNumber = null;
 
             // Each repeater is built in two steps. Module.@new reserves 36 raw bytes, then a
-            // native constructor (Module.ddu here) builds the repeater in that memory and is given
+            // native constructor (Module.NewAppointmentMonitorRepeater here) builds the repeater in that memory and is given
             // this wrapper. If the allocation returns null, construction is skipped and the field
             // stays null. If the constructor throws, the raw block is released with Module.delete
             // and the exception is rethrown, so the block is not lost and the partly built wrapper
@@ -311,7 +311,7 @@ namespace RenreVo
             {
                 // What gets stored is the pointer returned by the native constructor, not the raw
                 // allocation.
-                mAppointmentMonitorRepeater = appointmentMemory != null ? (AppointmentMonitorRepeater*)Module.ddu(appointmentMemory, this) : null;
+                mAppointmentMonitorRepeater = appointmentMemory != null ? (AppointmentMonitorRepeater*)Module.NewAppointmentMonitorRepeater(appointmentMemory, this) : null;
             }
             catch
             {
@@ -319,13 +319,13 @@ namespace RenreVo
                 throw;
             }
 
-            // The context repeater uses the same pattern with Module.deg. The five are built in a
+            // The context repeater uses the same pattern with Module.NewContextMonitorRepeater. The five are built in a
             // fixed order (appointment, context, place, wish, action queue), and a throw at any
             // step stops the later ones from being built.
             ContextMonitorRepeater* contextMemory = (ContextMonitorRepeater*)Module.@new(36u);
             try
             {
-                mContextMonitorRepeater = contextMemory != null ? (ContextMonitorRepeater*)Module.deg(contextMemory, this) : null;
+                mContextMonitorRepeater = contextMemory != null ? (ContextMonitorRepeater*)Module.NewContextMonitorRepeater(contextMemory, this) : null;
             }
             catch
             {
@@ -336,7 +336,7 @@ namespace RenreVo
             PlaceMonitorRepeater* placeMemory = (PlaceMonitorRepeater*)Module.@new(36u);
             try
             {
-                mPlaceMonitorRepeater = placeMemory != null ? (PlaceMonitorRepeater*)Module.deq(placeMemory, this) : null;
+                mPlaceMonitorRepeater = placeMemory != null ? (PlaceMonitorRepeater*)Module.NewPlaceMonitorRepeater(placeMemory, this) : null;
             }
             catch
             {
@@ -347,7 +347,7 @@ namespace RenreVo
             WishMonitorRepeater* wishMemory = (WishMonitorRepeater*)Module.@new(36u);
             try
             {
-                mWishMonitorRepeater = wishMemory != null ? (WishMonitorRepeater*)Module.dfc(wishMemory, this) : null;
+                mWishMonitorRepeater = wishMemory != null ? (WishMonitorRepeater*)Module.NewWishMonitorRepeater(wishMemory, this) : null;
             }
             catch
             {
@@ -360,7 +360,7 @@ namespace RenreVo
             ActionQueueMonitorRepeater* actionQueueMemory = (ActionQueueMonitorRepeater*)Module.@new(36u);
             try
             {
-                mActionQueueMonitorRepeater = actionQueueMemory != null ? (ActionQueueMonitorRepeater*)Module.dgb(actionQueueMemory, this) : null;
+                mActionQueueMonitorRepeater = actionQueueMemory != null ? (ActionQueueMonitorRepeater*)Module.NewActionQueueMonitorRepeater(actionQueueMemory, this) : null;
             }
             catch
             {

@@ -21,7 +21,7 @@ namespace RenreVo
 			{
 				if ((proxy != null))
 				{
-					proxyMemento = Module.dbg(proxy, this);
+					proxyMemento = Module.NewProxyMemento(proxy, this);
 				}
 				else
 				{

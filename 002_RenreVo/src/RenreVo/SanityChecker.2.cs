@@ -1,6 +1,6 @@
 /*
  * Wraps a native checker: the constructor allocates 16 bytes of native memory, passes it with this
- * wrapper to Module.dlb, and keeps the returned pointer for Unwrap. Stage records the latest stage
+ * wrapper to Module.NewSanityCheckerProxy, and keeps the returned pointer for Unwrap. Stage records the latest stage
  * name for CurrentStage, and RepairProblem approves every repair unless overridden.
  */
 using System.Runtime.InteropServices;
@@ -14,13 +14,13 @@ namespace RenreVo {
       /// <summary>C# type : ctor</summary>
       public SanityChecker() {
          SanityCheckerProxy* memory = (SanityCheckerProxy*)Module.@new(16u);
-         // Stays false only if Module.dlb throws, so the finally block frees the memory only then;
+         // Stays false only if Module.NewSanityCheckerProxy throws, so the finally block frees the memory only then;
          // on success the pointer is kept in mChecker.
          bool constructed = false;
          SanityCheckerProxy* proxy;
          try {
             if (memory != null) {
-               proxy = Module.dlb(memory, this);
+               proxy = Module.NewSanityCheckerProxy(memory, this);
                constructed = true;
             }
             else {

@@ -28,8 +28,8 @@ namespace RenreVo
 
         private void SetEffort(double effort)
         {
-            Module.fdo((WishRecordBase*)mWish, effort);
-            Module.fdy((WishRecordBase*)mWish);
+            Module.WishSetEffort((WishRecordBase*)mWish, effort);
+            Module.WishUpdateModificationStamp((WishRecordBase*)mWish);
             ContextData.Of(mWish->mContext).ChangedWish(mWish, ContextData.WishChange.Credits);
         }
 

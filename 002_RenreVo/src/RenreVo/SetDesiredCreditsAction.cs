@@ -40,7 +40,7 @@ namespace RenreVo
                 WishRecord* w = (WishRecord*)wishes[i];
                 old[wishes[i]] = w->Wish.mDesiredCredits;
                 w->Wish.mDesiredCredits = credits[i];
-                Module.fdy((WishRecordBase*)w);
+                Module.WishUpdateModificationStamp((WishRecordBase*)w);
             }
             ContextData.Of(context).BroadcastWish(c => c.broadcast_OnChangedDesiredCredits());
             return old;

@@ -23,22 +23,22 @@ namespace RenreVo
                 return false;
             }
             mImportance = importance;
-            Module.fdm((WishRecordBase*)mWish, mImportance);
-            Module.fdy((WishRecordBase*)mWish);
+            Module.WishSetImportance((WishRecordBase*)mWish, mImportance);
+            Module.WishUpdateModificationStamp((WishRecordBase*)mWish);
             return true;
         }
 
         public override void Do()
         {
             mOldImportance = mWish->Wish.mWishImportance;
-            Module.fdm((WishRecordBase*)mWish, mImportance);
-            Module.fdy((WishRecordBase*)mWish);
+            Module.WishSetImportance((WishRecordBase*)mWish, mImportance);
+            Module.WishUpdateModificationStamp((WishRecordBase*)mWish);
         }
 
         public override void Undo()
         {
-            Module.fdm((WishRecordBase*)mWish, mOldImportance);
-            Module.fdy((WishRecordBase*)mWish);
+            Module.WishSetImportance((WishRecordBase*)mWish, mOldImportance);
+            Module.WishUpdateModificationStamp((WishRecordBase*)mWish);
         }
 
         private readonly WishRecord* mWish;

@@ -17,14 +17,14 @@ namespace RenreVo
         public override void Do()
         {
             mOldStaged = mWish->Wish.mWishIsStaged;
-            Module.fek((WishRecordBase*)mWish, mStaged);
-            Module.fdy((WishRecordBase*)mWish);
+            Module.WishSetStaged((WishRecordBase*)mWish, mStaged);
+            Module.WishUpdateModificationStamp((WishRecordBase*)mWish);
         }
 
         public override void Undo()
         {
-            Module.fek((WishRecordBase*)mWish, mOldStaged);
-            Module.fdy((WishRecordBase*)mWish);
+            Module.WishSetStaged((WishRecordBase*)mWish, mOldStaged);
+            Module.WishUpdateModificationStamp((WishRecordBase*)mWish);
         }
 
         private readonly WishRecord* mWish;

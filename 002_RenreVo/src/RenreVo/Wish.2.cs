@@ -2,7 +2,7 @@
  * Wraps a pointer to a native wish record so managed code can read its fields directly and change
  * it through native Module calls. Instances come only from the static Wrap methods, which return
  * null rather than wrap a missing record. The private constructor hands each non-null record to
- * Module.dak. Getters read the record's Wish fields straight through the pointer, while setters
+ * Module.AddReference. Getters read the record's Wish fields straight through the pointer, while setters
  * and actions pass the pointer, often cast to WishRecordBase*, to native functions. Equality
  * compares the wrapped pointers, so two wrappers of one record are equal.
  */
@@ -43,14 +43,14 @@ namespace RenreVo
             {
                 // The record is passed as its base type, and Context.Wrap turns the native result
                 // into a managed Context.
-                return Context.Wrap(Module.fdx((WishRecordBase*)mWishRecord));
+                return Context.Wrap(Module.WishGetContext((WishRecordBase*)mWishRecord));
             }
         }
 
 
         unsafe public int LevelsInSection()
         {
-            return Module.gli(mWishRecord);
+            return Module.WishSectionLevels(mWishRecord);
         }
 
 
@@ -67,29 +67,29 @@ namespace RenreVo
         {
             get
             {
-                return Module.glj(mWishRecord);
+                return Module.WishIsTopLevel(mWishRecord);
             }
         }
 
        
         unsafe public void ToggleWishDone(Context context)
         {
-            Module.glo(mWishRecord, context.Unwrap());
+            Module.WishToggleDone(mWishRecord, context.Unwrap());
         }
 
         unsafe public void UpdateScheduledTime()
         {
-            Module.fep((WishRecordBase*)mWishRecord);
+            Module.WishUpdateScheduledTime((WishRecordBase*)mWishRecord);
         }
 
         unsafe public void ResetScheduledTime()
         {
-            Module.glp(mWishRecord);
+            Module.WishClearScheduledTime(mWishRecord);
         }
 
         unsafe public bool IsCompletelyDone()
         {
-            return Module.gls(mWishRecord);
+            return Module.WishSectionIsDone(mWishRecord);
         }
 
 
@@ -103,7 +103,7 @@ namespace RenreVo
             // native code instead of storing it in the record itself.
             set
             {
-                Module.fdm((WishRecordBase*)mWishRecord, value);
+                Module.WishSetImportance((WishRecordBase*)mWishRecord, value);
             }
         }
 
@@ -136,7 +136,7 @@ namespace RenreVo
             // straight from the field.
             set
             {
-                Module.fdo((WishRecordBase*)mWishRecord, value);
+                Module.WishSetEffort((WishRecordBase*)mWishRecord, value);
             }
         }
 
@@ -169,20 +169,20 @@ namespace RenreVo
             }
             set
             {
-                Module.fek((WishRecordBase*)mWishRecord, value);
+                Module.WishSetStaged((WishRecordBase*)mWishRecord, value);
             }
         }
 
 
         unsafe public bool HasExistingChildren()
         {
-            return Module.gll(mWishRecord);
+            return Module.WishHasExistingChildren(mWishRecord);
         }
 
 
         unsafe public void Undelete()
         {
-            Module.gmp(mWishRecord);
+            Module.WishRestoreSection(mWishRecord);
         }
 
 
@@ -197,20 +197,20 @@ namespace RenreVo
             get
             {
                 // Only a zero result from the native call counts as existing.
-                return Module.gmc(mWishRecord) == 0;
+                return Module.WishExistence(mWishRecord) == 0;
             }
         }
 
 
         unsafe public bool HasAnnotations()
         {
-            return Module.fer((WishRecordBase*)mWishRecord);
+            return Module.WishHasAnnotations((WishRecordBase*)mWishRecord);
         }
 
 
         unsafe public void UpdateModificationStamp()
         {
-            Module.fdy((WishRecordBase*)mWishRecord);
+            Module.WishUpdateModificationStamp((WishRecordBase*)mWishRecord);
         }
 
 
@@ -298,10 +298,10 @@ namespace RenreVo
         {
             mWishRecord = wish;
             // A null pointer is stored without the native call, so only real records are ever
-            // passed to Module.dak.
+            // passed to Module.AddReference.
             if (mWishRecord != null)
             {
-                Module.dak((RefcountedObject *)mWishRecord);
+                Module.AddReference((RefcountedObject *)mWishRecord);
             }
         }
 

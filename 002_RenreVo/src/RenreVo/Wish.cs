@@ -79,11 +79,11 @@ namespace RenreVo
         }
 
         /// <summary>
-        /// Computed by Module1.jux, unlike Level, which is read from the record.
+        /// Computed by Module1.WishSectionLevels, unlike Level, which is read from the record.
         /// </summary>
         public unsafe int LevelsInSection()
         {
-            return Module1.jux(mWishRecord);
+            return Module1.WishSectionLevels(mWishRecord);
         }
 
         public unsafe int Level
@@ -99,35 +99,35 @@ namespace RenreVo
         {
             get
             {
-                return Module1.juq(mWishRecord);
+                return Module1.WishIsTopLevel(mWishRecord);
             }
         }
 
         public unsafe void ToggleWishDone(Context context)
         {
-            Module1.jvd(mWishRecord, context.Unwrap());
+            Module1.WishToggleDone(mWishRecord, context.Unwrap());
             return;
         }
 
         /// <summary>
-        /// UpdateScheduledTime views the record as its WishRecordBase for Module1.meo, while
-        /// ResetScheduledTime calls Module1.jve on it directly.
+        /// UpdateScheduledTime views the record as its WishRecordBase for Module1.WishUpdateScheduledTime, while
+        /// ResetScheduledTime calls Module1.WishClearScheduledTime on it directly.
         /// </summary>
         public unsafe void UpdateScheduledTime()
         {
-            Module1.meo((WishRecordBase*)mWishRecord);
+            Module1.WishUpdateScheduledTime((WishRecordBase*)mWishRecord);
             return;
         }
 
         public unsafe void ResetScheduledTime()
         {
-            Module1.jve(mWishRecord);
+            Module1.WishClearScheduledTime(mWishRecord);
             return;
         }
 
         public unsafe bool IsCompletelyDone()
         {
-            return Module1.jup(mWishRecord);
+            return Module1.WishSectionIsDone(mWishRecord);
         }
 
         public unsafe double WishImportance
@@ -200,17 +200,17 @@ namespace RenreVo
 
         public unsafe bool HasExistingChildren()
         {
-            return Module1.jun(mWishRecord);
+            return Module1.WishHasExistingChildren(mWishRecord);
         }
 
         public unsafe void Undelete()
         {
-            Module1.jwb(mWishRecord);
+            Module1.WishRestoreSection(mWishRecord);
             return;
         }
 
         /// <summary>
-        /// Tests a record field for zero directly, whereas Exists asks Module1.jur; both treat 0 as
+        /// Tests a record field for zero directly, whereas Exists asks Module1.WishExistence; both treat 0 as
         /// existing.
         /// </summary>
         public unsafe bool ExistsLocally()
@@ -222,13 +222,13 @@ namespace RenreVo
         {
             get
             {
-                return Module1.jur(mWishRecord) == 0;
+                return Module1.WishExistence(mWishRecord) == 0;
             }
         }
 
         public unsafe bool HasAnnotations()
         {
-            return Module1.meq((WishRecordBase*)mWishRecord);
+            return Module1.WishHasAnnotations((WishRecordBase*)mWishRecord);
         }
 
         internal static unsafe RenreVo.Wish Wrap(global::Wish* wish)
@@ -286,7 +286,7 @@ namespace RenreVo
         {
             get
             {
-                return Module1.jpn(mWishCursor);
+                return Module1.CursorPosition(mWishCursor);
             }
         }
 

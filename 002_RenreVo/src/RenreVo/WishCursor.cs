@@ -31,7 +31,7 @@ namespace RenreVo
 			{
 				if ((proxy != null))
 				{
-					monitor = Module.dnv(proxy, this);
+					monitor = Module.NewCursorMonitorProxy(proxy, this);
 				}
 				else
 				{
@@ -52,7 +52,7 @@ namespace RenreVo
 		{
 			get
 			{
-				return (Module.ggf(mWishCursor));
+				return (Module.CursorPosition(mWishCursor));
 			}
 		}
 		/// <summary>

@@ -1,7 +1,7 @@
 /*
  * Wraps a native wish-visibility object that each instance allocates for itself. Every constructor
  * reserves a fixed 140-byte block with Module1.@new and builds the native object there through
- * Module1.gto, starting from a native pointer, another wrapper's object or a context. ExpandAll,
+ * Module1.WishVisibilityConstruct, starting from a native pointer, another wrapper's object or a context. ExpandAll,
  * CollapseAll and CopyFrom then forward straight to that object. Unwrap hands its pointer to code
  * within the assembly.
  */
@@ -14,7 +14,7 @@ namespace RenreVo
 			global::WishVisibility * storage = (global::WishVisibility *)Module1.@new( 140u );
 			try
 			{
-				mVisibility = storage == null? null : Module1.gto( storage, visibility );
+				mVisibility = storage == null? null : Module1.WishVisibilityConstruct( storage, visibility );
 			}
 			catch
 			{
@@ -28,7 +28,7 @@ namespace RenreVo
 			global::WishVisibility * storage = (global::WishVisibility *)Module1.@new( 140u );
 			try
 			{
-				mVisibility = storage == null? null : Module1.gto( storage, visibility.mVisibility );
+				mVisibility = storage == null? null : Module1.WishVisibilityConstruct( storage, visibility.mVisibility );
 			}
 			catch
 			{
@@ -42,7 +42,7 @@ namespace RenreVo
 			global::WishVisibility * storage = (global::WishVisibility *)Module1.@new( 140u );
 			try
 			{
-				mVisibility = storage == null? null : Module1.gto( storage, context.Unwrap() );
+				mVisibility = storage == null? null : Module1.WishVisibilityConstruct( storage, context.Unwrap() );
 			}
 			catch
 			{

@@ -52,7 +52,7 @@ namespace RenreVo.IPhone
                 var server = mServer;
                 if (server != null)
                 {
-                    Module1.mrn(server);
+                    Module1.HttpServerStop(server);
                 }
                 // Join waits for the thread to exit before the fields are cleared.
                 mThread.Join();
