@@ -81,9 +81,10 @@ public static class ProgramDriver
     public static List<LBForm> Windows()
     {
         List<LBForm> windows = new List<LBForm>();
+        // The list is copied while windows close on their thread; a slot emptied meanwhile copies as null.
         foreach (LifeBalanceDocument document in LifeBalanceDocument.OpenDocuments.ToArray())
         {
-            LBForm window = document.TopLevel;
+            LBForm window = document?.TopLevel;
             if (window != null && window.IsHandleCreated && window.Visible)
             {
                 windows.Add(window);
