@@ -1,7 +1,7 @@
 /*
  * STAND-IN for Palm HotSync Manager running the program's conduit, for one HotSync user; neither
  * is rebuilt here, nor is the handheld. The handheld is a folder: the documents it holds are in the
- * user's handheld/ folder of the HotSync stand-in folder (see 002_RenreVo/src/Native/HotSync.Native.cs
+ * user's handheld/ folder of the HotSync stand-in folder (see RenreVo/src/Native/HotSync.Native.cs
  * for its layout), and synced/ beside it keeps each document as both sides held it after their
  * last sync.
  *

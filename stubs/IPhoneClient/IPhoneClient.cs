@@ -1,7 +1,7 @@
 /*
  * STAND-IN for the iPhone app, which is not rebuilt here: it syncs with the running program's
  * iPhone sync server on 127.0.0.1 at the port of the program's iPhone sync settings (what the
- * server answers: 002_RenreVo/src/Native/IPhone.Native.cs).
+ * server answers: RenreVo/src/Native/IPhone.Native.cs).
  *
  *     mono IPhoneClient.exe <port> list                 the open documents: identifier, tab, name
  *     mono IPhoneClient.exe <port> fetch <id> <file>    writes the document <id> as an SQLite file
