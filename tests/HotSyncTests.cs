@@ -131,13 +131,24 @@ public class HotSyncTests
             Assert.Equal("Pat...", item.Text);
             window.BeginInvoke((MethodInvoker)delegate { item.PerformClick(); });
             HotSyncActionDialog dialog = ProgramDriver.Shown<HotSyncActionDialog>();
-            ProgramDriver.OnWindow(dialog, () =>
+            // A snapshot count that is no number can't be saved: the dialog stays open with the edits.
+            TextBox snapshots = ProgramDriver.Field<TextBox>(dialog, "snapshotsToKeepTextBox");
+            dialog.BeginInvoke((MethodInvoker)delegate
             {
                 ProgramDriver.Field<RadioButton>(dialog, "doNothingBtn").Checked = true;
                 ProgramDriver.Field<CheckBox>(dialog, "setDefaultCheck").Checked = true;
+                snapshots.Text = "ten";
+                ProgramDriver.Field<Button>(dialog, "okBtn").PerformClick();
+            });
+            ProgramDriver.Answer("Unable to save HotSync settings.", DialogResult.OK);
+            Assert.True(ProgramDriver.OnWindow(dialog, () => dialog.Visible && ProgramDriver.Field<RadioButton>(dialog, "doNothingBtn").Checked));
+            ProgramDriver.OnWindow(dialog, () =>
+            {
+                snapshots.Text = "10";
                 ProgramDriver.Field<Button>(dialog, "okBtn").PerformClick();
             });
             ProgramDriver.WaitFor(() => !dialog.Visible);
+            Assert.Equal(DialogResult.OK, dialog.DialogResult);
             LBHotSyncSettings saved = new LBHotSyncSettings(folder.Pat);
             Assert.Equal(path, saved.Document);
             Assert.Equal(LBHotSyncSettings.SyncAction.DoNothing, saved.TempAction);

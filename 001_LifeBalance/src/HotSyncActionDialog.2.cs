@@ -376,18 +376,18 @@ namespace Life_Balance {
 		}
 
 		/// <summary>
-		/// Saves and closes in one step. A save failure is reported inside UpdateSettings, but the
-		/// dialog still closes.
+		/// Saves and closes in one step. A save failure is reported inside UpdateSettings, and the
+		/// dialog stays open with the user's edits.
 		/// </summary>
 		private void okBtn_Click(object sender, System.EventArgs e) {
-			UpdateSettings();
-			this.Close();
+			if (UpdateSettings())
+				this.DialogResult = DialogResult.OK;
 		}
 
 		#endregion
 
 		#region Methods
-		public void UpdateSettings() {
+		public bool UpdateSettings() {
 			try {
 				mSettings.Document = mDocument.Filename;
 				mSettings.TempAction = LBHotSyncSettings.SyncAction.synchronize;
@@ -409,12 +409,14 @@ namespace Life_Balance {
 				if (encodingList.SelectedIndex >= 0)
 					mSettings.Encoding = (int)mEncodings[encodingList.SelectedIndex];
 				mSettings.Save(mUser);
+				return true;
 			}
 			catch {
 				// Any exception above, including one from Save, ends here with an error box.
 				// Fields already written to mSettings keep their new values.
 				MessageBox.Show(StrUtils.Localized("Unable to save HotSync settings.", ""), StrUtils.Localized("Unable to save HotSync settings.", ""), 
 					MessageBoxButtons.OK, MessageBoxIcon.Error);
+				return false;
 			}
 		}
 

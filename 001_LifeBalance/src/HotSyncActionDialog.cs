@@ -418,10 +418,10 @@ namespace Life_Balance
 
 		/// <summary>
 		/// Document, User and Settings must all be set first. Any exception, such as a bad snapshot
-		/// count or a failed Save, is caught and shown. Fields assigned before the failure stay
-		/// changed on mSettings, but Save is not reached.
+		/// count or a failed Save, is caught and shown, and false is returned. Fields assigned before
+		/// the failure stay changed on mSettings, but Save is not reached.
 		/// </summary>
-		public void UpdateSettings()
+		public bool UpdateSettings()
 		{
 			try
 			{
@@ -455,12 +455,14 @@ namespace Life_Balance
 				mSettings.SnapshotsToKeep = int.Parse(snapshotsToKeepTextBox.Text);
 
 				mSettings.Save(mUser);
+				return true;
 			}
 			catch
 			{
 				MessageBox.Show(StrUtils.Localized("Unable to save HotSync settings.", ""),
 					StrUtils.Localized("Unable to save HotSync settings.", ""),
 					MessageBoxButtons.OK, MessageBoxIcon.Error);
+				return false;
 			}
 		}
 
@@ -473,10 +475,9 @@ namespace Life_Balance
 
 		private void okBtn_Click(object sender, System.EventArgs e)
 		{
-			UpdateSettings();
-			// Runs even when saving failed. okBtn sets no DialogResult, so a modal caller sees
-			// Cancel after this Close.
-			this.Close();
+			// A failed save keeps the dialog open with the user's edits.
+			if (UpdateSettings())
+				this.DialogResult = DialogResult.OK;
 		}
 
 		/// <summary>
