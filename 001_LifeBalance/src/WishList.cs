@@ -282,7 +282,7 @@ namespace Life_Balance
         /// events and lay out. Context comes first because the WishCursor setter immediately runs
         /// WishCursorChanged, which reads m_Context.
         /// </summary>
-        public WishList(Context context, WishCursor cursor)
+        public WishList(Context context, WishCursor cursor) : this()
         {
             Context = context;
             WishCursor = cursor;
